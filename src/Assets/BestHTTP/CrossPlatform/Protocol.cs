@@ -1,0 +1,14 @@
+namespace BestHTTP
+{
+	public enum SupportedProtocols
+	{
+		Unknown,
+		HTTP
+	}
+
+	public interface IProtocol
+	{
+        bool IsClosed { get; }
+		void HandleEvents();
+    }
+}

@@ -1,0 +1,9 @@
+namespace BestHTTP.Forms
+{
+    public enum HTTPFormUsage
+    {
+        Automatic,
+        UrlEncoded,
+        Multipart,
+    }
+}

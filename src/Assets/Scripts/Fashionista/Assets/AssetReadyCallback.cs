@@ -1,0 +1,4 @@
+namespace Fashionista.Assets
+{
+	public delegate void AssetReadyCallback(UIAsset asset);
+}

@@ -1,0 +1,7 @@
+using Fashionista.BeautyFeed;
+using Backend.Requests;
+
+namespace Fashionista.BeautyFeed
+{
+	public delegate void FeedBatchCompleteCallback(BeautyFeedBatch feedBatch, RequestError requestError, BackendError backendError);
+}

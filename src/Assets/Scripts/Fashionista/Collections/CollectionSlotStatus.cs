@@ -1,0 +1,10 @@
+namespace Fashionista.Collections
+{
+    public enum CollectionSlotStatus
+    {
+        Inactive,
+        Locked,
+        Empty,
+        InUse
+    }
+}

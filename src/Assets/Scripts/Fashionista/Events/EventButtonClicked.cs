@@ -1,0 +1,18 @@
+using Fashionista.Game;
+using Foundation.Events;
+
+namespace Fashionista.Events
+{
+    public class ButtonClicked : EventBase
+    {
+        public const string Name = "ButtonClicked";
+        public ButtonType ButtonType;
+        public int ButtonSubType;
+
+        public ButtonClicked(ButtonType buttonType, int subType) : base("ButtonClicked")
+        {
+            ButtonType = buttonType;
+            ButtonSubType = subType;
+        }
+    }
+}

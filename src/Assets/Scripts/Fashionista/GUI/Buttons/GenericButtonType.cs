@@ -1,0 +1,11 @@
+namespace Fashionista.GUI.Buttons
+{
+    public enum GenericButtonType
+	{
+        None,
+        Dressup,
+        Store,
+        Tailor,
+        Preset
+	}
+}

@@ -1,0 +1,17 @@
+namespace Fashionista.GUI
+{
+	public enum GuidanceType
+	{
+		HudStar,
+		HudRank,
+		OverlayFans,
+		OverlayLikes,
+		OverlayName,
+		OverlayEmptyReward,
+		OverlayStarSlider,
+		EventDressup,
+		EventMatch,
+		NavigationStar,
+		CovergirlCrown
+	}
+}

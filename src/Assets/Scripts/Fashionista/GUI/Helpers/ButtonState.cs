@@ -1,0 +1,9 @@
+namespace Fashionista.GUI.Helpers
+{
+    public enum ButtonState
+    {
+        Active,
+        Highlighted,
+        Disabled
+    }
+}

@@ -1,0 +1,10 @@
+namespace Fashionista.GUI.Popups
+{
+    public enum PopupAnimation
+    {
+        None,
+        Enter,
+        Exit,
+        Other
+    }
+}

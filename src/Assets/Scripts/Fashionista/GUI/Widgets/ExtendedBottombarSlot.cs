@@ -1,0 +1,8 @@
+namespace Fashionista.GUI.Widgets
+{
+    public enum ExtendedBottombarSlot
+    {
+        Main,
+        Sub
+    }
+}

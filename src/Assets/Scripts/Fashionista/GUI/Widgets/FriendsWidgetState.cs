@@ -1,0 +1,10 @@
+namespace Fashionista.GUI.Widgets
+{
+    public enum FriendsWidgetState
+    {
+        None,
+        AllFriends,
+        RecommendedFriends,
+        SearchedFriends
+    };
+}

@@ -1,0 +1,9 @@
+namespace Fashionista.GUI.Widgets
+{
+	public enum RewardType
+	{
+        None,
+        Small,
+		Big
+	}
+}

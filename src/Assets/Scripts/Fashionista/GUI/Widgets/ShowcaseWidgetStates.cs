@@ -1,0 +1,10 @@
+namespace Fashionista.GUI.Widgets
+{
+    public enum ShowcaseWidgetStates
+    {
+        CollectionSelection,
+        ModelSelection,
+        ModelsConfirmation,
+        OutfitAssignment
+    }
+}

@@ -1,0 +1,9 @@
+namespace Fashionista.Game
+{
+	public enum ClothCollectionSize
+	{
+        Small = 1,
+        Medium = 2,
+        Large = 3
+    }
+}

@@ -1,0 +1,9 @@
+namespace Fashionista.Game.Showcase
+{
+	public enum ShowcaseBoxType
+	{
+		Purple,
+		Blue,
+		Gold
+	}
+}

@@ -1,0 +1,10 @@
+namespace Fashionista.Game.Showcase
+{
+	public enum ShowcaseEventDifficulty
+	{
+		Easy,
+		Normal,
+		Hard,
+		Impossible
+	}
+}

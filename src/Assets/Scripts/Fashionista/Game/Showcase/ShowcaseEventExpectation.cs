@@ -1,0 +1,11 @@
+namespace Fashionista.Game.Showcase
+{
+	public enum ShowcaseEventExpectation
+	{
+		Poor,
+		Good,
+		Great,
+        Super,
+        Perfect
+	}
+}

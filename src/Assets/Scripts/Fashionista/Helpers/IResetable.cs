@@ -1,0 +1,7 @@
+namespace Fashionista.Helpers
+{
+    public interface IResetable
+    {
+        void Reset ();
+    }
+}

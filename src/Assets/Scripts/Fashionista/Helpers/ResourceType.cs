@@ -1,0 +1,14 @@
+namespace Fashionista.Helpers
+{
+	/// <summary>
+	/// Different resources that the player can have and spend.
+	/// </summary>
+	public enum ResourceType
+	{
+        Cash,
+        Fame,
+        Fans,
+        Gems,
+        Likes
+    }
+}

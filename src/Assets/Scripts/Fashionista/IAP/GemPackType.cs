@@ -1,0 +1,14 @@
+namespace Fashionista.IAP
+{
+	/// <summary>
+	/// The different types of gem packs.
+	/// </summary>
+	public enum GemPackType
+	{
+        Small = 1,
+		Medium,
+		Big,
+		Huge,
+		Super
+	}
+}

@@ -1,0 +1,10 @@
+namespace Fashionista.Metrics
+{
+	public enum AdStatus
+	{
+		Success,
+        NoReward,
+        Failed,
+        Interstitial
+	}
+}

@@ -1,0 +1,9 @@
+namespace Fashionista.Metrics
+{
+	public enum LimitedOfferStatus
+	{
+		Displayed,
+		Visited,
+		Purchased
+	}
+}

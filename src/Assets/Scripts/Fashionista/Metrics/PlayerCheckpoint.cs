@@ -1,0 +1,15 @@
+namespace Fashionista.Metrics
+{
+	/// <summary>
+	/// All available checkpoints.
+	/// </summary>
+	public enum PlayerCheckpoint
+	{
+		SlidesComplete,
+		AvatarPresetChosen,
+		HairTutorial,
+		WardrobeTutorial,
+		UsernameChosen,
+		TutorialNode,
+	}
+}

@@ -1,0 +1,18 @@
+namespace Fashionista.Metrics
+{
+	public enum Spending
+	{
+		OutOfCash_Upgrade = 1,
+		OutOfCash_Item,
+		OutOfGems_Item,
+		OutOfGems_Preset,
+		OutOfGems_Hurry,
+		OutOfGems_Color,
+		OutOfGems_NewEvent,
+		OutOfGems_Runway,
+		OutOfGems_Lookslot,
+		OutOfGems_NewApartment,
+		OutOfGems_CashPack,
+		OutOfGems_VIP
+	}
+}

@@ -1,0 +1,10 @@
+namespace Fashionista.Offer
+{
+    public enum FirstTimeOfferState
+    {
+        None,
+        Cooldown,
+        WaitToSpawn,
+        Spawned,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Fashionista.Offer
+{
+    public enum LimitedOfferState
+    {
+        None,
+        Cooldown,
+        WaitToSpawn,
+        Spawned,
+    }
+}

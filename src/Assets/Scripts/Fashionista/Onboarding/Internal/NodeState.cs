@@ -1,0 +1,11 @@
+namespace Fashionista.Onboarding.Internal
+{
+    public enum NodeState
+	{
+		None,
+		Inactive,
+		Showing,
+		Closed,
+		Done
+	}
+}

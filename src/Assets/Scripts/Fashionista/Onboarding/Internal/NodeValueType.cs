@@ -1,0 +1,10 @@
+namespace Fashionista.Onboarding.Internal
+{
+    public enum NodeValueType
+	{
+		None,
+		Bool,
+		Enum,
+		String
+	}
+}

@@ -1,0 +1,9 @@
+namespace Fashionista.PlayerResources
+{
+	public enum BoosterType
+	{
+		Social = 1,
+		Feed,
+		SpaTreatment
+	}
+}

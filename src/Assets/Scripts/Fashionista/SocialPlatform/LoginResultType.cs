@@ -1,0 +1,11 @@
+namespace Fashionista.SocialPlatform
+{
+    public enum LoginResultType
+    {
+        OK,
+        BackendError,
+        RequestError,
+        PlatformError,
+        CallingError,
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+using Fashionista.Events;
+using Foundation.Events;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Fashionista.Manager;
+using Fashionista.Models;
+
+namespace Fashionista.Helpers
+{
+	public static class ResourceUtility
+	{
+		static WebpAsset[] webpAssets;
+
+		public static void Init ()
+		{
+			webpAssets = Resources.FindObjectsOfTypeAll<WebpAsset> ();
+		}
+
+		public static bool PreloadedAsset(WebpAsset asset)
+		{
+			return Array.Find (webpAssets, a => a == asset) != null;
+		}
+	}
+}

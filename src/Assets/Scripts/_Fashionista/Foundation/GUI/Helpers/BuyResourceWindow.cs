@@ -1,0 +1,24 @@
+namespace Foundation.GUI.Helpers
+{
+    using UnityEngine;
+    using UnityEngine.UI;
+    using Fashionista.Parameters;
+
+	using Users;
+
+	public class BuyResourceWindow : MonoBehaviour 
+	{
+        public Text TitleText;
+        public Transform ButtonHolder;
+		
+		void Start ()
+		{
+		
+        }
+
+		void Update () 
+		{
+		
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using Com.Google.Android.Gms.Common.Api;
+namespace Com.Google.Android.Gms.Common.Api
+{
+	public interface ResultCallback<R>
+		where R : Result
+	{
+		void onResult(R arg_Result_1);
+	}
+}

@@ -1,0 +1,9 @@
+using Com.Google.Android.Gms.Common.Api;
+namespace Com.Google.Android.Gms.Games.Stats
+{
+	public interface Stats
+	{
+		global::Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2)
+			;
+	}
+}

@@ -1,0 +1,8 @@
+using Com.Google.Android.Gms.Common.Api;
+namespace Com.Google.Android.Gms.Games.Stats
+{
+	public interface Stats_LoadPlayerStatsResult : Result
+	{
+		PlayerStats getPlayerStats();
+	}
+}

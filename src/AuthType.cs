@@ -1,0 +1,12 @@
+namespace Backend.Requests
+{
+	public enum AuthType
+	{
+		None,
+		Device,
+		Password,
+		Facebook,
+		GameCenter,
+		GooglePlay
+	}
+}

@@ -1,0 +1,8 @@
+namespace Backend.Requests
+{
+	public enum BackendUsage
+	{
+		FakeOnly,
+		RealOnly
+	}
+}

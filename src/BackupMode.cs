@@ -1,0 +1,8 @@
+namespace Backend.IO
+{
+	public enum BackupMode
+	{
+		Full,
+		None
+	}
+}

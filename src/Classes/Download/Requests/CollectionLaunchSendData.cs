@@ -1,0 +1,30 @@
+using Backend.Serialization;
+
+namespace Backend.Requests
+{
+	public class CollectionLaunchSendData : IJsonSerializable
+	{
+		public int CollectionServerId;
+
+		public CollectionLaunchSendData()
+		{
+		}
+
+		public CollectionLaunchSendData(int collectionServerId)
+		{
+			CollectionServerId = collectionServerId;
+		}
+
+		#region IJsonSerializable Implementation
+		public void Serialize(IJsonSerializer serializer)
+		{
+			serializer.WriteValue(JsonFields.COLLECTION_ID, CollectionServerId);
+		}
+		
+		public void Deserialize(SerializedObject jsonObject)
+		{
+			jsonObject.TrySetValue(JsonFields.COLLECTION_ID, ref CollectionServerId);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,9 @@
+namespace Backend.IO
+{
+	public enum FileHeaderMode
+	{
+		Normal,
+		NoHeader,
+		IgnoreVersion
+	};
+}

@@ -1,0 +1,10 @@
+namespace Backend.IO
+{
+	public enum FileReadResult
+	{
+		OK,
+		FileNotFound,
+		HeaderFormatError,
+		VersionMismatch
+	}
+}

@@ -1,0 +1,30 @@
+using Fashionista.TheAgency;
+using Foundation.GUI;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using Fashionista.HyperCore.Extensions;
+
+namespace Fashionista.GUI.Extensions
+{
+	public class ExtendedScrollRect : ScrollRect
+	{
+		private UnityAction onBeginDragCallback;
+		public void SetOnBeginDragCallback(UnityAction callback)
+		{
+			onBeginDragCallback = callback;
+		}
+
+		public override void OnBeginDrag(PointerEventData eventData)
+		{
+			base.OnBeginDrag(eventData);
+
+			// Invoke our event
+			if (onBeginDragCallback != null)
+			{
+				onBeginDragCallback();
+			}
+		}
+	}
+}

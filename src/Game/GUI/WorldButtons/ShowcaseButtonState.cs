@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Fashionista.Util;
+using Webp;
+
+namespace Fashionista.GUI.Buttons
+{
+	[System.Serializable]
+	public class ShowcaseButtonState
+	{
+		public GameObject gameObject;
+		public Text DateText;
+		public string Animation;
+	}
+}

@@ -1,0 +1,17 @@
+using Candlelight.UI;
+using Fashionista.Game.Showcase.Prefabs;
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Fashionista.Game;
+using Webp;
+
+namespace Fashionista.GUI.Buttons
+{
+[Serializable]
+public class WebpButton
+{
+    public Button Button;
+    public WebpSpriteRenderer Renderer;
+}
+}

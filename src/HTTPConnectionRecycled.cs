@@ -1,0 +1,4 @@
+namespace BestHTTP
+{
+	internal delegate void HTTPConnectionRecycledDelegate(ConnectionBase conn);
+}

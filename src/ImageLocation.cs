@@ -1,0 +1,9 @@
+namespace Backend.Assets
+{
+	public enum ImageLocation : byte
+	{
+		RESOURCES,
+		DISK,
+		SERVER
+	}
+}

@@ -1,0 +1,9 @@
+namespace Backend.Connectivity
+{
+	public enum InternetConnectionStatus
+	{
+		None,
+		Connected,
+		Disconnected
+	}
+}

@@ -1,0 +1,9 @@
+namespace Backend.Assets
+{
+	public enum ItemGroup
+	{
+		None,
+		Avatar,
+		Clothing
+	}
+}

@@ -1,0 +1,13 @@
+namespace Backend.Assets
+{
+	public enum ItemSubTypeBottoms
+	{
+		Jeans = 1,
+		Leggings,
+		Pants,
+		Shorts,
+		Skirts,
+
+        NumBottoms
+	}
+}

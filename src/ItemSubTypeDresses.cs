@@ -1,0 +1,10 @@
+namespace Backend.Assets
+{
+	public enum ItemSubTypeDresses
+	{
+		Long = 1,
+		Short,
+
+        NumDresses
+	}
+}

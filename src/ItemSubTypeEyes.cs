@@ -1,0 +1,13 @@
+namespace Backend.Assets
+{
+	public enum ItemSubTypeEyes
+	{
+		Eyeshadow = 1,
+		Eyeliner,
+		Mascara,
+		Glitter,
+		Eyepencil,
+
+        NumEyes
+	}
+}

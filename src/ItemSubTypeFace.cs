@@ -1,0 +1,16 @@
+namespace Backend.Assets
+{
+	public enum ItemSubTypeFace
+	{
+		FaceShape = 1,
+		Eyes,
+		Eyebrows,
+		Nose,
+		Mouth,
+		Bronzer,
+		Highlight,
+		Rouge,
+
+        NumFace
+	}
+}

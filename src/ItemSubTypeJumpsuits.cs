@@ -1,0 +1,10 @@
+namespace Backend.Assets
+{
+	public enum ItemSubTypeJumpsuits
+	{
+		Short = 1,
+		Long,
+
+        NumJumpsuits
+	}
+}

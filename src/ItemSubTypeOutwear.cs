@@ -1,0 +1,14 @@
+namespace Backend.Assets
+{
+	public enum ItemSubTypeOutwear
+	{
+		Coats = 1,
+		Blazers,
+		Jackets,
+		FauxFur,
+		Vests,
+		Capes,
+
+        NumOutwear
+	}
+}

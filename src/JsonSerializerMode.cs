@@ -1,0 +1,8 @@
+namespace Backend.Serialization
+{
+	public enum JsonSerializerMode
+	{
+		Normal,
+		SkipWriteRoot
+	}
+}

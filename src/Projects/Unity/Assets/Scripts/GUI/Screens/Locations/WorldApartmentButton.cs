@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Fashionista.GUI
+{
+    public class WorldApartmentButton : WorldButtonBase
+    {
+        public Webp.WebpSpriteRenderer Icon;
+        public GameObject ForSaleImage;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Fashionista.Assets
+{
+	public class DatabaseItem : PropertyAttribute
+	{
+
+	}
+
+	public class DatabaseTexture : PropertyAttribute
+	{
+
+	}
+}

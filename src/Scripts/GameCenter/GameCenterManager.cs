@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Fashionista.GameCenter
+{
+    public class GameCenterManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Foundation.States;
+
+namespace Fashionista.States
+{
+    public class SplashState : StateBase
+    {
+    }
+}

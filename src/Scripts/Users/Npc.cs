@@ -1,0 +1,43 @@
+using Backend.Users;
+using UserStatistics;
+using Fashionista.Collections;
+using Fashionista.Assets;
+using Params = Fashionista.AnalyticsManager.AnalyticsParams;
+using Backend.Serialization;
+using Backend.Requests;
+using Fashionista.Enchantment;
+
+namespace Fashionista.Users
+{
+    public class Npc : User, IJsonSerializable
+    {
+
+        public Npc()
+            : base()
+        {
+
+        }
+
+        public Npc(NpcData npcData)
+            : base(npcData)
+        {
+
+        }
+
+        public Npc(NpcData npcData, UserLookSlot[] existingLookSlots)
+            : base(npcData, existingLookSlots)
+        {
+
+        }
+
+        public string DollPreset
+        {
+            get { return (userData as NpcData).dollPreset; }
+        }
+
+        public bool IsStoryCharacter
+        {
+            get { return (userData as NpcData).storyCharacter; }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Backend.Users
+{
+	public enum UserType
+	{
+		None,
+		User,
+		Npc,
+		StoryNpc
+	}
+}

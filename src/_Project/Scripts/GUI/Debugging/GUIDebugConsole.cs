@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Fashionista.GUI.Debugging
+{
+    public class GUIDebugConsole : MonoBehaviour
+    {
+    } // class GUIDebugConsole
+
+} // namespace Fashionista.GUI.Debugging

@@ -1,0 +1,8 @@
+public enum PlatformId
+{
+	Undefined,
+	Android,
+	iOS,
+	Windows,
+	Mac
+}

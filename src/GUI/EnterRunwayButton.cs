@@ -5,7 +5,6 @@ using Fashionista.Game.Showcase;
 using Fashionista.Helpers;
 using Fashionista.Users;
 using Foundation.GUI;
-using Foundation.Log;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.Events;

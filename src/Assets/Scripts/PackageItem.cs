@@ -1,4 +1,4 @@
-using Fashionista.Backend;
+using Backend;
 using System;
 using UnityEngine;
 using Backend.Serialization;

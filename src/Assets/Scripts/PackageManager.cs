@@ -1,12 +1,9 @@
-using Fashionista.Backend;
-using Fashionista.Backend.Json;
-using Fashionista.Dialogs;
+using Backend;
+using Backend.Json;
 using Fashionista.Helpers;
-using Fashionista.Rewards;
 using Fashionista.Syncing;
 using System;
 using UnityEngine;
-using Fashionista.Server;
 using Fashionista.Game;
 using Fashionista.GUI;
 using Foundation.Events;

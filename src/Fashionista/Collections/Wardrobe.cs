@@ -7,13 +7,11 @@ using Backend.IO;
 using Backend.Serialization;
 using Backend.Assets;
 using Backend.Users;
-using Backend.Extensions;
 using Foundation.Events;
 using Fashionista.Events;
 using Fashionista.Syncing;
 using Fashionista.Assets;
 using Fashionista.Helpers;
-using Fashionista.Managers;
 
 namespace Fashionista.Collections
 {

@@ -1,5 +1,4 @@
 using Fashionista.Assets;
-using Fashionista.GUI.Bases;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.EventSystems;

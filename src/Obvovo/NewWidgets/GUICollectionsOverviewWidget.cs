@@ -1,6 +1,6 @@
 using Fashionista.Collections;
 using Fashionista.Events;
-using Fashionista.Foundation.GUI;
+using Foundation.GUI;
 using Fashionista.Game;
 using Fashionista.GUI.Buttons;
 using UnityEngine;

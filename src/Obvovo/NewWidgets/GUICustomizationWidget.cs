@@ -1,15 +1,14 @@
 using System;
 using Backend.Assets;
 using Backend.Collections;
-using Fashionista.Characters;
 using Fashionista.Events;
 using Fashionista.GUI;
 using Fashionista.GUI.Extensions;
 using Fashionista.States;
 using Fashionista.Assets;
 using Fashionista.Collections;
-using Fashionista.Foundation.Events;
-using Fashionista.Foundation.GUI;
+using Foundation.Events;
+using Foundation.GUI;
 using Fashionista.Game;
 using Fashionista.Users;
 using UnityEngine;

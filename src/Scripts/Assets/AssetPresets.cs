@@ -1,7 +1,5 @@
 using Backend.Assets;
-using Backend.Sprites;
 using Fashionista.Collections;
-using Fashionista.Looks;
 using Fashionista.Users;
 using UnityEngine;
 

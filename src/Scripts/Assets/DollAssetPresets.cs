@@ -1,7 +1,6 @@
 using UnityEngine;
 using Looks = Backend.Looks;
 using Backend.Assets;
-using Backend.Sprites;
 using Fashionista.Collections;
 
 namespace Fashionista.Assets

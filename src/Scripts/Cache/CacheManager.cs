@@ -1,11 +1,8 @@
-using Backend.Data;
-using Backend.DataModels;
 using Backend.IO;
 using Backend.Requests;
 using Backend.Serialization;
 using Fashionista.Collections;
 using Fashionista.Events;
-using Fashionista.Friends;
 using Fashionista.Helpers;
 using Foundation.Events;
 using UnityEngine.SceneManagement;

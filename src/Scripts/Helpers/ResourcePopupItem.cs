@@ -1,7 +1,6 @@
 using Fashionista.Events;
 using Fashionista.GUI;
 using Fashionista.Game;
-using shared.data.catalog;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

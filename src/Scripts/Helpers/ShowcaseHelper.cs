@@ -10,8 +10,6 @@ using System;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Fashionista.Events;
-using Fashionista.Globals;
-using Fashionista.Beauty;
 
 namespace Fashionista.Helpers
 {

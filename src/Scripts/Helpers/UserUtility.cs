@@ -4,9 +4,6 @@ using Backend.Requests;
 using Backend.Users;
 using Backend.Serialization;
 using Fashionista.Database;
-using Foundation.Import;
-using Fashionista.Globals;
-using Fashionista.Globals.CharacterConfig;
 
 namespace Fashionista.Helpers
 {

@@ -1,4 +1,3 @@
-using Fashionista.Globals;
 using Fashionista.GUI;
 using Fashionista.GUI.Popups;
 using Fashionista.Onboarding;

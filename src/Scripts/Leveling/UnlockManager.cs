@@ -9,7 +9,6 @@ using Fashionista.Onboarding;
 using Fashionista.Game.Showcase;
 using Fashionista.GUI;
 using System.Collections.Generic;
-using Fashionista.Globals.CharacterConfig;
 
 namespace Fashionista.Leveling
 {

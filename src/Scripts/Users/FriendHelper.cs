@@ -5,7 +5,6 @@ using Fashionista.Helpers;
 using Fashionista.GUI;
 using Fashionista.GUI.Popups;
 using Fashionista.Cache;
-using Fashionista.CameraUtility;
 using Backend.Users;
 using System.Collections.Generic;
 using Params = Fashionista.AnalyticsManager.AnalyticsParams;

@@ -1,11 +1,9 @@
 using Backend.Users;
-using UserStatistics;
 using Fashionista.Collections;
 using Fashionista.Assets;
 using Params = Fashionista.AnalyticsManager.AnalyticsParams;
 using Backend.Serialization;
 using Backend.Requests;
-using Fashionista.Enchantment;
 
 namespace Fashionista.Users
 {

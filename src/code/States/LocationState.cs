@@ -5,7 +5,6 @@ using Foundation.Events;
 
 using Fashionista.Events;
 using Fashionista.Transition;
-using Fashionista.Config;
 using Fashionista.GUI;
 
 namespace Fashionista.States

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 
 using Fashionista.Collections;
-using Fashionista.Config;
 using Fashionista.Users;
 
 using UnityEngine;

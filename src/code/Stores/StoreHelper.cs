@@ -6,11 +6,8 @@ using Backend.Assets;
 
 using Foundation.Events;
 
-using Fashionista.AvatarSystem;
 using Fashionista.Collections;
-using Fashionista.Config;
 using Fashionista.Events;
-using Fashionista.Tutorial;
 using Fashionista.Users;
 
 using ItemType = Backend.Assets.ItemType;

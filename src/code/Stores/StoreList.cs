@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Fashionista.Collections;
 using Newtonsoft.Json;
 
-using Foundation.Tasks;
 
 namespace Fashionista.Stores
 {

@@ -13,7 +13,6 @@ using Fashionista.Helpers;
 using Fashionista.Syncing;
 using UnityEngine;
 using UnityEngine.UI;
-using Utility;
 
 namespace Fashionista.Facebook
 {

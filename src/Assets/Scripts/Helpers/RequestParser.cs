@@ -4,7 +4,6 @@ using Backend.Serialization;
 using Foundation.Events;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Utility;
 using Fashionista.Events;
 
 namespace Fashionista.Helpers

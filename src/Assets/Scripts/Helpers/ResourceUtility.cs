@@ -4,8 +4,6 @@ using Fashionista.Events;
 using Foundation.Events;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Fashionista.Manager;
-using Fashionista.Models;
 
 namespace Fashionista.Helpers
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Backend.IO;
-using Backend.Utils;
 using Backend.Serialization;
 
 using Fashionista.Helpers;

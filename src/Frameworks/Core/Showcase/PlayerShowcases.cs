@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Backend.Serialization;
-using Backend.DateTimeBackend;
 
 using Fashionista.Helpers;
 

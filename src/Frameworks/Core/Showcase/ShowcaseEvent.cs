@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 
-using Backend.Utils;
 using Backend.Assets;
 using Backend.Serialization;
-using Backend.DateTimeBackend;
 
 using SettingsManager = Fashionista.Game.Settings.SettingsManager;
 

@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 using Backend.Assets;
-using Backend.Assets.Container;
 using Backend.Serialization;
 
 namespace Fashionista.Game.Showcase {

@@ -1,5 +1,4 @@
 using Fashionista.Cache;
-using Fashionista.Fashion;
 using Fashionista.GUI.Helpers;
 using Fashionista.Users;
 using Foundation.GUI;

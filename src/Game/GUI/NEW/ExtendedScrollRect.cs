@@ -1,10 +1,8 @@
-using Fashionista.TheAgency;
 using Foundation.GUI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Fashionista.HyperCore.Extensions;
 
 namespace Fashionista.GUI.Extensions
 {

@@ -4,7 +4,6 @@ using Fashionista.Game;
 using Fashionista.Game.Showcase;
 using Fashionista.GUI;
 using Fashionista.Leveling;
-using Fashionista.Sounds;
 using Fashionista.Users;
 using Foundation.GUI;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Fashionista.Util;
 using Webp;
 
 namespace Fashionista.GUI.Buttons

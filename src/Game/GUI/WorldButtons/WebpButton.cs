@@ -1,5 +1,4 @@
 using Candlelight.UI;
-using Fashionista.Game.Showcase.Prefabs;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

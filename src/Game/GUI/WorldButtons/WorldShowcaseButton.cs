@@ -1,11 +1,8 @@
-using Fashionista.Extensions;
 using Fashionista.Game;
 using Fashionista.Game.Showcase;
-using Fashionista.Game.Showcase.Prefabs;
 using Fashionista.GUI.Helpers;
 using Fashionista.GUI.Popups;
 using Fashionista.Leveling;
-using Fashionista.Maps;
 using UnityEngine;
 using UnityEngine.UI;
 using Candlelight.UI;

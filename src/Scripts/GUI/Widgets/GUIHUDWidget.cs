@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Foundation.GUI;
 using System;
 using Fashionista.Events;
-using Fashionista.Ads;
 using Fashionista.GUI.Helpers;
 using Foundation.Events;
 using I2.Loc;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Foundation.GUI;
 using Fashionista.GUI.Helpers;
 using Fashionista.Events;
-using Fashionista.ScrollViews;
 using Foundation.Events;
 using Backend;
 using Fashionista.Users;

@@ -4,16 +4,12 @@ using Fashionista.Collections;
 using Fashionista.Events;
 using Fashionista.Game;
 using Fashionista.GUI.Extensions;
-using Fashionista.Messages;
 using Fashionista.Metrics;
 using Fashionista.Packages;
 using Fashionista.SocialPlatform;
 using Fashionista.Users;
-using Fashionista.Utility;
 using Foundation.Events;
-using Foundation.Tasks;
 using I2.Loc;
-using Slash.Unity.DataBind.Core.Data;
 using UnityEngine;
 using UnityEngine.UI;
 

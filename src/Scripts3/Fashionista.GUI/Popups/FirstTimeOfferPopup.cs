@@ -8,7 +8,6 @@ using Fashionista.Metrics;
 using Fashionista.Offer;
 using Fashionista.Packages;
 using Foundation.Events;
-using Foundation.Tasks;
 using I2.Loc;
 using UnityEngine;
 

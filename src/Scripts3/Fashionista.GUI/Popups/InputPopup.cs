@@ -5,17 +5,13 @@ using Fashionista.Assets;
 using Fashionista.Game;
 using Fashionista.GUI.Extensions;
 using Fashionista.Helpers;
-using Fashionista.Localisation;
 using Fashionista.SocialPlatform;
 using Fashionista.States.FirstStartState;
 using Fashionista.Users;
-using Fashionista.Utility;
 using Foundation.Events;
-using Foundation.Tasks;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using Fashionista.Clothing.Controllers;
 using Fashionista.Events;
 
 namespace Fashionista.GUI.Popups

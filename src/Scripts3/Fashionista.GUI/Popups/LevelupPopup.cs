@@ -2,8 +2,6 @@ using Backend.Requests;
 using Fashionista.Events;
 using Fashionista.Game;
 using Foundation.Events;
-using Foundation.Tasks;
-using Fashionista.Sounds;
 using Fashionista.Assets;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using Fashionista.Events;
 using Fashionista.Game;
 using Foundation;
 using Foundation.Events;
-using Foundation.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,10 +2,10 @@ using System;
 using System.Collections.ObjectModel;
 using UnityEngine;
 
-using Fashionista.Backend.Feed;
-using Fashionista.Backend.IO;
-using Fashionista.Backend.Requests;
-using Fashionista.Backend.Serialization;
+using Backend.Feed;
+using Backend.IO;
+using Backend.Requests;
+using Backend.Serialization;
 using Fashionista.Helpers;
 
 namespace Fashionista.Feed

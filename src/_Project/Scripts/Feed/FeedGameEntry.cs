@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Fashionista.Backend.Feed;
+using Backend.Feed;
 using Fashionista.Collections;
 using Fashionista.Users;
 

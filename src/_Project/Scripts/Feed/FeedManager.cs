@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 
-using Fashionista.Backend.Feed;
-using Fashionista.Backend.IO;
-using Fashionista.Backend.Requests;
-using Fashionista.Backend.Serialization;
+using Backend.Feed;
+using Backend.IO;
+using Backend.Requests;
+using Backend.Serialization;
 using Fashionista.Events;
 using Fashionista.Game;
 using Fashionista.GUI;
@@ -12,7 +12,7 @@ using Fashionista.GUI.Popups;
 using Fashionista.Helpers;
 using Fashionista.Users;
 
-using RequestResult = Fashionista.Backend.Requests.RequestResult;
+using RequestResult = Backend.Requests.RequestResult;
 
 namespace Fashionista.Feed
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Backend.DataModels;
 using Fashionista.Collections;
 using Fashionista.RenderToTexture;
 using Shader = UnityEngine.Shader;

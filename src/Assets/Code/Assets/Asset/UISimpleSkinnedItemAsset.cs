@@ -1,5 +1,4 @@
 using Backend.Assets;
-using Backend.DataModels;
 using Fashionista.Collections;
 using UnityEngine;
 using Webp;

@@ -14,13 +14,9 @@ using I2.Loc;
 using Fashionista.GUI.Helpers;
 using Foundation.GUI;
 
-using Fashionista.CheckoutScreen;
 
-using Fashionista.Perks;
-using Foundation.Tasks;
 using Foundation;
 
-using Fashionista.StyleTokenDrops;
 
 namespace Fashionista.GUI.Widgets
 {

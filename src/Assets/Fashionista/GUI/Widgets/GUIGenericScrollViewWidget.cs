@@ -9,10 +9,8 @@ using UnityEngine.Events;
 using System;
 using Fashionista.GUI.Buttons;
 using Fashionista.GUI.Helpers;
-using Fashionista.Packs;
 using Fashionista.Users;
 
-using Foundation.Purchasing;
 using Fashionista.Game;
 using I2.Loc;
 

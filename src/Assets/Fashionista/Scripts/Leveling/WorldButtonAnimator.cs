@@ -7,8 +7,6 @@ using Fashionista.GUI;
 using Fashionista.GUI.Buttons;
 using Fashionista.Game;
 using Fashionista.Game.Showcase;
-using Fashionista.Maps;
-using Fashionista.Game.Showcase.Prefabs;
 using Fashionista.GUI.Popups;
 using Webp;
 

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Fashionista.Constants;
 using Fashionista.Events;
 using Fashionista.GUI.Popups;
-using Fashionista.Storage;
-using Foundation.Audio;
 using Foundation.Events;
 using Foundation.GUI;
 using UnityEngine;

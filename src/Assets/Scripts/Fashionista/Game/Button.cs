@@ -3,10 +3,8 @@ using Fashionista.States;
 using Fashionista.Assets;
 using Fashionista.GUI;
 using Fashionista.GUI.Popups;
-using Fashionista.Items;
 using Fashionista.Packages;
 using Fashionista.PlayerResources;
-using Fashionista.PresetTemplates;
 using Fashionista.Metrics;
 using Fashionista.Offer;
 

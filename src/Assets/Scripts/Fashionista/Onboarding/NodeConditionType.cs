@@ -1,8 +1,5 @@
-using Fashionista.Level.Events;
 using Fashionista.Users;
-using Fashionista.Level;
 using Fashionista.GUI.Popups;
-using Fashionista.Won;
 using Fashionista.States;
 using Fashionista.GUI.Widgets;
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Foundation.Events;
 using Backend.Requests;
-using Fashionista.Agency;
 using Fashionista.Collections;
 using Fashionista.Game.Showcase;
 using Fashionista.Helpers;

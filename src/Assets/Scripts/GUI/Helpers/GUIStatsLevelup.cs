@@ -6,7 +6,6 @@ using Fashionista.GUI.Popups;
 using Foundation.GUI.Helpers;
 using Fashionista.Users;
 using Fashionista.Assets;
-using Fashionista.GUI.Animations;
 using Fashionista.Game;
 using Foundation.Events;
 using Fashionista.Events;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Fashionista.Game;
 using Fashionista.GUI.Extensions;
-using Fashionista.Users.Definition;
 
 namespace Fashionista.GUI.Helpers
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Foundation.GUI;
 using Fashionista.Leveling;
-using Foundation.Tasks;
 
 namespace Fashionista.GUI.News
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using Fashionista.Ads;
 using Fashionista.Assets;
 using Fashionista.Collections;
 using Backend;

@@ -1,7 +1,6 @@
 using Backend;
 using Backend.Credentials;
 using Backend.Requests;
-using Fashionista.Localizations;
 using Fashionista.Metrics;
 using Fashionista.SocialPlatform;
 using I2.Loc;

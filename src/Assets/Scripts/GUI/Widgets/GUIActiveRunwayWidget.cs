@@ -6,7 +6,6 @@ using Foundation.GUI;
 using Foundation.Events;
 using Fashionista.Assets;
 using Fashionista.Game.Showcase;
-using Fashionista.Fashion;
 using Fashionista.Events;
 using Fashionista.Helpers;
 using Fashionista.Collections;

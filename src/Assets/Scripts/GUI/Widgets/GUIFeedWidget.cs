@@ -5,7 +5,7 @@ using Fashionista.Events;
 using Fashionista.Feed;
 using Fashionista.Game;
 using Fashionista.Game.Showcase;
-using Fashionista.GUI.Foundation;
+using Foundation.GUI;
 using Fashionista.GUI.Helpers;
 using Fashionista.GUI.Popups;
 using Fashionista.GUI.Widgets;

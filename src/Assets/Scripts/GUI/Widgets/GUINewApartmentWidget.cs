@@ -5,12 +5,9 @@ using Fashionista.Assets;
 using Fashionista.GUI.Widgets;
 using Foundation.GUI;
 using Fashionista.Game;
-using Fashionista.Game.Requests;
 using Foundation.Events;
 using Fashionista.Events;
-using Fashionista.Achievement;
 using Fashionista.Users;
-using Fashionista.Outfit;
 using I2.Loc;
 
 namespace Fashionista.GUI.Widgets

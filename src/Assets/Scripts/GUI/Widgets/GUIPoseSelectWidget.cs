@@ -5,11 +5,8 @@ using UnityEngine.UI;
 using Fashionista.Assets;
 using Fashionista.Events;
 using Fashionista.GUI.Helpers;
-using Fashionista.Outfit;
 using Foundation.Events;
-using Foundation.Tasks;
 using Fashionista.Game;
-using Fashionista.Game.Legacy;
 
 namespace Fashionista.GUI.Widgets
 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using I2.Loc;
 using Fashionista.Events;
 using Fashionista.Game;
-using Fashionista.Outfit;
 using Foundation.Events;
 using Fashionista.GUI.Helpers;
 

@@ -6,11 +6,8 @@ using Fashionista.Assets;
 using Fashionista.Events;
 using Fashionista.GUI.Helpers;
 using Fashionista.Onboarding;
-using Fashionista.Outfit;
 using Foundation.Events;
-using Foundation.Tasks;
 using Fashionista.Game;
-using Fashionista.Game.Legacy;
 
 namespace Fashionista.GUI.Widgets
 {

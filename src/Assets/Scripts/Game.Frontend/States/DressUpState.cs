@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using Foundation.Events;
 using Foundation.GUI;
 using Foundation.States;
-using Fashionista.Ads;
 using Fashionista.Assets;
 using Fashionista.Collections;
 using Fashionista.Events;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using I2.Loc;
-using DevKit;
 using Foundation.Events;
 using Foundation.States;
 using Foundation.GUI;

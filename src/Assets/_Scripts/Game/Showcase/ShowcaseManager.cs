@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Fashionista.Game.Showcase.Events;
 using Fashionista.Events;
 using Backend.Serialization;
 using Backend.Users;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Fashionista.Assets.Clothing;
 using Fashionista.Collections;
 using Backend.Assets;
 

@@ -1,7 +1,6 @@
 using Fashionista.Assets;
 using Fashionista.Collections;
 using Fashionista.Game;
-using Fashionista.Policy;
 using Foundation.Events;
 using System;
 using UnityEngine;

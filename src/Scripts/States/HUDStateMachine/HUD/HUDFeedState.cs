@@ -1,7 +1,7 @@
 namespace Fashionista.States
 {
     using System.Collections.Generic;
-    using Fashionista.Backend.Requests;
+    using Backend.Requests;
     using Fashionista.BeautyFeed;
     using Fashionista.Collections;
     using Fashionista.Events;
@@ -23,7 +23,7 @@ namespace Fashionista.States
     using UnityEngine;
     using UnityEngine.Events;
     using I2.Loc;
-    using Fashionista.Backend.Credentials;
+    using Backend.Credentials;
 	using Foundation.States;
 
     public class HUDFeedState : LocationState

@@ -5,7 +5,6 @@ using Fashionista.Collections;
 using Fashionista.Events;
 using Fashionista.GUI.Helpers;
 using Fashionista.Helpers;
-using Fashionista.Previews;
 using Foundation;
 using Foundation.Events;
 using Foundation.GUI;

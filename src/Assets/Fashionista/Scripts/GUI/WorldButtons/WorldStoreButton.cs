@@ -5,7 +5,6 @@ using Fashionista.Leveling;
 using Fashionista.Stores;
 using Fashionista.Game;
 using UnityEngine.UI;
-using Fashionista.Rendering;
 using Webp;
 using Fashionista.GUI.Popups;
 using I2.Loc;

@@ -5,7 +5,6 @@ using Backend.Requests.Internal;
 using Backend.Users;
 using Fashionista.Collections;
 using Fashionista.Game;
-using Fashionista.Game.Quests;
 using Fashionista.Game.Showcase;
 using Fashionista.Users;
 

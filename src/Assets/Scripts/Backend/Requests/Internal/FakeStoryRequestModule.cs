@@ -1,5 +1,4 @@
 using System;
-using Backend.Events.Story;
 
 namespace Backend.Requests.Internal
 {

@@ -7,11 +7,6 @@ using UnityEngine.UI;
 
 namespace Fashionista.GUI.Popups
 {
-    public enum PopupAnimation
-    {
-        None, Enter, Exit, Other
-    }
-
     public class BasicPopup : MonoBehaviour
     {
                 

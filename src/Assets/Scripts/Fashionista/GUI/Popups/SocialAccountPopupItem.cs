@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Fashionista.Http.Requests;
-using Fashionista.Http.Requests.Data;
-using Fashionista.Backend.Requests;
+using Backend.Requests;
 
 namespace Fashionista.GUI.Popups
 {

@@ -1,10 +1,7 @@
 using System.Linq;
 using Fashionista.Assets;
 using Fashionista.Game.Agency;
-using Fashionista.Game.Server;
 using Fashionista.GUI.Helpers;
-using Fashionista.Localization;
-using Fashionista.Services;
 using Fashionista.States;
 using Fashionista.Users;
 using UnityEngine;

@@ -1,9 +1,3 @@
-using Fashionista.Backend.Models;
-using Fashionista.Authentication;
-using Fashionista.Localization;
-using Fashionista.OutfitItems;
-using Fashionista.Rewards;
-using Fashionista.Services;
 using Fashionista.Users;
 using Fashionista.Game.Agency;
 using Fashionista.Feed;

@@ -1,13 +1,8 @@
 using UnityEngine;
 using Fashionista.Users;
-using Fashionista.Content;
 using Fashionista.Helpers;
-using Fashionista.Content.Runway;
 using Fashionista.Packages;
-using Fashionista.Packages.Requests;
-using Foundation.MVC;
 using Foundation.GUI;
-using Foundation.Server;
 using Fashionista.GUI.Extensions;
 using Fashionista.Game;
 using Fashionista.GUI.Popups;

@@ -1,4 +1,3 @@
-using Fashionista.Game.GAnalytics;
 using Fashionista.GUI.Helpers;
 using Fashionista.Users;
 using UnityEngine;

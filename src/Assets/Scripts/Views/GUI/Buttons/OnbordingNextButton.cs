@@ -1,6 +1,4 @@
 using UnityEngine;
-using Foundation.Tasks;
-using Fashionista.GUI.States;
 using UnityEngine.UI;
 using I2.Loc;
 

@@ -8,7 +8,6 @@ namespace Fashionista.GUI.Widgets
     using UnityEngine.Events;
 
     using Foundation.GUI;
-    using Foundation.Audio;
     using Foundation.Events;
 
     using Fashionista.Users;
@@ -17,7 +16,6 @@ namespace Fashionista.GUI.Widgets
     using Fashionista.GUI.Buttons;
     using Fashionista.GUI.Popups;
     using Fashionista.Collections;
-    using Fashionista.GUI.Localization;
 
     public class GUIProfileWidget : GUIWidgetBase
     {

@@ -10,7 +10,6 @@ using Fashionista.GUI.Popups;
 using Fashionista.GUI.Widgets;
 using Fashionista.Helpers;
 using Fashionista.Users;
-using Fashionista.Ads;
 using Fashionista.Metrics;
 using I2.Loc;
 using UnityEngine;

@@ -13,13 +13,10 @@ using Fashionista.Stores;
 using Fashionista.Game;
 using Fashionista.Onboarding;
 using Backend.Requests;
-using Fashionista.Requests;
 using Fashionista.Helpers;
 using Fashionista.GUI.Popups;
 using Fashionista.Metrics;
 using Fashionista.Syncing;
-using Fashionista.Settings;
-using Foundation.Storage;
 
 namespace Fashionista.GUI.Widgets
 {

@@ -1,6 +1,4 @@
 using Backend.Requests;
-using Backend.Requests.Objects;
-using MovementEffects;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,8 +6,6 @@ using Foundation.GUI;
 using Foundation.States;
 using UnityEngine;
 using UnityEngine.UI;
-using Fashionista.Ads;
-using Fashionista.Awards;
 using Fashionista.Cache;
 using Fashionista.Collections;
 using Fashionista.Events;

@@ -2,7 +2,6 @@ namespace Fashionista.GUI.Widgets
 {
     using System;
     using System.Collections.Generic;
-    using Fashionista.Ads;
     using Fashionista.Events;
     using Fashionista.Game;
     using Fashionista.GUI.Buttons;

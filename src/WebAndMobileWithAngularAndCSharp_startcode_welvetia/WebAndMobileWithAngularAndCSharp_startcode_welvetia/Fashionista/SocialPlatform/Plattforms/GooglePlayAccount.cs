@@ -4,7 +4,6 @@ using Fashionista.Game.Showcase;
 using Fashionista.Helpers;
 using Fashionista.Users;
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using I2.Loc;
 using System.Linq;
 using UnityEngine;

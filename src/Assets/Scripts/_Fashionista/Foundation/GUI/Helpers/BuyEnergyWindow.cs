@@ -3,7 +3,6 @@ namespace Foundation.GUI.Helpers
 	using UnityEngine;
 	using UnityEngine.UI;
 	using I2.Loc;
-    using Fashionista.Parameters;
     
 
 	public class BuyEnergyWindow : BuyResourceWindow

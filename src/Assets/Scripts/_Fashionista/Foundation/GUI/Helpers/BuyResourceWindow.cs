@@ -2,9 +2,7 @@ namespace Foundation.GUI.Helpers
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using Fashionista.Parameters;
 
-	using Users;
 
 	public class BuyResourceWindow : MonoBehaviour 
 	{

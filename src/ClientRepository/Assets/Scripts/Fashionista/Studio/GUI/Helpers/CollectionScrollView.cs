@@ -2,11 +2,10 @@ namespace Fashionista.GUI.Helpers
 {
 	using System;
 	using System.Collections.Generic;
-	using Fashionista.Backend.Requests;
+	using Backend.Requests;
 	using Fashionista.Collections;
 	using Fashionista.GUI.Buttons;
 	using Fashionista.GUI.Popups;
-	using Fashionista.Parameters;
 	using Fashionista.Users;
 	using Foundation.GUI;
 	using Fashionista.States;

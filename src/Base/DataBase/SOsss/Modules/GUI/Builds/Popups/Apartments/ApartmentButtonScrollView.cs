@@ -6,12 +6,9 @@ namespace Fashionista.GUI
     using Users;
     using Database;
     using Game;
-    using Modules;
-    using Network;
     using Helpers;
     using Buttons;
     using Foundation.GUI;
-    using Foundation.Managers;
 
     public class ApartmentButtonScrollView : ScrollView
     {

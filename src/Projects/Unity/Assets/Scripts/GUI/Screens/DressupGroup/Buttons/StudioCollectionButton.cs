@@ -10,7 +10,6 @@ using Fashionista.Helpers;
 using Fashionista.Users;
 using Foundation.Events;
 using Foundation.GUI;
-using Foundation.Util;
 using I2.Loc;
 using System;
 using System.Collections.Generic;

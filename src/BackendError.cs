@@ -3,6 +3,11 @@ namespace Backend.Requests
 	public enum BackendError
 	{
 		OK = 0,
+		None = OK,
+		NoError = OK,
+		NONE = OK,
+		Ok = OK,
+		Success = OK,
 		ApiNotActive,
 		InvalidApiId,
 		InvalidMethod,

@@ -3,6 +3,7 @@ namespace Backend.IO
 	public enum FileReadResult
 	{
 		OK,
+		Success = OK,
 		FileNotFound,
 		HeaderFormatError,
 		VersionMismatch

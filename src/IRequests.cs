@@ -11,6 +11,10 @@ namespace Backend.Requests
 	public enum RequestError
 	{
 		OK = 0,
+		None = OK,
+		NoError = OK,
+		NONE = OK,
+		Ok = OK,
 
 		Error = 1,
 		Timeout = 2,
@@ -40,7 +44,8 @@ namespace Backend.Requests
 	public enum RequestType
 	{
 		POST,
-		GET
+		GET,
+		Post = POST
 	}
 
 	public interface IRequestHandler

@@ -26,4 +26,16 @@ namespace Backend.IO
 
 		bool Unregister(ISavable savableObject);
 	}
+
+	public static class SaveManagerExtensions
+	{
+		/// <summary>
+		/// Loads the object from the file into a new object; obj stays null when the file can't be read.
+		/// </summary>
+		public static bool TryLoadFromFile<T>(this ISaveManager save, string fileName, string objectName, out T obj) where T : class, IJsonSerializable, new()
+		{
+			obj = null;
+			return save.TryLoadFromFile(fileName, objectName, ref obj);
+		}
+	}
 }

@@ -2,6 +2,7 @@ using com.adjust.sdk;
 using Fashionista.Events;
 using Fashionista.IAP;
 using Foundation.Events;
+using EventCallback = Foundation.Events.EventManager.EventCallback;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -16,7 +16,7 @@ using Fashionista.Users;
 // Contains apartment wallpaper and cost of a background
 namespace Fashionista.GUI.Buttons
 {
-	public class BackgroundButton : MonoBehaviour, IScrollViewTemplate, Foundation.GUI.IResetable
+	public class BackgroundButton : MonoBehaviour, IScrollViewTemplate, Fashionista.Helpers.IResetable
 	{	
 		public delegate void OnToggleButtons(int id);
 		

@@ -29,7 +29,7 @@ namespace Fashionista.GUI.Buttons
         public FriendIconButton IconButton;
     }
 
-    public class FriendButton : MonoBehaviour, IScrollViewTemplate, Foundation.GUI.IResetable
+    public class FriendButton : MonoBehaviour, IScrollViewTemplate, Fashionista.Helpers.IResetable
     {
         enum ButtonModes
         {
@@ -223,7 +223,7 @@ namespace Fashionista.GUI.Buttons
         }
         #region Foundation.GUI.IResetable Implementation
 
-        string Foundation.GUI.IResetable.Name
+        string Fashionista.Helpers.IResetable.Name
         {
             get { return gameObject.name; }
         }

@@ -333,7 +333,7 @@ namespace Fashionista.Assets
 			return assetPresets.DollPresets.PreviewPresets;
 		}
 
-		public bool TryGetPresetItem(int id, out PresetTemplate presetItem, Backend.Assets.ItemType type, int subType, bool colorPreset)
+		public bool TryGetPresetItem(int id, out PresetTemplate presetItem, Backend.Assets.ItemType type = Backend.Assets.ItemType.None, int subType = 0, bool colorPreset = false)
 		{
 			if (id == 0) // if id is 0 means it should get the default value
 			{
@@ -361,6 +361,18 @@ namespace Fashionista.Assets
 			}
 
 			return new ReadOnlyCollection<PresetTemplate>(list);
+		}
+
+		/// <summary>All presets of a type and sub type (a sub type holds either color or item presets).</summary>
+		public ReadOnlyCollection<PresetTemplate> GetPresetItems(Backend.Assets.ItemType type, int subType)
+		{
+			List<PresetTemplate> items;
+			if (presetItemsByType.TryGetValue(type, out items))
+			{
+				return new ReadOnlyCollection<PresetTemplate>(items.FindAll(x => x.SubType == subType));
+			}
+			Debug.LogErrorFormat("[AssetPresetsManager:GetPresetItem] PresetItems with Type {0} doesn't exists!", type);
+			return null;
 		}
 
 		public ReadOnlyCollection<PresetTemplate> GetPresetItems(Backend.Assets.ItemType type, int subType, bool getColorPresets, bool removeDefaultItem = false)
@@ -454,7 +466,7 @@ namespace Fashionista.Assets
 		}
 
 		/* Default items */
-		public bool TryGetDefaultItem(Backend.Assets.ItemType type, int subType, out PresetTemplate presetItem, bool colorPreset)
+		public bool TryGetDefaultItem(Backend.Assets.ItemType type, int subType, out PresetTemplate presetItem, bool colorPreset = true)
 		{
 			presetItem = null;
 

@@ -22,12 +22,12 @@ namespace Fashionista.GUI.Widgets
 		void Start()
 		{
 			ActiveGameObjectManager.Instance.SetActive(LaunchedContent, false);
-			Fashionista.Foundation.Events.EventManager.Instance.Trigger(new Fashionista.Events.UpdateBackground(BackgroundAsset));
+			Foundation.Events.EventManager.Instance.Trigger(new Fashionista.Events.UpdateBackground(BackgroundAsset));
 		}
 		
 		public StudioCollectionButton CreateCollectionSlotButton(PlayerCollectionSlot collectionSlot)
 		{
-			return StudioCollectionButton.CreateCollectionSlotButton(collectionSlot, OngoingCollectionsHolder, echoCount: true);
+			return StudioCollectionButton.CreateCollectionSlotButton(collectionSlot, OngoingCollectionsHolder, studioState: true);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using Backend.Assets;
+using Backend.Collections;
 using Fashionista.Assets;
 using Fashionista.Collections;
 using Fashionista.Events;

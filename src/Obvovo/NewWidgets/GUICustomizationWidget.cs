@@ -120,7 +120,7 @@ namespace Fashionista.GUI.Widgets
 		{
 			MeshDollAsset newDoll = AssetManager.Instance.SpawnDoll ("MakeupDoll", lookSlot,true, true);
 			newDoll.transform.SetParent (UIPortrait);
-			newDoll.PrepareForUI(dollViewWidth: 1);
+			newDoll.PrepareForUI(renderSortingLayer: 1);
 			CurrentMeshDollAsset = newDoll;
 			
 			this.SetModelState(WidgetState.Face, false);

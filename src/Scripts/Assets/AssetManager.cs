@@ -14,6 +14,7 @@ namespace Fashionista.Assets
 		public PoolBase UITemplates;
 
 		List<AssetBase> assets = new List<AssetBase>();
+		HashSet<GameObject> blankAssets = new HashSet<GameObject>();
 
 		void Awake()
 		{
@@ -31,6 +32,7 @@ namespace Fashionista.Assets
 			GameObject gameObject;
 			if(MeshTemplates.FetchObject(templateName, position, rotation, out gameObject)) {}
             else if(UITemplates.FetchObject(templateName, position, rotation, out gameObject)) {}
+			else if(TrySpawnBlankItem(templateName, position, rotation, out gameObject)) {}
 			else
 			{
 				Debug.LogErrorFormat("[TemplateManager] Failed to spawn '{0}'", templateName);
@@ -39,8 +41,33 @@ namespace Fashionista.Assets
 			return gameObject;
 		}
 
+		/// <summary>
+		/// The mesh art of item templates is missing here: a blank item stands in for it.
+		/// </summary>
+		private bool TrySpawnBlankItem(string templateName, Vector3 position, Quaternion rotation, out GameObject gameObject)
+		{
+			MeshTemplateType templateType;
+			if (!MeshAssetUtility.TryParseTemplateName(templateName, out templateType))
+			{
+				gameObject = null;
+				return false;
+			}
+
+			gameObject = MeshItemAsset.CreateBlank(templateName, templateType).gameObject;
+			gameObject.transform.SetParent(MeshTemplates.transform);
+			gameObject.transform.position = position;
+			gameObject.transform.rotation = rotation;
+			blankAssets.Add(gameObject);
+			return true;
+		}
+
 		private void ReturnToPool(AssetBase asset)
 		{
+            if (blankAssets.Remove(asset.gameObject))
+            {
+                Destroy(asset.gameObject);
+                return;
+            }
             if (asset.Type == AssetType.Mesh)
             {
                 MeshTemplates.ReturnObject(asset.TemplateName, asset.gameObject);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Looks = Backend.Looks;
 using Backend.Assets;
 using Fashionista.Collections;
 

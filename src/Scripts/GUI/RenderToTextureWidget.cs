@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Fashionista.Assets;
 using Fashionista.RenderToTexture;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using UnityEngine;
 using Webp;
 

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using System;
 using Webp;
 using Foundation.GUI;
+using Foundation.Events;
 
 namespace Fashionista.Helpers
 {
@@ -72,7 +73,7 @@ namespace Fashionista.Helpers
                 TriggerHudAnimation(false);
         }
 
-        public void TriggerHudAnimation(bool skipAnimation)
+        public void TriggerHudAnimation(bool skipAnimation = false)
         {
             if (triggered)
                 return;

@@ -303,7 +303,7 @@ namespace Fashionista.Leveling
         /// <summary>
         /// Adds a visited place for the player
         /// </summary>
-        public bool AddPlaceVisited(ButtonType type, int contextId)
+        public bool AddPlaceVisited(ButtonType type, int contextId = 0)
         {
             string place = GetPlaceName(type, contextId);
 
@@ -365,7 +365,7 @@ namespace Fashionista.Leveling
         {
             return visitedData.IsShowcaseVisited(showcaseId);
         }
-        public bool IsPlaceVisited(ButtonType type, int contextId)
+        public bool IsPlaceVisited(ButtonType type, int contextId = 0)
         {
             var placeName = GetPlaceName(type, contextId);
             return visitedData.IsPlaceVisited(placeName);

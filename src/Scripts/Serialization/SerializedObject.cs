@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 
 using Backend.Requests;
+using Fashionista.Helpers;
 
 namespace Backend.Serialization
 {
@@ -26,7 +27,7 @@ namespace Backend.Serialization
             this.name = b_name;
         }
 
-        public SerializedObject(string b_jsonInput, string b_name)
+        public SerializedObject(string b_jsonInput, string b_name = "")
         {
             // Check for emptied input
             if( string.IsNullOrEmpty(b_jsonInput) )

@@ -5,7 +5,6 @@ using Fashionista.GUI;
 using Fashionista.Helpers;
 using Foundation.States;
 using UnityEngine;
-using Fashionista.SocialPlatform.SocialAccounts.GameCenter;
 using Foundation.Events;
 using System;
 using UnityEngine.Events;

@@ -4,7 +4,6 @@ using Fashionista.GUI;
 using Fashionista.GUI.Popups;
 using Fashionista.Helpers;
 using Fashionista.SocialPlatform;
-using Fashionista.SocialPlatform.SocialAccounts.GameCenter;
 using Fashionista.Users;
 using Foundation.States;
 using UnityEngine;
@@ -50,7 +49,7 @@ namespace Fashionista.States
 
         private void ConnectToGameCenter()
         {
-            ConnectHandler.Connect(OnGameCenterConnectComplete, ConnectOptions.None);
+            SocialAccounts.GameCenter.ConnectHandler.Connect(OnGameCenterConnectComplete, ConnectOptions.None);
         }
 
         private void OnGameCenterConnectComplete(SocialConnectStatus connectStatus, ConnectResult result)

@@ -7,7 +7,6 @@ using Fashionista.GUI.Popups;
 using Fashionista.Cache;
 using Backend.Users;
 using System.Collections.Generic;
-using Params = Fashionista.AnalyticsManager.AnalyticsParams;
 using I2.Loc;
 
 namespace Fashionista.Users {
@@ -177,7 +176,7 @@ namespace Fashionista.Users {
 				friendData.RemoveAt(dataIndex);
 			}		
 
-			if (result.Error != BackendError.None)
+			if (result.Error != RequestError.None)
 			{
 				return;
 			}
@@ -260,7 +259,7 @@ namespace Fashionista.Users {
 				friendData.RemoveAt(dataIndex);
 			}
             
-            if (result.Error != BackendError.None)
+            if (result.Error != RequestError.None)
             {
                 return;
             }

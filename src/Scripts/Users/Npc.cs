@@ -1,7 +1,6 @@
 using Backend.Users;
 using Fashionista.Collections;
 using Fashionista.Assets;
-using Params = Fashionista.AnalyticsManager.AnalyticsParams;
 using Backend.Serialization;
 using Backend.Requests;
 

@@ -163,7 +163,7 @@ namespace UnityEngine
 			{
 				return value;
 			}
-			object clone = Activator.CreateInstance(actual, true);
+			object clone = SerializedFields.NewInstance(actual);
 			foreach (FieldInfo f in SerializedFields.Fields(actual))
 			{
 				f.SetValue(clone, CopyValue(f.GetValue(value), f.FieldType, map, depth + 1));

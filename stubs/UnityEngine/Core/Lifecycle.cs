@@ -212,28 +212,47 @@ namespace UnityEngine
 	{
 		internal static void Wire(Component component)
 		{
-			foreach (FieldInfo field in SerializedFields.Fields(component.GetType()))
+			Wire(component, component.transform, 0);
+		}
+
+		/// <summary>Fills the fields of a component, or of a serializable class inside it, with children under the component.</summary>
+		static void Wire(object target, Transform parent, int depth)
+		{
+			foreach (FieldInfo field in SerializedFields.Fields(target.GetType()))
 			{
-				if (field.DeclaringType.Assembly == typeof(Object).Assembly || field.GetValue(component) != null)
+				if (field.DeclaringType.Assembly == typeof(Object).Assembly)
 				{
 					continue;
 				}
 				Type type = field.FieldType;
-				if (type == typeof(GameObject))
+				object value = field.GetValue(target);
+				if (value != null)
+				{
+					if (!(value is Object) && !(value is string) && !(value is IEnumerable) && !type.IsValueType && depth < 7)
+					{
+						Wire(value, parent, depth + 1);
+					}
+				}
+				else if (type == typeof(GameObject))
 				{
 					GameObject child = new GameObject(field.Name);
-					child.transform.SetParent(component.transform, false);
-					field.SetValue(component, child);
+					child.transform.SetParent(parent, false);
+					field.SetValue(target, child);
 				}
 				else if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(Object).Assembly && !type.IsAbstract)
 				{
 					GameObject child = new GameObject(field.Name);
-					child.transform.SetParent(component.transform, false);
-					field.SetValue(component, typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type));
+					child.transform.SetParent(parent, false);
+					field.SetValue(target, typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type));
 				}
 				else if (!typeof(Object).IsAssignableFrom(type))
 				{
-					field.SetValue(component, SerializedFields.DefaultValue(type, 0));
+					value = SerializedFields.DefaultValue(type, depth);
+					field.SetValue(target, value);
+					if (value != null && !(value is string) && !(value is IEnumerable) && depth < 7)
+					{
+						Wire(value, parent, depth + 1);
+					}
 				}
 			}
 		}
@@ -294,7 +313,7 @@ namespace UnityEngine
 			{
 				return IsSerializable(type.GetGenericArguments()[0]);
 			}
-			if (typeof(Delegate).IsAssignableFrom(type) || type.IsInterface || type.IsAbstract || type.IsGenericTypeDefinition)
+			if (typeof(Delegate).IsAssignableFrom(type) || type.IsInterface || type.IsAbstract || type.IsGenericTypeDefinition || type.Assembly == typeof(object).Assembly)
 			{
 				return false;
 			}
@@ -302,7 +321,17 @@ namespace UnityEngine
 			{
 				return type.Assembly == typeof(Object).Assembly || type.IsSerializable;
 			}
-			return type.IsSerializable && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+			return type.IsSerializable;
+		}
+
+		/// <summary>A new instance as Unity's serializer makes it: through the parameterless constructor where there is one.</summary>
+		internal static object NewInstance(Type type)
+		{
+			if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			{
+				return Activator.CreateInstance(type, true);
+			}
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 		}
 
 		/// <summary>The value Unity's serializer gives a field that holds nothing.</summary>
@@ -320,7 +349,7 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			object value = Activator.CreateInstance(type, true);
+			object value = NewInstance(type);
 			if (!(value is IList))
 			{
 				foreach (FieldInfo f in Fields(type))

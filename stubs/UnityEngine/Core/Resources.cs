@@ -50,6 +50,13 @@ namespace UnityEngine
 		{
 			ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
 			instance.name = string.Empty;
+			foreach (System.Reflection.FieldInfo field in SerializedFields.Fields(type))
+			{
+				if (field.GetValue(instance) == null && !typeof(Object).IsAssignableFrom(field.FieldType))
+				{
+					field.SetValue(instance, SerializedFields.DefaultValue(field.FieldType, 0));
+				}
+			}
 			Scene.RegisterAsset(instance);
 			Lifecycle.Call(instance, "Awake");
 			Lifecycle.Call(instance, "OnEnable");

@@ -102,6 +102,7 @@ namespace UnityEngine
 			RunCoroutines(false);
 			RunInvocations();
 			CallAll("LateUpdate");
+			Render();
 			RunCoroutines(true);
 			RunDestroys();
 		}
@@ -114,6 +115,25 @@ namespace UnityEngine
 				if (!c.destroyed && c.started && b != null && b.isActiveAndEnabled)
 				{
 					Lifecycle.Call(c, message);
+				}
+			}
+		}
+
+		/// <summary>Nothing is drawn, but each enabled camera's scripts hear OnPreRender and OnPostRender, as when it renders.</summary>
+		static void Render()
+		{
+			foreach (Camera camera in Camera.allCameras)
+			{
+				foreach (string message in new[] { "OnPreRender", "OnPostRender" })
+				{
+					foreach (Component c in camera.gameObject.components.ToArray())
+					{
+						Behaviour b = c as Behaviour;
+						if (c is MonoBehaviour && !c.destroyed && b.isActiveAndEnabled)
+						{
+							Lifecycle.Call(c, message);
+						}
+					}
 				}
 			}
 		}

@@ -6,6 +6,7 @@ using Facebook.Unity;
 using System.Collections;
 using System.Collections.Generic;
 using Fashionista.Facebook.Internal;
+using RequestType = Fashionista.Facebook.Internal.RequestType;
 using Fashionista.GUI;
 using Fashionista.GUI.Popups;
 using Foundation.Events;
@@ -207,8 +208,8 @@ namespace Fashionista.Facebook
             }
 
             var data = new UserConnectFacebookSendData(
-                    accessToken: AccessToken.CurrentAccessToken.TokenString,
-                    accountId: ulong.Parse(AccessToken.CurrentAccessToken.UserId)); // should always work as userId is always there, even if user didnt choose to send it
+                    facebookAccessToken: AccessToken.CurrentAccessToken.TokenString,
+                    facebookUserId: ulong.Parse(AccessToken.CurrentAccessToken.UserId)); // should always work as userId is always there, even if user didnt choose to send it
             RequestBuilder.UserFacebookConnect(data,callback);
 
             return FacebookError.Ok;
@@ -520,7 +521,7 @@ namespace Fashionista.Facebook
 
                 PopupManager.Instance.RemovePopup(fbPopup);
                 PopupManager popupManager = PopupManager.Instance;
-                Popup alert = popupManager.CreatePopup(PopupType.Alert) as Popup;
+                BasicPopup alert = popupManager.CreatePopup(PopupType.Alert);
                 alert.MainText.text = I2.Loc.ScriptLocalization.GUIGenericText.gui_t_sharingProgress;
             });
         }

@@ -1,5 +1,6 @@
 using Fashionista.GUI.Helpers;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -310,7 +310,7 @@ namespace Fashionista.Helpers
 			RequestManager.Instance.Request(RequestType.POST, "payment.buy_package", json, callback);
 		}
 
-		public static void PaymentReportError(PaymentReportErrorSendData sendData, RequestResultCallback callback)
+		public static void PaymentReportError(PaymentReportErrorSendData sendData, RequestResultCallback callback = null)
 		{
 			string json = JsonSerializer.SerializeAsString(sendData);
 			RequestManager.Instance.Request(RequestType.POST, "payment.error", json, callback);

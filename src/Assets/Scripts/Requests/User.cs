@@ -239,7 +239,7 @@ namespace Backend.Requests
 		
 		public void Deserialize(SerializedObject jsonObject)
         {
-			jsonObject.TrySetObject(JsonFields.USER_DATA, ref UserData, createMissingInstance: false);
+			jsonObject.TrySetObject(JsonFields.USER_DATA, ref UserData, allowNull: true);
         }
 	}
 

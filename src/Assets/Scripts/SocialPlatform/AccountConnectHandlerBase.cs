@@ -282,7 +282,7 @@ public abstract class AccountConnectHandlerBase : IAccountConnectHandler
         {
             if (loadingPopup != null)
             {
-                PopupManager.Instance.RemovePopup(loadingPopup, destroyObject: true);
+                PopupManager.Instance.RemovePopup(loadingPopup, skipAnimation: true);
             }
 
             var popup = PromptPopup.Create(I2.Loc.ScriptLocalization.GUI___Popups.gui_p_switchUser + "\n" + LocalizedSwitchUserString, I2.Loc.ScriptLocalization.GUI___Popups.gui_p_yes, null, true, false);
@@ -299,7 +299,7 @@ public abstract class AccountConnectHandlerBase : IAccountConnectHandler
     {
         if (loadingPopup != null)
         {
-            PopupManager.Instance.RemovePopup(loadingPopup, destroyObject: false);
+            PopupManager.Instance.RemovePopup(loadingPopup, skipAnimation: false);
         }
 
         if (callback != null)

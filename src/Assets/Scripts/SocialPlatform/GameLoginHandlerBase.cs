@@ -83,7 +83,7 @@ namespace Fashionista.SocialPlatform
         {
             if(loadingPopup != null)
             {
-                PopupManager.Instance.RemovePopup(loadingPopup, destroyObject: false);
+                PopupManager.Instance.RemovePopup(loadingPopup, skipAnimation: false);
             }
 
             if (loginCompleteCallback != null)

@@ -25,7 +25,6 @@ namespace Fashionista.States
     using Fashionista.Database;
     using Foundation.GUI;
     using Fashionista.SocialPlatform;
-    using Fashionista.SocialPlatform.SocialAccounts.Facebook;
     using UnityEngine.Events;
 
     public class ApartmentState : LocationState
@@ -54,7 +53,11 @@ namespace Fashionista.States
             Normal,
             OnboardingCustomization,
             OnboardingDressup,
-            OnboardingCompleted
+            OnboardingCompleted,
+            FIRSTSTART = OnboardingCompleted,
+            RANDOM = Normal,
+            Void = OnboardingDressup,
+            Default = Normal
         }
 
         public enum RunwayType
@@ -435,7 +438,8 @@ namespace Fashionista.States
                 }
             });
             var message = ScriptLocalization.GUIGenericText.gui_t_unlocklookslot + "\n" + "<size=90>" + lookSlotGemCost + "<quad class=\"gems\"></size>";
-            var prompt = PromptPopup.Create(message, callback, autoDestroyOnConfirm: true, clickBGDismiss: false);
+            var prompt = PromptPopup.Create(message, callback, closeOnPressButton: true);
+            prompt.BackgroundButton.onClick.RemoveAllListeners();
         }
 
         private void AssignActiveLookSlot(int i)
@@ -455,7 +459,7 @@ namespace Fashionista.States
 
         private void ShowModelEnlistedPopup()
         {
-            PromptPopup.Create(ScriptLocalization.GUIGenericText.gui_t_enlisted, autoDestroyOnConfirm: true);
+            PromptPopup.Create(ScriptLocalization.GUIGenericText.gui_t_enlisted, closeOnPressButton: true);
         }
 
         private void ShowUpgrade()
@@ -531,7 +535,7 @@ namespace Fashionista.States
 
                 if (error == FacebookError.NotLoggedIn)
                 {
-                    ConnectHandler.Connect(OnFacebookConnected, ConnectOptions.None);
+                    SocialAccounts.Facebook.ConnectHandler.Connect(OnFacebookConnected, ConnectOptions.None);
                 }
                 Debug.LogErrorFormat("[ApartmentState:OnFacebookShareCallback] Facebook request had a error {0}, showcaseId: {1}", error, id);
                 return;
@@ -548,7 +552,7 @@ namespace Fashionista.States
                 return;
             if (status == SocialConnectStatus.AlreadyConnected)
             {
-                PromptPopup.Create(ScriptLocalization.GUIGenericText.gui_t_sharingAnother, autoDestroyOnConfirm: true);
+                PromptPopup.Create(ScriptLocalization.GUIGenericText.gui_t_sharingAnother, closeOnPressButton: true);
                 return;
             }
             var popup = PopupManager.Instance.CreatePopup(PopupType.Alert);

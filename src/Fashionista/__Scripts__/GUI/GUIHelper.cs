@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 using Foundation.Events;
+using EventCallback = Foundation.Events.EventManager.EventCallback;
 using Foundation.GUI;
 
 using I2.Loc;
@@ -209,7 +210,7 @@ namespace Fashionista.GUI {
 			return stringResults;
 		}
 
-		public static List<UserItem> PrepareClothItemScrollView(ItemType category, int subCategory) {
+		public static List<UserItem> PrepareClothItemScrollView(ItemType category, int subCategory = -1) {
 			Player localPlayer = UserManager.LocalPlayer;
 
 			//Wardrobe stuff

@@ -2,6 +2,7 @@ using Fashionista.Cache;
 using Fashionista.GUI.Helpers;
 using Fashionista.Users;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
 

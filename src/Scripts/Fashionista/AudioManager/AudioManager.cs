@@ -53,6 +53,10 @@ namespace Fashionista.Game.Audio
                     DontDestroyOnLoad(this);
                 }
 
+                // Without the scene's mixer and sound assets (the art is absent), blank ones stand in
+                if (audioMixer == null) audioMixer = new AudioMixer();
+                if (soundAssets == null) soundAssets = ScriptableObject.CreateInstance<SoundAssets>();
+
                 LoadSound();
                 EventManager.Instance.Subscribe("ButtonClicked", OnButtonClicked);
                 EventManager.Instance.Subscribe("TriggerSound", onSoundTrigger);                

@@ -144,7 +144,7 @@ namespace Fashionista.GUI.Helpers
             }
         }
 
-        public void SetupForCatwalk(User user, ShowcaseEvent showcase)
+        public void SetupForCatwalk(User user, ShowcaseEvent showcase = null)
         {
             var name = showcase == default(ShowcaseEvent) ? user.Stats.Name : string.Format("{0}:{1}",user.Stats.Name, showcase.ShowcaseId);
             SetPictureLarge(name, user.ActiveLookSlot);

@@ -78,7 +78,7 @@ namespace Fashionista.GUI.Helpers
                 SpawnButtons(amountOfButtons);
         }
 
-        public void Setup(IEnumerable<TopListEntryInfo> entries, bool stylistaState, Action<User> callback, RectTransform objectOffset)
+        public void Setup(IEnumerable<TopListEntryInfo> entries, bool stylistaState, Action<User> callback, RectTransform objectOffset = null)
         {
             Clear();
 

@@ -9,6 +9,7 @@ using I2.Loc;
 using Fashionista.Users;
 using Foundation;
 using Fashionista.Game;
+using Fashionista.Helpers;
 using Fashionista.Leveling;
 using Fashionista.FX;
 

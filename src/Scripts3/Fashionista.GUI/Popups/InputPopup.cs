@@ -6,7 +6,7 @@ using Fashionista.Game;
 using Fashionista.GUI.Extensions;
 using Fashionista.Helpers;
 using Fashionista.SocialPlatform;
-using Fashionista.States.FirstStartState;
+using static Fashionista.States.FirstStartState;
 using Fashionista.Users;
 using Foundation.Events;
 using I2.Loc;
@@ -91,7 +91,7 @@ namespace Fashionista.GUI.Popups
 		{
 			RemoveLoadingPopup();
 
-			if (result.Error != BackendError.OK)
+			if (result.Error != RequestError.OK)
 			{
 				PopupManager.Instance.RemovePopup(this, true);
 				RequestErrorPopups.CreateRequestErrorPopup(result.Error, () => Create(onUserCompleteCallback));
@@ -135,7 +135,7 @@ namespace Fashionista.GUI.Popups
 		{
 			Debug.LogFormat("[FirstStartState]: LoginStatus: {0}", result.Result);
 
-			if (result.Result == LoginStatus.OK)
+			if (result.Result == LoginResultType.OK)
 			{
 				InputPopupComplete(Params.InternalState.SocialAccount, string.Empty);
 			}
@@ -212,8 +212,8 @@ namespace Fashionista.GUI.Popups
 					EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Apartment, 1));
 					string userName = popup.InputField.text;
 					RequestBuilder.UserRegisterUsername(
-						userRegisterUsernameSendData: new UserRegisterUsernameSendData(userName),
-						listener: result => popup.OnRegisterUsernameComplete(result, userName)
+						new UserRegisterUsernameSendData(userName),
+						result => popup.OnRegisterUsernameComplete(result, userName)
 					);
 					popup.loadingPopup = LoadingPopup.Create();
 				}

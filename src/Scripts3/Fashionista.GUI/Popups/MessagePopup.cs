@@ -9,7 +9,7 @@ namespace Fashionista.GUI.Popups
 	{
 		private Action onLifeTimeComplete;
 
-		public static MessagePopup Create(string text, float lifeTime, Action onLifeTimeComplete = null, bool upperCaseText = false)
+		public static MessagePopup Create(string text, float lifeTime = 5f, Action onLifeTimeComplete = null, bool upperCaseText = false)
 		{
 			MessagePopup popup = PopupManager.Instance.CreatePopup(PopupType.Message, true) as MessagePopup;
 			popup.MainText.text = upperCaseText ? text.ToUpper() : text;

@@ -1,6 +1,7 @@
 using Fashionista.Events;
 using Fashionista.Game;
 using Fashionista.Metrics;
+using Foundation.Events;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;

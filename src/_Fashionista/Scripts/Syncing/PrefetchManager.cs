@@ -211,7 +211,7 @@ namespace Fashionista.Syncing
         {
             isSyncing = false;
 
-            if (result.Error != BackendError.NoError)
+            if (result.Error != RequestError.NoError)
             {
                 Debug.LogErrorFormat("[PrefetchManager:OnPrefetchCallback] Request error {0}", result.Error);
                 TriggerFlushCallback();

@@ -13,7 +13,7 @@ using Fashionista.Assets;
 using Fashionista.Collections;
 using Fashionista.Events;
 using Fashionista.Game;
-using Fashionista.Game.GameSettings;
+using PlayerSettings = Fashionista.Game.GameSettings.PlayerSettings;
 using Fashionista.Game.Showcase;
 using Fashionista.GUI;
 using Fashionista.Helpers;
@@ -90,6 +90,7 @@ namespace Fashionista.Users
         public PlacesVisitedData PlacesVisitedData { get { return placesVisitedData; } }
         public MenuData AlertData { get { return menuData; } }
         public LocalLocation LocalLocation { get { return localLocation; } }
+        public new PlayerLookSlot ActiveLookSlot { get { return base.ActiveLookSlot as PlayerLookSlot; } }
         #endregion
 
         public static Player CreateDefault()

@@ -174,7 +174,7 @@ namespace Fashionista.Assets
 		{
 			switch (dollMode)
 			{
-				case global::UIDollMode.Portrait:
+				case UIDollMode.Portrait:
 				{
 					Vector3 pos = asset.transform.position;
 					pos.y = -11.66f;
@@ -183,7 +183,7 @@ namespace Fashionista.Assets
 					asset.transform.localScale = new Vector3(14.0f, 0.05f, 14.0f);
 				}
 				break;
-				case global::UIDollMode.NewsCloseupFashion:
+				case UIDollMode.NewsCloseupFashion:
 				{
 					Vector3 pos = asset.transform.position;
 					pos.y = -5.3f;
@@ -192,7 +192,7 @@ namespace Fashionista.Assets
 					asset.transform.localScale = new Vector3(8.6f, 0.05f, 8.6f);
 				}
 				break;
-				case global::UIDollMode.NewsCloseupBeauty:
+				case UIDollMode.NewsCloseupBeauty:
 				{
 					Vector3 pos = asset.transform.position;
 					pos.y = -19.6f;
@@ -201,8 +201,8 @@ namespace Fashionista.Assets
 					asset.transform.localScale = new Vector3(21.0f, 0.05f, 21.0f);
 				}
 				break;
-				case global::UIDollMode.PortraitLarge:
-				case global::UIDollMode.FacebookPoloroid:
+				case UIDollMode.PortraitLarge:
+				case UIDollMode.FacebookPoloroid:
 				{
 					Vector3 pos = asset.transform.position;
 					pos.y = -16.5f;
@@ -211,7 +211,7 @@ namespace Fashionista.Assets
 					asset.transform.localScale = new Vector3(18.0f, 0.05f, 18.0f);
 				}
 				break;
-				case global::UIDollMode.FacebookDoll:
+				case UIDollMode.FacebookDoll:
 				{
 					Vector3 pos = asset.transform.position;
 					pos.y += 0.2f;
@@ -219,8 +219,8 @@ namespace Fashionista.Assets
 					asset.transform.localScale = new Vector3(3.75f, 0.05f, 3.75f);
 				}
 				break;
-				case global::UIDollMode.Pose:
-				case global::UIDollMode.Mannequin:
+				case UIDollMode.Pose:
+				case UIDollMode.Mannequin:
 				{
 					asset.transform.localScale = new Vector3(3.0f, 0.05f, 3.0f);
 				}

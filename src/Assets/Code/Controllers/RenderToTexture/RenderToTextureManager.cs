@@ -46,6 +46,12 @@ namespace Fashionista.RenderToTexture
 
 				renderCamera = gameObject.GetComponent<Camera>();
 
+				// Without the scene's render textures, blank ones of each RenderToTextureSize stand in
+				if(targetTextures == null || targetTextures.Length == 0)
+				{
+					targetTextures = new RenderTexture[] { new RenderTexture(256, 512, 24), new RenderTexture(512, 1024, 24), new RenderTexture(1024, 2048, 24), new RenderTexture(1024, 1024, 24) };
+				}
+
 				if(targetTextures == null || targetTextures.Length != 4)
 				{
 					Debug.LogError("[RenderToTextureManager] targetTextures is either null or length isn't 3!");
@@ -259,6 +265,68 @@ namespace Fashionista.RenderToTexture
 		}
 
 		#endregion Handle rendered textures and there users
+
+		#region Prepare for render
+
+		/// <summary>
+		/// Places a 3D object halfway into the view of the render camera.
+		/// </summary>
+		/// <param name="textureSize">The size of the current target texture, scaled by the scale mode.</param>
+		/// <returns>false if there is no object to render</returns>
+		public bool PrepareObjectForRender(GameObject target, RenderToTextureScaleMode scaleMode, out Vector2 textureSize)
+		{
+			textureSize = ScaleToTarget(new Vector2(renderTexture.width, renderTexture.height), scaleMode);
+			if (target == null)
+			{
+				return false;
+			}
+
+			Transform cameraTransform = renderCamera.transform;
+			target.transform.position = cameraTransform.position + cameraTransform.forward * ((renderCamera.nearClipPlane + renderCamera.farClipPlane) * 0.5f);
+			return true;
+		}
+
+		/// <summary>
+		/// Moves UI onto the UI canvas that the render camera sees.
+		/// </summary>
+		/// <param name="textureSize">The pixel size of the rect, scaled by the scale mode.</param>
+		/// <returns>false if there is no UI or its rect is empty</returns>
+		public bool PrepareUIForRender(GameObject target, RectTransform rectTransform, RenderToTextureScaleMode scaleMode, out Vector2 textureSize)
+		{
+			textureSize = Vector2.zero;
+			if (target == null || rectTransform == null)
+			{
+				return false;
+			}
+
+			target.transform.SetParent(uiCanvas.transform, false);
+
+			Rect rect = GetUIPixelRect(rectTransform);
+			if (rect.width <= 0.0f || rect.height <= 0.0f)
+			{
+				return false;
+			}
+
+			textureSize = ScaleToTarget(new Vector2(rect.width, rect.height), scaleMode);
+			return true;
+		}
+
+		/// <returns>None: the size cut to the target texture. Fit: the size scaled to fit the target texture, keeping its aspect.</returns>
+		private Vector2 ScaleToTarget(Vector2 size, RenderToTextureScaleMode scaleMode)
+		{
+			float targetWidth = renderTexture.width;
+			float targetHeight = renderTexture.height;
+
+			if (scaleMode == RenderToTextureScaleMode.Fit)
+			{
+				float scale = Mathf.Min(targetWidth / size.x, targetHeight / size.y);
+				size *= scale;
+			}
+
+			return new Vector2(Mathf.Floor(Mathf.Min(size.x, targetWidth)), Mathf.Floor(Mathf.Min(size.y, targetHeight)));
+		}
+
+		#endregion Prepare for render
 
 		#region Help methods
 

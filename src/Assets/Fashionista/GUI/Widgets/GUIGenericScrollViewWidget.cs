@@ -47,12 +47,12 @@ namespace Fashionista.GUI.Widgets
 			private set;
 		}
 
-		public GenericButton AddGenericButton(GenericButton newButton, string buttonText, UnityAction onClickCallback, int siblingIndex, UserItem item = null, bool showImage = false) {
+		public GenericButton AddGenericButton(GenericButton newButton, string buttonText, UnityAction onClickCallback, int sortId = 0, UserItem item = null, bool showImage = false) {
 			registeredButtons.Add (newButton);
 
 			newButton.transform.SetParent (ContentTransform, false);
 
-			newButton.IndexId = siblingIndex;
+			newButton.IndexId = sortId;
 
 			OnButtonAddition (newButton);
 

@@ -457,10 +457,10 @@ public class WorldButtonAnimator : MonoBehaviour
         if (worldButton.Animator)
             worldButton.Animator.enabled = false;
 
-        bool HasBeenVisited = UnlockManager.Instance.IsPlaceVisited(placeName);
+        bool hasBeenVisited = UnlockManager.Instance.IsPlaceVisited(placeName);
         go.transform.localScale = Vector3.zero;
 
-        WorldButtonTemplate template = new WorldButtonTemplate(worldButton, null, !HasBeenVisited && UnlockManager.Instance.IsLastUnlockedStore(placeName));
+        WorldButtonTemplate template = new WorldButtonTemplate(worldButton, null, !hasBeenVisited && UnlockManager.Instance.IsLastUnlockedStore(placeName));
         if (worldButton.Slider)
             activatorButtons.AddTemplate(template);
         else

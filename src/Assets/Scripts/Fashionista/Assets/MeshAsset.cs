@@ -68,6 +68,15 @@ namespace Fashionista.Assets
             return string.Format("{0}{1:00}", type, template);
         }
 
+        /// <summary>
+        /// Reads the type back from a name made by BuildTemplateName.
+        /// </summary>
+        public static bool TryParseTemplateName(string templateName, out MeshTemplateType type)
+        {
+            string typeName = templateName.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
+            return System.Enum.TryParse(typeName, out type) && System.Enum.IsDefined(typeof(MeshTemplateType), type);
+        }
+
         public static Color[] GetSkinBodyColors(LookPresets lookPresets)
         {
             var type = ItemType.Body;

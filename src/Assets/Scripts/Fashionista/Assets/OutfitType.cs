@@ -12,6 +12,7 @@ namespace Fashionista.Assets
 		/// <summary>
 		/// The outfit is a complete look from the model agency.
 		/// </summary>
-		Look
+		Look,
+		ClothOutfit = Cloth
 	};
 }

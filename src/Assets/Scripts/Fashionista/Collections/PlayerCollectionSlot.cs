@@ -3,13 +3,21 @@ namespace Fashionista.Collections
     using Backend.Collections;
     using Backend.Serialization;
     using Fashionista.Game;
-    using Fashionista.Game.GameSettings.PlayerSettings;
+    using static Fashionista.Game.GameSettings.PlayerSettings;
     using Fashionista.Syncing;
     using System;
     using UnityEngine;
 
     public class PlayerCollectionSlot : UserCollectionSlot, IJsonSerializable
     {
+        /// <summary>
+        /// The collection statuses under the names the restore uses.
+        /// </summary>
+        public static class CollectionStatusCode
+        {
+            public const CollectionStatus EMPTY = CollectionStatus.None;
+        }
+
         private CollectionSlotSetting currentSetting;
 
         public PlayerCollectionSlot()

@@ -5,7 +5,7 @@ namespace Fashionista.Collections
     using Backend.Collections;
     using Backend.Serialization;
     using Fashionista.Game;
-    using Fashionista.Game.GameSettings.PlayerSettings;
+    using static Fashionista.Game.GameSettings.PlayerSettings;
     using Fashionista.Syncing;
     using System.Linq;
     using UnityEngine;

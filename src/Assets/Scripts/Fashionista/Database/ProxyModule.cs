@@ -17,7 +17,7 @@ namespace Fashionista.Database
 
         public override bool Load(ISaveManager save)
         {
-            if (!save.TryLoadFromFile(FilePath, string.Empty, out database))
+            if (!save.TryLoadFromFile(FilePath, string.Empty, ref database))
             {
                 database = new ProxyDatabase();
             }

@@ -16,6 +16,7 @@ namespace Fashionista.Events
         public enum UpdateType
         {
             Add,
+            Unlock = Add,
             Change,
             Remove
         }

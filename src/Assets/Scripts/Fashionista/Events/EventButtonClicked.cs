@@ -9,7 +9,7 @@ namespace Fashionista.Events
         public ButtonType ButtonType;
         public int ButtonSubType;
 
-        public ButtonClicked(ButtonType buttonType, int subType) : base("ButtonClicked")
+        public ButtonClicked(ButtonType buttonType, int subType = 0) : base("ButtonClicked")
         {
             ButtonType = buttonType;
             ButtonSubType = subType;

@@ -9,6 +9,8 @@ namespace Fashionista.Facebook
 		/// No error occured, everything went ok.
 		/// </summary>
 		Ok,
+		NoError = Ok,
+		None = Ok,
 		/// <summary>
 		/// The user cancelled the Facebook login.
 		/// </summary>

@@ -60,7 +60,9 @@ namespace Fashionista.Game
         CollectionEdit,
         CollectionFinish,
         CollectionView,
-        CollectionSizeBackground
+        CollectionSizeBackground,
+        OngoingCollection = CollectionView,
+        UnfinishedCollection = CollectionEdit
     };
 
     public enum ButtonSubTypeToplist
@@ -148,7 +150,7 @@ namespace Fashionista.Game
         Done
     };
 
-    public enum ButtonSubTypeWorld
+    public enum WorldButtonSubType
     {
         Apartment,
         Newapartment,
@@ -160,7 +162,13 @@ namespace Fashionista.Game
         Story,
         ModelingReward,
         Toplist,
-        Tailor
+        Tailor,
+        Home = Apartment,
+        HomeShopping = Newapartment,
+        ModelAgency = Agency,
+        UpgradeOutfit = Tailor,
+        TopModelList = Toplist,
+        NormalEvent = Showcase
     };
 
     public enum ButtonSubTypeScrollView

@@ -6,6 +6,7 @@ namespace Fashionista.Helpers
 	public enum ResourceType
 	{
         Cash,
+        Coins = Cash,
         Fame,
         Fans,
         Gems,

@@ -6,11 +6,13 @@ namespace Fashionista.IAP
 	public enum PurchaseError
 	{
         Ok,
+        NONE = Ok,
         Error,
         TimedOut,
         Cancelled,
         Failed,
         NotSupported,
+        IAPNotSupported = NotSupported,
 		NonValidProduct,
 		SyncFailed,
 		PreviousPurchaseFailed,

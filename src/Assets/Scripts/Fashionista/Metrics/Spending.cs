@@ -2,6 +2,7 @@ namespace Fashionista.Metrics
 {
 	public enum Spending
 	{
+		SPENDING_UNSPECIFIED = 0,
 		OutOfCash_Upgrade = 1,
 		OutOfCash_Item,
 		OutOfGems_Item,

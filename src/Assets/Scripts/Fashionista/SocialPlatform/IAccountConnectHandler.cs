@@ -12,7 +12,7 @@ namespace Fashionista.SocialPlatform
         /// </summary>
         /// <param name="completeCallback">A callback with connection status and a result.</param>
         /// <param name="connectOptions">Connection options.</param>
-        void Connect(Action<SocialConnectStatus, ConnectResult> completeCallback, ConnectOptions connectOptions);
+        void Connect(Action<SocialConnectStatus, ConnectResult> completeCallback, ConnectOptions connectOptions = ConnectOptions.AllowSwitchUser);
 
         /// <summary>
 		/// Refresh the access token linked to the game user. For example if you how permissions, they might have expired.

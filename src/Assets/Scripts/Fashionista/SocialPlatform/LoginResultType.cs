@@ -3,6 +3,7 @@ namespace Fashionista.SocialPlatform
     public enum LoginResultType
     {
         OK,
+        Success = OK,
         BackendError,
         RequestError,
         PlatformError,

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using Fashionista.Game;
 using Foundation.GUI;
+using Fashionista.Helpers;
 
 namespace Fashionista.GUI.Helpers
 {

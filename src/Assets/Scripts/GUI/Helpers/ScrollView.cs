@@ -331,8 +331,8 @@ namespace Fashionista.GUI.Helpers
         { }
 
         public ScrollViewSettings(RectTransform elementContainer, RectTransform scrollRect,
-                                  Vector2 elementSize, Vector2 elementSpacing, int numberOfElements,
-                                  bool vertical)
+                                  Vector2 elementSize, Vector2 elementSpacing, int numberOfElements = 0,
+                                  bool vertical = true)
         { 
             Container = elementContainer;
 

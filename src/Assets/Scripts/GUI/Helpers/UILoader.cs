@@ -1,5 +1,6 @@
 using Fashionista.Game;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using System.Collections;
 using UnityEngine;
 

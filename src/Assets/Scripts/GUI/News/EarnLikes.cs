@@ -189,7 +189,7 @@ namespace Fashionista.GUI.News
 
 			likesValue = -1;
 
-			if (result.Error != BackendError.Ok)
+			if (result.Error != RequestError.Ok)
 			{
 				Debug.LogErrorFormat("[EarnLikesNews:OnShowcaseLikesReceived]: Request Error: {0}", result.Error);
 				newsContext.UpdateElements();
@@ -253,7 +253,7 @@ namespace Fashionista.GUI.News
 
 			if (showcase != null)
 			{
-				ShowcaseManager.Instance.CollectRewardOnEvent(showcase.EventId);
+				ShowcaseManager.Instance.CollectRewardOnEvent(showcase.EventId, false);
 				// Save for not going back to it in the next News page
 				lastShowcase = showcase;
 				showcase = null;

@@ -91,7 +91,7 @@ namespace Fashionista.GUI.News
 
 		private void OpenShowcaseWithModel(EnlistedModel model)
 		{
-			var inactiveShowcase = Helpers.ShowcaseHelper.GetInactiveShowcase();
+			var inactiveShowcase = Fashionista.Helpers.ShowcaseHelper.GetInactiveShowcase();
 			if (inactiveShowcase == null)
 			{
 				var popup = PopupManager.Instance.CreatePopup(PopupType.Alert, false, false);
@@ -99,7 +99,7 @@ namespace Fashionista.GUI.News
 			}
 			else
 			{
-				ShowcaseManager.Instance.SetPreparingEvent(inactiveShowcase);
+				ShowcaseManager.Instance.SetPreparingEvent(inactiveShowcase, true);
 				ShowcaseManager.Instance.PreparationManager.OnPreparationBegin(inactiveShowcase);
 
 				newsState.GoToState("ShowcaseState", new ShowcaseState.Params(inactiveShowcase, model));
@@ -152,7 +152,7 @@ namespace Fashionista.GUI.News
 
 		private bool ShowcaseValidation()
 		{
-			var inactiveShowcase = Helpers.ShowcaseHelper.GetInactiveShowcase();
+			var inactiveShowcase = Fashionista.Helpers.ShowcaseHelper.GetInactiveShowcase();
 			return inactiveShowcase != null;
 		}
 

@@ -133,7 +133,7 @@ namespace Fashionista.GUI.Popups
         }
         private void AdPollCallback(RequestResult result)
         {
-            if (result.Error != BackendError.Success)
+            if (result.Error != RequestError.OK)
             {
                 RequestErrorPopups.CreateRequestErrorPopup(result.Error);
                 PopupManager.Instance.RemovePopup(this, false);
@@ -300,7 +300,7 @@ namespace Fashionista.GUI.Popups
             {
                 popup.BackgroundButton.onClick.AddListener(() =>
                 {
-                    EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Showcase, (int)ShowcaseAction.RewardRedeemed));
+                    EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Showcase, (int)ButtonSubTypeShowcase.Reward));
                 });
             }
             EventManager.Instance.Trigger(new OnboardingEvent(NodeConditionType.OnRewardPopup, (int)popup.TypeOfReward));

@@ -10,6 +10,7 @@ using Fashionista.GUI.Helpers;
 using Fashionista.Game;
 using Foundation;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using Foundation.Events;
 using GenericButton = Fashionista.GUI.Buttons.GenericButton;
 
@@ -118,7 +119,7 @@ namespace Fashionista.GUI.Widgets {
 		}
 		
 		public void AddBackButtonSoundCallback() {
-			EventManager.Instance.Trigger(new ButtonClicked(ButtonType.ScrollView, (int)ButtonState.Back));
+			EventManager.Instance.Trigger(new ButtonClicked(ButtonType.ScrollView, (int)ButtonSubTypeScrollView.Back));
 		}
 		
 		public void Reset() {
@@ -274,7 +275,7 @@ namespace Fashionista.GUI.Widgets {
 			return 0f;
 		}
 		
-		public GenericButton AddGenericButton(GenericButton newButton, string buttonText, UnityEngine.Events.UnityAction onClickCallback, int siblingIndex) {
+		public GenericButton AddGenericButton(GenericButton newButton, string buttonText, UnityEngine.Events.UnityAction onClickCallback = null, int siblingIndex = 0) {
 			registeredButtons.Add(newButton);
 			
 			newButton.transform.SetParent(content, false);
@@ -304,7 +305,7 @@ namespace Fashionista.GUI.Widgets {
 		
 		private void OnButtonAddition(GenericButton button) {
 			button.Button.onClick.AddListener(() => {
-				EventManager.Instance.Trigger(new ButtonClicked(ButtonType.ScrollView, (int)ButtonState.Toggle));
+				EventManager.Instance.Trigger(new ButtonClicked(ButtonType.ScrollView, (int)ButtonSubTypeScrollView.Selection));
 
 				SetFocusLine(button, true);
 			});
@@ -349,7 +350,7 @@ namespace Fashionista.GUI.Widgets {
 		
 		protected void OnAnimationDone() { }
 		
-		public static BottombarScrollView GetBottombar(GameObject owner, int canvasLayer) {
+		public static BottombarScrollView GetBottombar(GameObject owner, int canvasLayer = 2) {
 			BottombarScrollView bottombar = GUIManager.Instance.SpawnBottombarScrollView();
 
 			var canvas = CanvasManager.Instance.FetchCanvas(canvasLayer);

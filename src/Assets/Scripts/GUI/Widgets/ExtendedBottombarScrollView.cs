@@ -4,6 +4,7 @@ using Fashionista.GUI.Buttons;
 using Fashionista.GUI.Helpers;
 using Foundation;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using Foundation.Events;
 using UnityEngine;
 using UnityEngine.UI;

@@ -95,7 +95,7 @@ namespace Fashionista.GUI.Widgets
 			}
 			else
 			{
-				dollAsset = AssetManager.Instance.SpawnDoll("runwayWidget" + userLookSlot.SlotID, userLookSlot, useCache: true);
+				dollAsset = AssetManager.Instance.SpawnDoll("runwayWidget" + userLookSlot.SlotID, userLookSlot, useLoader: true);
 
 				dollAsset.transform.SetParent(transform, false);
 

@@ -89,7 +89,7 @@ namespace Fashionista.GUI.Widgets
 			for (int i = 0; i < models.Count; i++)
 			{
 				User model = models[i];
-				MeshDollAsset newDoll = AssetManager.Instance.SpawnDoll("Model" + i, model.ActiveLookSlot, useCache: true);
+				MeshDollAsset newDoll = AssetManager.Instance.SpawnDoll("Model" + i, model.ActiveLookSlot, useLoader: true);
 				newDoll.ClearOutfit();
 
 				if (models.Count == 1)//Special situation for 1 model
@@ -145,7 +145,7 @@ namespace Fashionista.GUI.Widgets
 			{
 				UserOutfit currentOutfit = outfits.AllOutfits[i];
 				int currentIndex = i;
-				UIAsset newOutfit = GUIHelper.CreateUIDoll("OutfitMannequin" + currentIndex, mannequinSlot, outfitList[i].transform as RectTransform, outfit: currentOutfit);
+				UIAsset newOutfit = GUIHelper.CreateUIDoll("OutfitMannequin" + currentIndex, mannequinSlot, -1, outfitList[i].transform as RectTransform, outfit: currentOutfit);
 
 				spawnedTemplates.Add(newOutfit);
 

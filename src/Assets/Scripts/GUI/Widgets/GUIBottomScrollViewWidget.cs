@@ -3,6 +3,7 @@ using Fashionista.GUI.Helpers;
 using Fashionista.GUI.Buttons;
 using Foundation.Events;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using Fashionista.Events;
 using Fashionista.Game;
 using UnityEngine;

@@ -241,7 +241,7 @@ namespace Fashionista.GUI.Widgets {
 				users[i] = user;
 				spawnedAvatars.Add(BeautySlots[i].avatar);
 			}
-			BeautyVersusInterface.Setup(users);
+			BeautyVersusInterface.Setup(users, beautyProfileCallback);
 		}
 		public void OnVote(int slotId) {
 			VoteId = slotId;

@@ -226,7 +226,7 @@ namespace Fashionista.States
 
         private void GoToViewCollection(UserCollectionSlot collection)
         {
-            EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)StudioButtonType.OngoingCollection));
+            EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)ButtonSubTypeStudio.OngoingCollection));
 
             GUIViewCollectionWidget widget = WidgetManager.CreateWidget("ViewCollection") as GUIViewCollectionWidget;
 
@@ -240,7 +240,7 @@ namespace Fashionista.States
 
         private void GoToDressup(PlayerCollectionSlot collectionSlot)
         {
-            EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)StudioButtonType.UnfinishedCollection));
+            EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)ButtonSubTypeStudio.UnfinishedCollection));
             CreateAndChangeState("DressUpState",
                 new DressUpState.Params(DressupType.Studio, collectionSlot, null, null));
         }

@@ -164,7 +164,7 @@ namespace Fashionista.States
             storeWidget.InspectItem( item );
 
             EventManager.Instance.Trigger( new OnboardingEvent(NodeConditionType.OnEvent, "InspectItem") );
-            EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Store, (int)StoreButtonType.Item));
+            EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Store, (int)ButtonSubTypeStore.Item));
         }
 
         public override void OnLeaving( string newState )

@@ -54,7 +54,7 @@ namespace Fashionista.Onboarding.Internal {
         public NodeListType FindAll(NodeConditionType type, bool overrideDone, bool resetable, List<NodeCondition> conditionsToCheck) {
             NodeListType result = NodeListType.None;
 
-            if (State == NodeState.Inactive || State == NodeState.Done) {
+            if (State == NodeState.Done) {
                 return result;
             }
             

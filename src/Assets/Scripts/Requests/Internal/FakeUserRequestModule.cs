@@ -12,7 +12,7 @@ using Fashionista.Users;
 namespace Backend.Requests.Internal
 {
     using CollectionType = UserSyncResultData.PlayerRegistrations.Collection;
-    using CollectionOutfitType = CollectionType.Outfit;
+    using CollectionOutfitType = UserSyncResultData.PlayerRegistrations.Collection.Outfit;
     using PurchaseApartmentType = UserSyncResultData.PlayerPurchases.Apartment;
     using PurchaseBackgrondType = UserSyncResultData.PlayerPurchases.ApartmentBackground;
     using PurchaseBoosterType = UserSyncResultData.PlayerPurchases.Booster;
@@ -41,9 +41,9 @@ namespace Backend.Requests.Internal
             a =>
             {
                 return new CollectionType(
-                    collectionServerId: NextID(),
-                    collectionClientId: a.CollectionClientID,
-                    slotClientId: a.CollectionSlotClientID,
+                    serverId: NextID(),
+                    clientId: a.CollectionClientID,
+                    slotId: a.CollectionSlotClientID,
                     outfits: Array.ConvertAll(a.OutfitClientIds, b => new CollectionOutfitType(b, NextID())));
             };
 

@@ -1,4 +1,5 @@
 using Foundation.GUI;
+using Fashionista.GUI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

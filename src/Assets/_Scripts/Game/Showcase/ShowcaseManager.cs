@@ -18,7 +18,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Fashionista.Database;
-using Fashionista.SocialPlatform.SocialAccounts.Facebook;
 using Fashionista.Onboarding;
 using Fashionista.Restore;
 using Fashionista.Leveling;
@@ -1063,7 +1062,7 @@ namespace Fashionista.Game.Showcase
 			{
                 if (error == FacebookError.NotLoggedIn)
                 {
-                    ConnectHandler.Connect(delegate(SocialPlatform.SocialConnectStatus x, SocialPlatform.ConnectResult y)
+                    SocialPlatform.SocialAccounts.Facebook.ConnectHandler.Connect(delegate(SocialPlatform.SocialConnectStatus x, SocialPlatform.ConnectResult y)
 					{
 						this.OnFacebookConnected(x, y, id);
 					});

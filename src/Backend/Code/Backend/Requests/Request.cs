@@ -30,7 +30,7 @@ namespace Backend.Requests
 		public void Execute()
 		{
 			HTTPMethods method = type == RequestType.Post ? HTTPMethods.Post : HTTPMethods.Get;
-			string address = "https://api.game-service.example/v2/";
+			string address = Environment.GetEnvironmentVariable("FASHIONISTA_BACKEND_URL") ?? "https://api.game-service.example/v2/";
 			request = new HTTPRequest(new Uri(address), method, OnRequestCallback);
 			request.UseAlternateSSL = true;
 			request.ConnectTimeout = TimeSpan.FromSeconds(CONNECT_TIMEOUT);

@@ -4,7 +4,7 @@ using Backend.Requests;
 using Backend.Serialization;
 using Fashionista.Helpers;
 using Fashionista.SocialPlatform;
-using Fashionista.SocialPlatform.SocialAccounts;
+using static Fashionista.SocialPlatform.SocialAccounts;
 using UnityEngine;
 
 namespace Backend.Credentials

@@ -4,6 +4,7 @@ using UnityEngine;
 using Foundation.States;
 using Foundation.Time;
 using Foundation.Events;
+using EventCallback = Foundation.Events.EventManager.EventCallback;
 using Fashionista.GUI;
 using Fashionista.GUI.Widgets;
 using Fashionista.IAP;
@@ -400,7 +401,7 @@ namespace Fashionista.States
 
 		private void OnAddStatCallback(RequestResult result)
 		{
-			if(result.Error != RequestResult.RequestError.none)
+			if(result.Error != RequestError.None)
 			{
 				Debug.LogErrorFormat("[IngameState]: Failed to add stat! Request error: {0}", result.Error);
 				return;

@@ -146,6 +146,10 @@ namespace Fashionista.States
 						CreateAndChangeState("WorldState", null);
 						break;
 
+					case SyncType.TransitStateSync:
+						ParentStateAs<TransitState>().SubStateDone();
+						break;
+
 					default:
 						break;
 				}

@@ -33,6 +33,18 @@ namespace Fashionista.Assets
             defaultLayer = gameObject.layer;
         }
 
+        /// <summary>
+        /// A blank item of a template whose mesh art is missing: one renderer without images.
+        /// </summary>
+        public static MeshItemAsset CreateBlank(string templateName, MeshTemplateType templateType)
+        {
+            var blank = new GameObject(templateName);
+            new GameObject("Mesh", typeof(SkinnedMeshRenderer), typeof(WebpRenderer)).transform.SetParent(blank.transform, false);
+            var asset = blank.AddComponent<MeshItemAsset>();
+            asset.templateType = templateType;
+            return asset;
+        }
+
         public void SetupItem( UserItem item )
         {
             if ( item == null )

@@ -5,10 +5,10 @@ namespace Fashionista.Assets
 {
     public class SoundAssets : ScriptableObject
     {
-        public NamedAudioClip[] buttonSounds;
-        public NamedAudioClip[] ambience;
-        public NamedAudioClip[] music;
-        public NamedAudioClip[] sfx;
+        public NamedAudioClip[] buttonSounds = new NamedAudioClip[0];
+        public NamedAudioClip[] ambience = new NamedAudioClip[0];
+        public NamedAudioClip[] music = new NamedAudioClip[0];
+        public NamedAudioClip[] sfx = new NamedAudioClip[0];
     }
     
     [Serializable]

@@ -226,7 +226,7 @@ namespace Fashionista.GUI.Popups
             buttonRect.anchorMax = infoRect.anchorMax;
             buttonRect.anchoredPosition = infoRect.anchoredPosition;
 
-            GUIHelper.SetupGenericButton(presetButton, string.Empty, borderImage: true);
+            GUIHelper.SetupGenericButton(presetButton, string.Empty, null, showImage: true);
             presetButton.CurrentPreset = preset;
 
             presetButton.SubImage.enabled = true;

@@ -15,7 +15,6 @@ namespace Fashionista.States
     using Fashionista.Metrics;
     using Fashionista.Onboarding;
     using Fashionista.SocialPlatform;
-    using Fashionista.SocialPlatform.SocialAccounts.Facebook;
     using Fashionista.Syncing;
     using Fashionista.Users;
     using Foundation.Events;
@@ -40,6 +39,8 @@ namespace Fashionista.States
 			None,
 			Beauty,
 			Fashion,
+			Diamonds = Fashion,
+			Coins = Beauty,
 		}
 
 		public class Params : StateParams
@@ -48,7 +49,7 @@ namespace Fashionista.States
 			public FeedType StartFeedType;
 			public RunwayType StartRunwayType;
 
-			public Params(FeedType startFeedType, RunwayType startRunwayType, string returnState)
+			public Params(FeedType startFeedType, RunwayType startRunwayType, string returnState = null)
 			{
 				this.ReturnState = returnState ?? string.Empty;
 				this.StartFeedType = startFeedType;
@@ -322,7 +323,7 @@ namespace Fashionista.States
                 {
                     PromptPopup.Create(ScriptLocalization.GUI___Notifications.gui_n_wantToConnect, ScriptLocalization.GUI___Buttons.gui_b_linkAccounts, () =>
                     {
-                        ConnectHandler.Connect((status, result) => { this.OnFacebookConnectComplete(status, result, showcaseId); }, ConnectOptions.None);
+                        SocialAccounts.Facebook.ConnectHandler.Connect((status, result) => { this.OnFacebookConnectComplete(status, result, showcaseId); }, ConnectOptions.None);
                     });
                 }
                 else

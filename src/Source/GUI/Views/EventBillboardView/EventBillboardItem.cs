@@ -53,7 +53,7 @@ namespace Fashionista.GUI
             MainButton.ShowGiftboxAndReward(show: true, showGemsReward: staticShowcase);
             MainButton.ShowGiftboxTimer(true);
 
-            MainButton.SetGiftboxTimer(showcase.ShowcaseCompletionTime() - DateTime.UtcNow);
+            MainButton.SetGiftboxTimer(ShowcaseHelper.ShowcaseCompletionTime(showcase) - DateTime.UtcNow);
             MainButton.SetupButton(I2.Loc.ScriptLocalization.GUI___Buttons.gui_b_attend, () => attendEvent(showcase));
 
             var player     = UserManager.LocalPlayer;
@@ -168,11 +168,11 @@ namespace Fashionista.GUI
             {
                 if (time.TotalHours >= 1)
                 {
-                    GiftboxTimerText.text = GUIManager.Instance.LongFormatTime(time, short_mode: true);
+                    GiftboxTimerText.text = GUIManager.Instance.LongFormatTime(time, true);
                 }
                 else if (time.TotalSeconds > 0)
                 {
-                    GiftboxTimerText.text = GUIManager.Instance.ShortFormatTime(time, short_mode: true);
+                    GiftboxTimerText.text = GUIManager.Instance.ShortFormatTime(time, true);
                 }
             }
         }
@@ -218,11 +218,11 @@ namespace Fashionista.GUI
             {
                 if(time.TotalHours >= 1)
                 {
-                    TimerText.text = GUIManager.Instance.LongFormatTime(time, short_mode: true);
+                    TimerText.text = GUIManager.Instance.LongFormatTime(time, true);
                 }
                 else if(time.TotalSeconds > 0)
                 {
-                    TimerText.text = GUIManager.Instance.ShortFormatTime(time, short_mode: true);
+                    TimerText.text = GUIManager.Instance.ShortFormatTime(time, true);
                 }
             }
 

@@ -207,7 +207,7 @@ namespace Foundation.GUI
         {
             if (isLerping)
             {
-                currentLerpTime += Time.deltaTime;
+                currentLerpTime += UnityEngine.Time.deltaTime;
                 if (currentLerpTime > lerpDuration)
                     currentLerpTime = lerpDuration;
 

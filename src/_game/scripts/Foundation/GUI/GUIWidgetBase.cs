@@ -40,7 +40,7 @@ namespace Foundation.GUI
             }
         }
 
-        public virtual bool StartAnimation(string animationID, Action finishedCallback)
+        public virtual bool StartAnimation(string animationID, Action finishedCallback = null)
         {
             //turn animation ID into string you can use because unity is stupid
             animationID = animationID == "enter" ? EnterAnimation : animationID;

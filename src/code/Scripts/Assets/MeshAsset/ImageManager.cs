@@ -49,6 +49,9 @@ namespace Fashionista.Assets
 
 		private void Setup()
 		{
+			// Remember the images loaded already, so that they are not unloaded after a request
+			ResourceUtility.Init();
+
 			ImageTemplate[] rawImageDataArray = ImageModule.AllImageTemplates();
 
 			foreach (ImageTemplate rev in rawImageDataArray)

@@ -42,7 +42,7 @@ public class WorldStoreButton : WorldButtonBase
             locked, 
             unlockLevel,
             () => { 
-                MessagePopup.Create(ScriptLocalization.Onboarding.zoey_20, 5, onDestroyed: null, prioritize: false);
+                MessagePopup.Create(ScriptLocalization.Onboarding.zoey_20, 5, null, false);
             } );
 
         // Check for tag animation!

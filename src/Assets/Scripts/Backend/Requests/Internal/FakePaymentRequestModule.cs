@@ -29,5 +29,17 @@ namespace Backend.Requests.Internal
             
             return BackendError.OK;
         }
+
+        public static BackendError ReportError(string postJson, out string resultJson)
+        {
+            // Get data
+            var reportErrorSendData = Backend.Serialization.SerializedObject.DeserializeString<PaymentReportErrorSendData>(postJson);
+
+            // The report is only logged
+            UnityEngine.Debug.LogWarningFormat("[FakePaymentRequestModule]: Payment error {0} for package {1}", reportErrorSendData.ErrorCode, reportErrorSendData.PackageName);
+
+            resultJson = string.Empty;
+            return BackendError.OK;
+        }
     }
 }

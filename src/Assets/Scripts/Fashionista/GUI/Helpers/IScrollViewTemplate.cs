@@ -1,4 +1,5 @@
 using Foundation.GUI;
+using Fashionista.Helpers;
 using UnityEngine;
 
 namespace Fashionista.GUI.Helpers

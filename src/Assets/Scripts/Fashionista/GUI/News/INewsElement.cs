@@ -1,5 +1,6 @@
 using System;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using Fashionista.States;
 using Fashionista.GUI.Widgets;
 using Fashionista.Users;

@@ -7,6 +7,12 @@ namespace Fashionista.Game.Showcase
 		Spawned,
 		InPreparation,
 		Active,
-		Done
+		Done,
+		// Names the state is read under elsewhere
+		Open = Active,
+		InProgress = Active,
+		VotingClosed = Done,
+		// The reward of a done event has been collected
+		Claimed
 	}
 }

@@ -6,6 +6,7 @@ using Fashionista.GUI.Widgets;
 using Fashionista.States;
 using Fashionista.Users;
 using Foundation.GUI;
+using Fashionista.Helpers;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

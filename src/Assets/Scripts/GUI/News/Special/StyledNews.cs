@@ -62,7 +62,7 @@ namespace Fashionista.GUI.News {
         }
 
         void GoToAgency() {
-            newsState.GoToState("ModelAgencyState");
+            newsState.GoToState("ModelAgencyState", null);
             Fashionista.Leveling.UnlockManager.Instance.AddPlaceVisited("modelAgency");
         }
 

@@ -119,7 +119,7 @@ namespace Fashionista.GUI.Buttons
             }
             else
             {
-                PromptPopup prompt = PromptPopup.Create(mainText, null);
+                PromptPopup prompt = PromptPopup.Create(mainText);
                 prompt.Button1Text.text = I2.Loc.ScriptLocalization.GUI___Popups.gui_p_yes;
                 if (noCallback != null)
                 {

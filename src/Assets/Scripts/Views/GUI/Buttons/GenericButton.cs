@@ -12,7 +12,7 @@ namespace Fashionista.GUI.Buttons
     /// <summary>
     /// Generic button to be used in lists etc.
     /// </summary>
-    public class GenericButton : AbstractButton, IScrollViewTemplate, Foundation.GUI.IResetable
+    public class GenericButton : AbstractButton, IScrollViewTemplate, Fashionista.Helpers.IResetable
     {
         public Button Button;
         public Text ButtonText;
@@ -79,12 +79,12 @@ namespace Fashionista.GUI.Buttons
         }
 
         #region IResetable
-        string Foundation.GUI.IResetable.Name 
+        string Fashionista.Helpers.IResetable.Name 
         { 
             get { return string.Empty; }
         }
 
-        GameObject Foundation.GUI.IResetable.GameObject
+        GameObject Fashionista.Helpers.IResetable.GameObject
         {
             get { return gameObject; }
         } 

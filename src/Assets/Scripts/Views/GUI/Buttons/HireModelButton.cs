@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace Fashionista.GUI.Buttons
 {
-    public class HireModelButton : MonoBehaviour, IScrollViewTemplate, Foundation.GUI.IResetable
+    public class HireModelButton : MonoBehaviour, IScrollViewTemplate, Fashionista.Helpers.IResetable
     {
         public ModelAvatar ModelPicture;
 

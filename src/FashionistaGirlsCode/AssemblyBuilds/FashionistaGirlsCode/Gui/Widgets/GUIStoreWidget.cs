@@ -379,7 +379,7 @@ namespace Fashionista.GUI.Widgets
 
             Player player = UserManager.LocalPlayer;
 
-            if (result.Error != BackendError.OK)
+            if (result.Error != RequestError.OK)
             {
                 player.AddCash(cost);
 

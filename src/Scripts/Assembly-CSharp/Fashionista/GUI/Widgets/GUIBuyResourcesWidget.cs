@@ -7,6 +7,7 @@ namespace Fashionista.GUI.Widgets
     using Fashionista.GUI.Buttons;
     using Fashionista.GUI.Helpers;
     using Fashionista.GUI.Popups;
+    using Fashionista.Helpers;
     using Fashionista.Metrics;
     using Fashionista.Offer;
     using Fashionista.Onboarding;
@@ -318,7 +319,7 @@ namespace Fashionista.GUI.Widgets
                 adButton.transform.SetSiblingIndex(childIndex);
             }
 
-            adButton.SetButton(null,  gems + " x <quad class=\"gems\">", ScriptLocalization.GUIGenericText.gui_t_free, ScriptLocalization.GUIGenericText.gui_t_ad, () => this.PlayAdForGems(adButton, placementName), scrollViewWidth);
+            adButton.SetButton(null,  gems + " x <quad class=\"gems\">", ScriptLocalization.GUIGenericText.gui_t_free, ScriptLocalization.GUIGenericText.gui_t_ad, () => this.PlayAdForGems(adButton, placementName), scrollViewWidth, false);
         }
 
         private void PlayAdForGems(BuyResourceButton button, string placementName)

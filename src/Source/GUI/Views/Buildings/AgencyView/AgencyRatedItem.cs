@@ -6,6 +6,7 @@ namespace Fashionista.GUI
     using Users;
     using System;
     using Foundation.GUI;
+    using Fashionista.Helpers;
 
     public class AgencyRatedItem : MonoBehaviour, IScrollViewTemplate, IResetable
     {

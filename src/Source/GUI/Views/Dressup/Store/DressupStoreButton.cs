@@ -8,10 +8,10 @@ namespace Fashionista.GUI
     using Game;
     using I2.Loc;
 
-    public class DressupStoreButton : MonoBehaviour, Foundation.GUI.IResetable
+    public class DressupStoreButton : MonoBehaviour, Fashionista.Helpers.IResetable
     {
-        string Foundation.GUI.IResetable.Name => gameObject.name;
-        GameObject Foundation.GUI.IResetable.GameObject => gameObject;
+        string Fashionista.Helpers.IResetable.Name => gameObject.name;
+        GameObject Fashionista.Helpers.IResetable.GameObject => gameObject;
         public ItemStore Store { get; private set; }
         public int UnlockLevel { get; private set; }
         public bool IsLocked { get { return components.LockedGo.activeSelf; } }
@@ -65,7 +65,7 @@ namespace Fashionista.GUI
             components.StoreName.text = text;
         }
 
-        void Foundation.GUI.IResetable.Reset()
+        void Fashionista.Helpers.IResetable.Reset()
         {
             SetLocked(false);
             ActiveGameObjectManager.Instance.SetActive(components.TailorGo, false);

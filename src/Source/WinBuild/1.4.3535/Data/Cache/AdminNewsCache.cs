@@ -59,7 +59,7 @@ namespace Fashionista.Cache
 		{
 			isSyncing = false;
 
-			if(result.Error != BackendError.OK)
+			if(result.Error != RequestError.OK)
 			{
 				Debug.LogErrorFormat("[AdminNewsCache:OnNewsCallback]: Request Error: {0}", result.Error);
 				return;

@@ -22,7 +22,7 @@ namespace Backend.Requests
 
         public void Deserialize(SerializedObject jsonObject)
         {
-            jsonObject.TrySetArray(JsonFields.AGENCY_ENTRIES, ref AgencyEntries, createMissingInstances: false);
+            jsonObject.TrySetArray(JsonFields.AGENCY_ENTRIES, ref AgencyEntries, allowNull: true);
         }
 
         public class AgencyEntry : IJsonSerializable
@@ -58,8 +58,8 @@ namespace Backend.Requests
                 jsonObject.TrySetValue(JsonFields.AGENCY_SHOWCASE_ID, ref ShowcaseId);
                 jsonObject.TrySetValue(JsonFields.AGENCY_EVENT_ID, ref EventId);
                 jsonObject.TrySetValue(JsonFields.AGENCY_LIKES, ref Likes);
-                jsonObject.TrySetObject(JsonFields.AGENCY_OWNER, ref Owner, createMissingInstance: false);
-                jsonObject.TrySetObject(JsonFields.AGENCY_MODEL, ref Model, createMissingInstance: false);
+                jsonObject.TrySetObject(JsonFields.AGENCY_OWNER, ref Owner, allowNull: true);
+                jsonObject.TrySetObject(JsonFields.AGENCY_MODEL, ref Model, allowNull: true);
             }
         }
     }
@@ -82,7 +82,7 @@ namespace Backend.Requests
 
         public void Deserialize(SerializedObject jsonObject)
         {
-            jsonObject.TrySetArray(JsonFields.AGENCY_RATINGS, ref AgencyRatings, createMissingInstances: false);
+            jsonObject.TrySetArray(JsonFields.AGENCY_RATINGS, ref AgencyRatings, allowNull: true);
         }
 
         public class AgencyRating : IJsonSerializable
@@ -152,7 +152,7 @@ namespace Backend.Requests
 
         public void Deserialize(SerializedObject jsonObject)
         {
-            jsonObject.TrySetArray(JsonFields.AGENCY_ENTRIES, ref AgencyEntries, createMissingInstances: false);
+            jsonObject.TrySetArray(JsonFields.AGENCY_ENTRIES, ref AgencyEntries, allowNull: true);
         }
 
         public class AgencyEntry : IJsonSerializable
@@ -181,7 +181,7 @@ namespace Backend.Requests
             {
                 jsonObject.TrySetValue(JsonFields.AGENCY_SHOWCASE_ID, ref ShowcaseId);
                 jsonObject.TrySetValue(JsonFields.AGENCY_RATING, ref StarRating);
-                jsonObject.TrySetObject(JsonFields.AGENCY_MODEL, ref Model, createMissingInstance: false);
+                jsonObject.TrySetObject(JsonFields.AGENCY_MODEL, ref Model, allowNull: true);
             }
         }
     }
@@ -204,7 +204,7 @@ namespace Backend.Requests
 
         public void Deserialize(SerializedObject jsonObject)
         {
-            jsonObject.TrySetArray(JsonFields.AGENCY_RATINGS, ref AgencyRatings, createMissingInstances: false);
+            jsonObject.TrySetArray(JsonFields.AGENCY_RATINGS, ref AgencyRatings, allowNull: true);
         }
 
         public class AgencyRating : IJsonSerializable

@@ -123,7 +123,7 @@ namespace Fashionista.GUI.Helpers
             SetupScrollViewHandling(scrollRect, settings);
         }
 
-        public void ChangeItems(IEnumerable<UserItem> userItems, ItemType type, int subType, bool forceResetPos = false)
+        public void ChangeItems(IEnumerable<UserItem> userItems, ItemType type, int subType = -1, bool forceResetPos = false)
         {
             // Clear the old Items
             Clear();
@@ -155,7 +155,7 @@ namespace Fashionista.GUI.Helpers
             }
         }
 
-        public void ChangeItemType(IEnumerable<PresetTemplate> presetItems, ItemType type, int subtype)
+        public void ChangeItemType(IEnumerable<PresetTemplate> presetItems, ItemType type, int subtype = -1)
         {
             Clear();
 

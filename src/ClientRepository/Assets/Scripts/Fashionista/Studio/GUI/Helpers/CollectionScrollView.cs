@@ -174,7 +174,7 @@ namespace Fashionista.GUI.Helpers
 				PopupManager.Instance.RemovePopup(loadingPopup, false);
 			}
 
-			if (result.Error != BackendError.NoError)
+			if (result.Error != RequestError.NoError)
 			{
 				Debug.LogError("[StudioState] OnCollectionLaunchCollect request failed");
 				return;
@@ -279,7 +279,7 @@ namespace Fashionista.GUI.Helpers
 			}
 
 			var timeSpan = TimeSpan.FromSeconds(button.AssignedCollectionLaunch.SecondsToNextRevenue());
-			button.Launched.TimeLeft.text = timeSpan.TotalSeconds != -1.0d ? GUIManager.Instance.FormatTime(timeSpan, roundLargeUp: true) : "0";
+			button.Launched.TimeLeft.text = timeSpan.TotalSeconds != -1.0d ? GUIManager.Instance.FormatTime(timeSpan, true) : "0";
 
 			if (timeSpan.TotalSeconds == -1.0d)
 			{

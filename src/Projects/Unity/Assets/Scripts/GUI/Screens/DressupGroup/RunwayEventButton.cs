@@ -5,6 +5,7 @@ using Fashionista.Collections;
 using Fashionista.Game;
 using Fashionista.Game.Showcase;
 using Fashionista.GUI.Helpers;
+using Fashionista.Helpers;
 using Foundation.GUI;
 using I2.Loc;
 using UnityEngine;

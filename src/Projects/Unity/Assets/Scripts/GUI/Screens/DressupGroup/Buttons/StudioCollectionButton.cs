@@ -127,7 +127,7 @@ namespace Fashionista.GUI.Buttons
 			(
 				() => 
 				{ 
-					EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)StudioButtonId.Finish));
+					EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)ButtonSubTypeStudio.CollectionFinish));
 					FinalizeCollection(collection, setupCallback); 
 				}
 			);
@@ -211,7 +211,7 @@ namespace Fashionista.GUI.Buttons
 		
 		void CreateCollection(PlayerCollectionSlot collectionSlot, ClothCollectionSize size, Action<PlayerCollectionSlot> creationCallback)
 		{
-			EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)StudioButtonId.Start));
+			EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)ButtonSubTypeStudio.CollectionAdd));
 			collectionSlot.CreateCollection(size);
 			creationCallback(collectionSlot);
 		}
@@ -224,7 +224,7 @@ namespace Fashionista.GUI.Buttons
 				return;
 			}
 			
-			EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)StudioButtonId.Discard));
+			EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Studio, (int)ButtonSubTypeStudio.CollectionRemove));
 			collectionSlot.ClearSlot(true);
 			setupCallback();
 		}

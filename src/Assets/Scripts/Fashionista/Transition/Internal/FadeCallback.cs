@@ -1,0 +1,4 @@
+namespace Fashionista.Transition.Internal
+{
+	public delegate void FadeCallback();
+}

@@ -1,0 +1,14 @@
+namespace Fashionista.States
+{
+	public enum HUDMenuStates
+	{
+		Profile,
+		Feed,
+		TopList,
+		News,
+		Friends,
+		Settings,
+		BuyResources,
+		Placeholder
+	}
+}

@@ -1,0 +1,9 @@
+namespace Webp.Internal
+{
+    public enum SpriteStateType
+    {
+        Highlighted,
+        Pressed,
+        Disabled
+    }
+}

@@ -1,0 +1,4 @@
+namespace Webp
+{
+    public delegate void JobResultDelegate(object result);
+}

@@ -1,0 +1,11 @@
+namespace Webp
+{
+    public enum WebpJobType
+    {
+        FetchImage,
+        Decode,
+        CreateTexture,
+        CreateSprite,
+        WaitForRequest
+    }
+}

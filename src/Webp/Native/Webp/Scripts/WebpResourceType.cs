@@ -1,0 +1,8 @@
+namespace Webp
+{
+    public enum WebpResourceType
+    {
+        Texture,
+        Sprite
+    }
+}

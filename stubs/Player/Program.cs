@@ -1,0 +1,259 @@
+// Stand-in for the device that runs the game: it loads the first scene (Fashionista.GameStart), runs frames, and reads typed
+// commands from standard input, one a line: tap <name>, type <name> <text>, wait <seconds>, screen, quit.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Fashionista.Device
+{
+	public static class Program
+	{
+		const int SettleFrameLimit = 30 * 120;
+
+		public static int Main(string[] args)
+		{
+			GameStart.LoadFirstScene();
+			List<string> commands = new List<string>();
+			bool interactive = !Console.IsInputRedirected;
+			if (!interactive)
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+				{
+					commands.Add(line);
+				}
+				if (commands.Count == 0)
+				{
+					Engine.RunUntil(WorldMapShown, SettleFrameLimit);
+					Settle();
+					Console.Out.WriteLine(Screen());
+					return 0;
+				}
+			}
+			IEnumerator<string> input = interactive ? ReadConsole().GetEnumerator() : commands.GetEnumerator();
+			while (!Application.IsQuitRequested)
+			{
+				Settle();
+				if (interactive)
+				{
+					Console.Out.Write("> ");
+				}
+				if (!input.MoveNext())
+				{
+					break;
+				}
+				if (!Run(input.Current.Trim()))
+				{
+					break;
+				}
+			}
+			return 0;
+		}
+
+		static IEnumerable<string> ReadConsole()
+		{
+			string line;
+			while ((line = Console.In.ReadLine()) != null)
+			{
+				yield return line;
+			}
+		}
+
+		/// <summary>Runs one command; false to stop.</summary>
+		static bool Run(string command)
+		{
+			if (command.Length == 0)
+			{
+				return true;
+			}
+			string[] parts = command.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			switch (parts[0])
+			{
+				case "quit":
+					Application.Quit();
+					return false;
+				case "screen":
+					Console.Out.WriteLine(Screen());
+					break;
+				case "wait":
+					float seconds;
+					if (parts.Length > 1 && float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+					{
+						Engine.RunSeconds(seconds);
+					}
+					else
+					{
+						Console.Out.WriteLine("usage: wait <seconds>");
+					}
+					break;
+				case "tap":
+					if (parts.Length < 2)
+					{
+						Console.Out.WriteLine("usage: tap <name>");
+					}
+					else if (!Tap(command.Substring(4).Trim()))
+					{
+						Console.Out.WriteLine("nothing to tap: " + command.Substring(4).Trim());
+					}
+					break;
+				case "type":
+					if (parts.Length < 3 || !Type(parts[1], parts[2]))
+					{
+						Console.Out.WriteLine(parts.Length < 3 ? "usage: type <name> <text>" : "no input field: " + parts[1]);
+					}
+					break;
+				default:
+					Console.Out.WriteLine("commands: tap <name>, type <name> <text>, wait <seconds>, screen, quit");
+					break;
+			}
+			return true;
+		}
+
+		/// <summary>Runs frames until the screen has stayed the same for a few seconds of game time.</summary>
+		static void Settle()
+		{
+			string last = Screen();
+			int stable = 0;
+			for (int frame = 0; frame < SettleFrameLimit && stable < 75 && !Application.IsQuitRequested; frame++)
+			{
+				Engine.RunFrame();
+				string now = Screen();
+				stable = now == last ? stable + 1 : 0;
+				last = now;
+			}
+		}
+
+		static bool WorldMapShown()
+		{
+			Fashionista.States.WorldState world = UnityEngine.Object.FindObjectOfType<Fashionista.States.WorldState>();
+			return world != null && world.isActiveAndEnabled;
+		}
+
+		#region Finding objects
+
+		static IEnumerable<GameObject> ActiveObjects()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => go.activeInHierarchy);
+		}
+
+		static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		/// <summary>The active objects of that name, or whose path ends with it; the last one is the one drawn on top.</summary>
+		static GameObject Find(string name, Func<GameObject, bool> usable)
+		{
+			return ActiveObjects().Where(go => go.name == name || PathOf(go.transform).EndsWith("/" + name)).Where(usable).LastOrDefault();
+		}
+
+		#endregion
+
+		#region Commands
+
+		static bool Tap(string name)
+		{
+			GameObject target = Find(name, go => go.GetComponents<IPointerClickHandler>().Length > 0 || go.GetComponentInParent<IPointerClickHandler>() != null);
+			if (target == null)
+			{
+				return false;
+			}
+			Transform handler = target.transform;
+			while (handler != null && handler.GetComponents<IPointerClickHandler>().Length == 0)
+			{
+				handler = handler.parent;
+			}
+			PointerEventData pointer = new PointerEventData(EventSystem.current);
+			pointer.pointerPress = handler.gameObject;
+			foreach (IPointerClickHandler click in handler.GetComponents<IPointerClickHandler>())
+			{
+				click.OnPointerClick(pointer);
+			}
+			return true;
+		}
+
+		static bool Type(string name, string text)
+		{
+			GameObject target = Find(name, go => go.GetComponent<InputField>() != null);
+			if (target == null)
+			{
+				return false;
+			}
+			target.GetComponent<InputField>().SimulateTyping(text);
+			return true;
+		}
+
+		/// <summary>The active UI: each active object with a Text, Button, Toggle, InputField or Image, indented, with its text.</summary>
+		static string Screen()
+		{
+			StringBuilder screen = new StringBuilder();
+			foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy))
+			{
+				Print(root, 0, screen);
+			}
+			return screen.ToString().TrimEnd();
+		}
+
+		static void Print(Transform t, int depth, StringBuilder screen)
+		{
+			if (!t.gameObject.activeInHierarchy)
+			{
+				return;
+			}
+			string line = Describe(t.gameObject);
+			if (line != null)
+			{
+				screen.Append(' ', depth * 2).Append(line).Append('\n');
+				depth++;
+			}
+			foreach (Transform child in t)
+			{
+				Print(child, depth, screen);
+			}
+		}
+
+		static string Describe(GameObject go)
+		{
+			List<string> kinds = new List<string>();
+			string text = null;
+			InputField input = go.GetComponent<InputField>();
+			Toggle toggle = go.GetComponent<Toggle>();
+			Selectable selectable = go.GetComponent<Selectable>();
+			if (go.GetComponent<Button>() != null)
+			{
+				kinds.Add(go.GetComponent<Button>().IsInteractable() ? "button" : "button, disabled");
+			}
+			if (toggle != null)
+			{
+				kinds.Add(toggle.isOn ? "toggle, on" : "toggle, off");
+			}
+			if (input != null)
+			{
+				kinds.Add("input");
+				text = input.text;
+			}
+			Text label = go.GetComponent<Text>();
+			if (label != null && text == null)
+			{
+				text = label.text;
+			}
+			if (go.GetComponent<Image>() != null && kinds.Count == 0 && label == null)
+			{
+				kinds.Add("image");
+			}
+			if (kinds.Count == 0 && label == null)
+			{
+				return null;
+			}
+			string line = go.name + (kinds.Count > 0 ? " [" + string.Join(", ", kinds) + "]" : "");
+			return string.IsNullOrEmpty(text) ? line : line + " \"" + text.Replace("\n", "\\n") + "\"";
+		}
+
+		#endregion
+	}
+}

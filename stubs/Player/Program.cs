@@ -114,18 +114,24 @@ namespace Fashionista.Device
 			return true;
 		}
 
-		/// <summary>Runs frames until the screen has stayed the same for a few seconds of game time.</summary>
+		/// <summary>Runs frames until images and renders are done and the screen has stayed the same for a few seconds of game time.</summary>
 		static void Settle()
 		{
 			string last = Screen();
 			int stable = 0;
-			for (int frame = 0; frame < SettleFrameLimit && stable < 75 && !Application.IsQuitRequested; frame++)
+			for (int frame = 0; frame < SettleFrameLimit && stable < 150 && !Application.IsQuitRequested; frame++)
 			{
 				Engine.RunFrame();
 				string now = Screen();
-				stable = now == last ? stable + 1 : 0;
+				stable = now == last && Idle() ? stable + 1 : 0;
 				last = now;
 			}
+		}
+
+		static bool Idle()
+		{
+			return (Webp.WebpManager.Instance == null || Webp.WebpManager.Instance.AllReadyToRender())
+				&& (Fashionista.RenderToTexture.RenderToTextureManager.Instance == null || Fashionista.RenderToTexture.RenderToTextureManager.Instance.IsIdling);
 		}
 
 		static bool WorldMapShown()
@@ -188,33 +194,37 @@ namespace Fashionista.Device
 			return true;
 		}
 
-		/// <summary>The active UI: each active object with a Text, Button, Toggle, InputField or Image, indented, with its text.</summary>
+		/// <summary>
+		/// The active UI: each active object with a Text, Button, Toggle, InputField or Image, indented, with its text; the objects
+		/// that only hold such objects show as "name/", so that each can be told by its path.
+		/// </summary>
 		static string Screen()
 		{
 			StringBuilder screen = new StringBuilder();
 			foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy))
 			{
-				Print(root, 0, screen);
+				screen.Append(Print(root, 0));
 			}
 			return screen.ToString().TrimEnd();
 		}
 
-		static void Print(Transform t, int depth, StringBuilder screen)
+		static string Print(Transform t, int depth)
 		{
 			if (!t.gameObject.activeInHierarchy)
 			{
-				return;
+				return string.Empty;
 			}
 			string line = Describe(t.gameObject);
-			if (line != null)
-			{
-				screen.Append(' ', depth * 2).Append(line).Append('\n');
-				depth++;
-			}
+			StringBuilder children = new StringBuilder();
 			foreach (Transform child in t)
 			{
-				Print(child, depth, screen);
+				children.Append(Print(child, depth + 1));
 			}
+			if (line == null && children.Length == 0)
+			{
+				return string.Empty;
+			}
+			return new string(' ', depth * 2) + (line ?? t.name + "/") + "\n" + children;
 		}
 
 		static string Describe(GameObject go)

@@ -33,6 +33,7 @@ namespace Fashionista.Metrics
         {
             if (Instance == null) Instance = this;
             else Destroy(gameObject);
+            RegisterModule(new GoogleAnalyticsModule());
         }
 
         void OnDisable()

@@ -144,7 +144,10 @@ namespace UnityEngine
 
 		public static void LogException(Exception exception)
 		{
-			Write(LogType.Exception, "Error", exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+			string stackTrace = exception.StackTrace ?? "";
+			string where = stackTrace.Split('\n')[0].Trim();
+			Write(LogType.Exception, "Error", exception.GetType().Name + ": " + exception.Message + (where.Length > 0 ? " (" + where + ")" : ""), stackTrace);
+			Console.Error.WriteLine(exception);
 		}
 
 		public static void LogException(Exception exception, Object context)

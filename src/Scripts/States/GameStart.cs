@@ -1,0 +1,540 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Backend.Credentials;
+using Backend.IO;
+using Fashionista.Assets;
+using Fashionista.BeautyFeed;
+using Fashionista.Cache;
+using Fashionista.Database;
+using Fashionista.Facebook;
+using Fashionista.Feed;
+using Fashionista.Game;
+using Fashionista.Game.Agency;
+using Fashionista.Game.Audio;
+using Fashionista.Game.Settings;
+using Fashionista.Game.Showcase;
+using Fashionista.GameCenter;
+using Fashionista.GUI;
+using Fashionista.GUI.Buttons;
+using Fashionista.GUI.Helpers;
+using Fashionista.GUI.Popups;
+using Fashionista.GUI.Widgets;
+using Fashionista.Helpers;
+using Fashionista.Leveling;
+using Fashionista.Locations;
+using Fashionista.Metrics;
+using Fashionista.Offer;
+using Fashionista.Onboarding;
+using Fashionista.Packages;
+using Fashionista.RenderToTexture;
+using Fashionista.SocialPlatform;
+using Fashionista.States;
+using Fashionista.Stores;
+using Fashionista.Syncing;
+using Fashionista.Transition;
+using Fashionista.Users;
+using Fashionista.Widgets;
+using Foundation.Events;
+using Foundation.GUI;
+using Foundation.Spawn;
+using Foundation.States;
+using Foundation.Time;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Webp;
+
+namespace Fashionista
+{
+	/// <summary>
+	/// The first scene, built in code. Unity started the game by loading that scene; no scene is written here, so this builds
+	/// what it held: the managers, the canvases, the state machine with its state, widget, popup and pool templates, the city
+	/// locations. Then it forces BootState, as the scene's bootstrap did.
+	/// </summary>
+	public static class GameStart
+	{
+		#region The scene
+
+		/// <summary>Managers used before or while BootState switches "Managers" on, so they live outside it.</summary>
+		static readonly Type[] sceneManagers =
+		{
+			typeof(EventManager), typeof(ActiveGameObjectManager), typeof(CanvasManager), typeof(PopupManager),
+			typeof(TransitionManager), typeof(ABTesting), typeof(ApplicationUtility)
+		};
+
+		/// <summary>The "Managers" object's children, in the order they wake.</summary>
+		static readonly Type[] managers =
+		{
+			typeof(SaveManager), typeof(DatabaseManager), typeof(RequestManager), typeof(UserManager), typeof(CredentialManager),
+			typeof(SettingsManager), typeof(CacheManager), typeof(SyncManager), typeof(PrefetchManager), typeof(TimeManager),
+			typeof(GUIManager), typeof(GUIBackButtonManager), typeof(GUILockManager), typeof(FontManager), typeof(PresentationManager),
+			typeof(WebpManager), typeof(ImageManager), typeof(ItemsManager), typeof(AssetPresetsManager), typeof(AssetManager),
+			typeof(RenderToTextureManager), typeof(AudioManager), typeof(CityManager), typeof(UnlockManager),
+			typeof(PackageManager), typeof(FeedManager), typeof(BeautyFeedManager),
+			typeof(AgencyManager), typeof(LocationManager), typeof(OnboardingManager), typeof(FacebookManager),
+			typeof(GameCenterManager), typeof(SocialAccountLoginTimer), typeof(MetricsManager)
+		};
+
+		/// <summary>
+		/// Managers that read the local player or the databases when they wake, so they wake with IngameState, once the player
+		/// is loaded and the databases are in: the IngameState prefab holds them.
+		/// </summary>
+		static readonly Type[] ingameManagers = { typeof(StoreManager), typeof(OfferManager), typeof(ShowcaseManager) };
+
+		/// <summary>State templates by StateName.</summary>
+		static readonly Dictionary<string, Type> states = new Dictionary<string, Type>
+		{
+			{ "BootState", typeof(BootState) }, { "IngameState", typeof(IngameState) },
+			{ "CheckVersionState", typeof(CheckVersionState) }, { "LoadDataState", typeof(LoadDataState) },
+			{ "LoginState", typeof(LoginState) }, { "RegisterDeviceState", typeof(RegisterDeviceState) }, { "SyncState", typeof(SyncState) },
+			{ "FirstStartState", typeof(FirstStartState) }, { "WorldState", typeof(WorldState) }, { "ApartmentState", typeof(ApartmentState) },
+			{ "AvatarCustomization", typeof(AvatarCustomizationState) }, { "DressUpState", typeof(DressUpState) },
+			{ "StoreState", typeof(StoreState) }, { "TailorState", typeof(TailorState) }, { "StudioState", typeof(StudioState) },
+			{ "EventState", typeof(EventState) }, { "ShowcaseState", typeof(ShowcaseState) }, { "Airport", typeof(AirportState) },
+			{ "HUDFeedState", typeof(HUDFeedState) }, { "TransitState", typeof(TransitState) }, { "HUDSettingsState", typeof(HUDSettingsState) },
+			{ "NewApartment", typeof(NewApartmentState) }, { "MakeUpState", typeof(MakeUpState) }, { "ModelAgencyState", typeof(ModelAgencyState) },
+			{ "HUDProfileState", typeof(HUDProfileState) }, { "HUDCovergirlState", typeof(HUDCovergirlState) }, { "HUDNewsState", typeof(HUDNewsState) },
+			{ "HUDFriendsState", typeof(HUDFriendsState) }, { "HUDBuyResourcesState", typeof(HUDBuyResourcesState) },
+			{ "HUDPlaceholderState", typeof(HUDPlaceholderState) }
+		};
+
+		static readonly string[] rootStates = { "BootState", "IngameState" };
+
+		/// <summary>Each state's sub-StateManagers ("StateClass.Field") and the state templates they hold.</summary>
+		static readonly Dictionary<string, string[]> subStates = new Dictionary<string, string[]>
+		{
+			{ "BootState.SubStateManager", new[] { "CheckVersionState", "LoadDataState", "LoginState", "RegisterDeviceState", "SyncState" } },
+			{ "IngameState.SubStateManager", new[] { "FirstStartState", "WorldState", "ApartmentState", "AvatarCustomization", "DressUpState",
+				"StoreState", "TailorState", "StudioState", "EventState", "ShowcaseState", "Airport", "HUDFeedState", "SyncState", "TransitState",
+				"HUDSettingsState", "NewApartment", "MakeUpState", "ModelAgencyState" } },
+			{ "IngameState.HUDSubStateManager", new[] { "HUDProfileState", "HUDFeedState", "HUDCovergirlState", "HUDNewsState", "HUDFriendsState",
+				"HUDSettingsState", "HUDBuyResourcesState", "HUDPlaceholderState" } },
+			{ "TransitState.SubStateManager", new[] { "RegisterDeviceState", "SyncState" } }
+		};
+
+		/// <summary>Widget templates by the names the code passes to CreateWidget.</summary>
+		static readonly Dictionary<string, Type> widgets = new Dictionary<string, Type>
+		{
+			{ "HUD", typeof(GUIHUDWidget) }, { "Background", typeof(GUIBackgroundWidget) }, { "Onboarding", typeof(GUIOnboardingWidget) },
+			{ "WorldOverlay", typeof(GUIWorldOverlayWidget) }, { "SelectPreset", typeof(GUISelectPresetWidget) },
+			{ "Customization", typeof(GUICustomizationWidget) }, { "Apartment", typeof(GUIApartmentWidget) },
+			{ "DressingRoom", typeof(GUIDressingRoomWidget) }, { "Store", typeof(GUIStoreWidget) },
+			{ "CollectionsOverview", typeof(GUICollectionsOverviewWidget) }, { "ViewCollection", typeof(GUIViewCollectionWidget) },
+			{ "Showcase", typeof(GUIShowcaseWidget) }, { "Events", typeof(GUIEventsWidget) }, { "Airport", typeof(GUIAirportWidget) },
+			{ "Feed", typeof(GUIFeedWidget) }, { "Friends", typeof(GUIFriendsWidget) }, { "News", typeof(GUINewsWidget) },
+			{ "Profile", typeof(GUIProfileWidget) }, { "Settings", typeof(GUISettingsWidget) }, { "TopList", typeof(GUITopListWidget) },
+			{ "CovergirlList", typeof(GUICovergirlListWidget) }, { "BuyResources", typeof(GUIBuyResourcesWidget) },
+			{ "vipwidget", typeof(GUIVIPPreviewWidget) }, { "CovergirlDisplay", typeof(GUICovergirlDisplayWidget) },
+			{ "ActiveEvent", typeof(GUIInactiveEventWidget) }, { "ActiveRunway", typeof(GUIActiveRunwayWidget) },
+			{ "NewApartment", typeof(GUINewApartmentWidget) }, { "ModelAgency", typeof(GUIModelAgencyWidget) },
+			{ "PoseSelect", typeof(GUIPoseSelectWidget) }
+		};
+
+		/// <summary>One popup template per PopupType.</summary>
+		static readonly Dictionary<PopupType, Type> popups = new Dictionary<PopupType, Type>
+		{
+			{ PopupType.StartEvent, typeof(EventPopup) }, { PopupType.CollectionSize, typeof(CollectionSizePopup) },
+			{ PopupType.Reward, typeof(RewardPopup) }, { PopupType.Confirm, typeof(ConfirmPopup) },
+			{ PopupType.ShowcaseReward, typeof(ShowcaseRewardPopup) }, { PopupType.RunwayFBShare, typeof(EventBoosterPopup) },
+			{ PopupType.Cheats, typeof(BasicPopup) }, { PopupType.Levelup, typeof(LevelupPopup) }, { PopupType.BuyItem, typeof(BuyPopup) },
+			{ PopupType.Alert, typeof(BasicPopup) }, { PopupType.InputField, typeof(InputPopup) }, { PopupType.Prompt, typeof(PromptPopup) },
+			{ PopupType.Loading, typeof(LoadingPopup) }, { PopupType.BuyStoreItem, typeof(BuyStoreItemPopup) },
+			{ PopupType.Banner, typeof(BasicPopup) }, { PopupType.LaunchReward, typeof(RewardPopup) },
+			{ PopupType.SocialAcounts, typeof(SocialAccountPopup) }, { PopupType.Unlocked, typeof(UnlockedPopup) },
+			{ PopupType.FBConfirmationShare, typeof(FBSharePopup) }, { PopupType.ActiveEvent, typeof(EventPopup) },
+			{ PopupType.StartRunwayEvent, typeof(StartRunwayPopup) }, { PopupType.OutOfResources, typeof(OutOfResourcesPopup) },
+			{ PopupType.Message, typeof(MessagePopup) }, { PopupType.NewRank, typeof(BasicPopup) },
+			{ PopupType.LikesReward, typeof(LikesRewardPopup) }, { PopupType.CovergirlReward, typeof(CovergirlRewardPopup) },
+			{ PopupType.LimitedOffer, typeof(LimitedOfferPopup) }, { PopupType.TargetedAdsConsent, typeof(TargetedAdsConsentPopup) },
+			{ PopupType.PromptChoices, typeof(PromptChoicesPopup) }, { PopupType.FirstTimeOffer, typeof(FirstTimeOfferPopup) },
+			{ PopupType.None, typeof(BasicPopup) }
+		};
+
+		/// <summary>GUIManager's pool templates, by the names it spawns.</summary>
+		static readonly Dictionary<string, Type> guiPool = new Dictionary<string, Type>
+		{
+			{ "BottomScrollViewButton", typeof(GenericButton) }, { "BottomScrollViewButtonLevelLocked", typeof(GenericButtonLevelLock) },
+			{ "BottombarScrollView", typeof(BottombarScrollView) }, { "ExtendedBottombarScrollView", typeof(ExtendedBottombarScrollView) },
+			{ "BackgroundButton", typeof(BackgroundButton) }, { "ColorButton", typeof(GenericButton) }, { "ItemButton", typeof(GenericItemButton) },
+			{ "StoreItemButton", typeof(GenericStoreItemButton) }, { "TailorItemButton", typeof(GenericStoreItemButton) },
+			{ "StoreButton", typeof(DressupStoreButton) }, { "ShowcaseModelButton", typeof(HireModelButton) },
+			{ "LookSlotAvatar", typeof(LookSlotModelAvatar) }, { "StudioCollectionPrefab", typeof(StudioCollectionButton) },
+			{ "FriendPrefab", typeof(FriendButton) }, { "TopListPrefab_Child", typeof(FriendButton) }, { "StyleFriendAvatar", typeof(StyleFriendAvatar) },
+			{ "CovergirlScrollViewTemplate", typeof(CovergirlScrollViewTemplate) }, { "EventBillboardItem", typeof(EventBillboardItem) },
+			{ "DresscodeStat", typeof(GUIDresscodeStat) }, { "ModelAgencyRatedItem", typeof(AgencyRatedItem) },
+			{ "ResourceItem", typeof(ResourcePopupItem) }, { "ResourceButtonV2", typeof(BuyResourceButton) }, { "VIPButtonV2", typeof(BuyResourceButton) },
+			{ "AdResourceButton", typeof(BuyResourceButton) }, { "UILoader", typeof(UILoader) },
+			{ "FacebookRenderToTextureDoll", typeof(FacebookRenderToTextureWidget) },
+			{ "FacebookRenderToTexturePoloroid", typeof(FacebookRenderToTextureWidget) }
+		};
+
+		/// <summary>AssetManager's doll and item templates.</summary>
+		static readonly Dictionary<string, Type> meshTemplates = new Dictionary<string, Type> { { "Doll01", typeof(MeshDollAsset) } };
+		static readonly Dictionary<string, Type> uiTemplates = new Dictionary<string, Type> { { "UIDoll01", typeof(UIDollAsset) }, { "UIItem01", typeof(UIItemAsset) } };
+
+		/// <summary>The cities whose presets and locations the scene held.</summary>
+		static readonly string[] cities = { "NewYork", "London" };
+
+		/// <summary>Canvas layers 0 to 8: world, backgrounds, widgets, front widgets, popups, HUD, transition, HUD blocker, onboarding.</summary>
+		const int CanvasLayerCount = 9;
+
+		/// <summary>The kind of engine part a prefab carried where a field names only an abstract kind.</summary>
+		static readonly Dictionary<Type, Type> abstractParts = new Dictionary<Type, Type>
+		{
+			{ typeof(HorizontalOrVerticalLayoutGroup), typeof(HorizontalLayoutGroup) }, { typeof(LayoutGroup), typeof(HorizontalLayoutGroup) },
+			{ typeof(Graphic), typeof(Image) }, { typeof(MaskableGraphic), typeof(Image) }, { typeof(Selectable), typeof(Button) }
+		};
+
+		/// <summary>Pools start with a few objects and grow as far as a screen needs.</summary>
+		const int PoolCount = 2;
+		const int PoolMaxCount = 200;
+
+		#endregion
+
+		static Transform prefabs;
+		static Sprite blankSprite;
+
+		/// <summary>Builds the first scene and forces BootState. Answers the root StateManager.</summary>
+		public static StateManager LoadFirstScene()
+		{
+			prefabs = new GameObject("Prefabs").transform;
+			prefabs.gameObject.SetActive(false);
+
+			// As a scene loads: every object is made and its fields set first, then the active ones wake.
+			var sceneObjects = sceneManagers.Select(type => SceneObject(type.Name, type)).ToList();
+			GameObject managersObject = new GameObject("Managers");
+			managersObject.SetActive(false);
+			foreach (Type type in managers)
+			{
+				GameObject manager = SceneObject(type.Name, type);
+				manager.transform.SetParent(managersObject.transform, false);
+				manager.SetActive(true);
+			}
+
+			var widgetTemplates = widgets.Select(w => Template<GUIWidgetBase>(w.Key, w.Value)).ToList();
+			foreach (var widget in widgetTemplates)
+			{
+				widget.WidgetName = widget.name;
+			}
+			var stateTemplates = states.ToDictionary(s => s.Key, s => Template<StateBase>(s.Key, s.Value));
+			foreach (var state in stateTemplates)
+			{
+				state.Value.StateName = state.Key;
+				state.Value.WidgetManager = Part<GUIWidgetManager>(state.Value.transform, "WidgetManager");
+				state.Value.WidgetManager.WidgetTemplates = widgetTemplates;
+			}
+			foreach (var subState in subStates)
+			{
+				string[] owner = subState.Key.Split('.');
+				StateBase state = stateTemplates[owner[0]];
+				StateManager subManager = Part<StateManager>(state.transform, owner[1]);
+				subManager.OwnerState = state;
+				subManager.StateTemplates = subState.Value.Select(n => stateTemplates[n]).ToArray();
+				state.GetType().GetField(owner[1]).SetValue(state, subManager);
+			}
+			foreach (Type type in ingameManagers)
+			{
+				GameObject manager = SceneObject(type.Name, type);
+				manager.transform.SetParent(stateTemplates["IngameState"].transform, false);
+				manager.SetActive(true);
+			}
+			GameObject rootObject = new GameObject("StateManager");
+			rootObject.SetActive(false);
+			StateManager root = rootObject.AddComponent<StateManager>();
+			root.StateTemplates = rootStates.Select(n => stateTemplates[n]).ToArray();
+
+			foreach (var sceneObject in sceneObjects)
+			{
+				sceneObject.SetActive(true);
+			}
+			rootObject.SetActive(true);
+			root.ForceCreateAndChangeState("BootState");
+			return root;
+		}
+
+		/// <summary>A scene object carrying one manager, not awake yet, with the fields the scene gave it.</summary>
+		static GameObject SceneObject(string name, Type type)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			Setup(go.AddComponent(type));
+			return go;
+		}
+
+		#region Managers
+
+		static List<Canvas> CreateCanvases()
+		{
+			Transform canvases = new GameObject("Canvases").transform;
+			var layers = new List<Canvas>();
+			for (int i = 0; i < CanvasLayerCount; i++)
+			{
+				var canvas = new GameObject("Canvas" + i).AddComponent<Canvas>();
+				canvas.sortingOrder = i;
+				canvas.transform.SetParent(canvases, false);
+				layers.Add(canvas);
+			}
+			return layers;
+		}
+
+		/// <summary>Sets the fields of a manager that pointed at templates and assets of the scene.</summary>
+		static void Setup(Component manager)
+		{
+			if (manager is CanvasManager)
+			{
+				((CanvasManager)manager).CanvasLayers = CreateCanvases();
+			}
+			else if (manager is PopupManager)
+			{
+				((PopupManager)manager).HudBlockerTemplate = Replace(((PopupManager)manager).HudBlockerTemplate, Template<Button>("HudBlocker"));
+				((PopupManager)manager).PopupTemplates = popups.Select(p => PopupTemplate(p.Key, p.Value)).ToList();
+			}
+			else if (manager is TransitionManager)
+			{
+				((TransitionManager)manager).FadeOverlayTemplate = Replace(((TransitionManager)manager).FadeOverlayTemplate, Template<Image>("FadeOverlay").gameObject);
+				((TransitionManager)manager).LoadingPopupTemplate = Replace(((TransitionManager)manager).LoadingPopupTemplate, Template<Text>("TransitionLoading").gameObject);
+				((TransitionManager)manager).FadeColor = Color.black;
+			}
+			else if (manager is GUIManager)
+			{
+				SetField(manager, "GUITemplates", Pool(manager.transform, "GUITemplates", guiPool));
+			}
+			else if (manager is AssetManager)
+			{
+				((AssetManager)manager).MeshTemplates = Pool(manager.transform, "MeshTemplates", meshTemplates);
+				((AssetManager)manager).UITemplates = Pool(manager.transform, "UITemplates", uiTemplates);
+			}
+			else if (manager is CityManager)
+			{
+				((CityManager)manager).CityPresets = cities.Select(c => Resources.Load<CityPreset>("Game/Cities/" + c)).ToList();
+			}
+			else if (manager is LocationManager)
+			{
+				((LocationManager)manager).Prefabs = cities.Select(c => CityLocation(c)).ToArray();
+			}
+		}
+
+		/// <summary>A field that points at a template of the scene: the blank object the engine gave it goes.</summary>
+		static T Replace<T>(T blank, T template) where T : UnityEngine.Object
+		{
+			if (blank is Component)
+			{
+				UnityEngine.Object.DestroyImmediate((blank as Component).gameObject);
+			}
+			else if (blank is GameObject)
+			{
+				UnityEngine.Object.DestroyImmediate(blank);
+			}
+			return template;
+		}
+
+		/// <summary>Sets a serialized field that the class keeps private, as the scene's data did.</summary>
+		static void SetField(object target, string name, object value)
+		{
+			Type type = target.GetType();
+			while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
+			{
+				type = type.BaseType;
+			}
+			type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(target, value);
+		}
+
+		static PoolBase Pool(Transform owner, string name, Dictionary<string, Type> templates)
+		{
+			PoolBase pool = Part<PoolBase>(owner, name);
+			pool.Pools = templates.Select(t => new PoolItem { Prefab = PoolTemplate(t.Key, t.Value), Count = PoolCount, MaxCount = PoolMaxCount }).ToArray();
+			return pool;
+		}
+
+		/// <summary>A pooled prefab: an element of the scroll views and lists, laid out by its LayoutElement.</summary>
+		static GameObject PoolTemplate(string name, Type type)
+		{
+			var template = Template<Component>(name, type);
+			if (template.GetComponent<LayoutElement>() == null)
+			{
+				var layout = template.gameObject.AddComponent<LayoutElement>();
+				layout.preferredWidth = 100f;
+				layout.preferredHeight = 100f;
+			}
+			return template.gameObject;
+		}
+
+		/// <summary>A city's location prefab: the WorldLocation with a button for each of its stores.</summary>
+		static GameObject CityLocation(string city)
+		{
+			var location = Template<WorldLocation>(city);
+			var preset = Resources.Load<CityPreset>("Game/Cities/" + city);
+			if (preset != null)
+			{
+				foreach (var store in preset.Stores)
+				{
+					var button = Part<WorldStoreButton>(location.transform, store.Name);
+					FillParts(button, 1, new List<Type> { typeof(WorldLocation), typeof(WorldStoreButton) });
+					location.StoreLocations.Add(button);
+				}
+			}
+			return location.gameObject;
+		}
+
+		#endregion
+
+		#region Templates
+
+		static BasicPopup PopupTemplate(PopupType type, Type popupClass)
+		{
+			var popup = Template<BasicPopup>(type.ToString() + "Popup", popupClass);
+			popup.type = type;
+			return popup;
+		}
+
+		static T Template<T>(string name) where T : Component
+		{
+			return Template<T>(name, typeof(T));
+		}
+
+		/// <summary>A prefab: an object that is never awake (it sits under the inactive "Prefabs"), with its parts filled.</summary>
+		static T Template<T>(string name, Type type) where T : Component
+		{
+			GameObject template = new GameObject(name);
+			template.transform.SetParent(prefabs, false);
+			var component = (T)template.AddComponent(type);
+			FillParts(component, 0, new List<Type> { type });
+			Compose(component);
+			foreach (var image in template.GetComponentsInChildren<Image>(true).Where(i => i.sprite == null))
+			{
+				image.sprite = BlankSprite;
+			}
+			return component;
+		}
+
+		/// <summary>Art is absent: images that the prefabs showed get a blank placeholder.</summary>
+		static Sprite BlankSprite
+		{
+			get
+			{
+				if (blankSprite == null)
+				{
+					var texture = new Texture2D(4, 4);
+					blankSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+				}
+				return blankSprite;
+			}
+		}
+
+		/// <summary>
+		/// What a prefab joined that its fields alone don't tell: which of its objects carries a layout, a scroll view's content.
+		/// </summary>
+		static void Compose(Component template)
+		{
+			foreach (var part in template.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				var selectPreset = part as GUISelectPresetWidget;
+				if (selectPreset != null)
+				{
+					selectPreset.SnapExtension.LayoutGroup = selectPreset.PresetsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
+					selectPreset.SnapExtension.ScrollRectComponent.content = (RectTransform)selectPreset.PresetsHolder;
+				}
+				var scrollViewWidget = part as GUIGenericScrollViewWidget;
+				if (scrollViewWidget != null)
+				{
+					SetField(scrollViewWidget, "scrollView", scrollViewWidget.gameObject.AddComponent<ButtonScrollView>());
+					ScrollRectAround(scrollViewWidget.ContentTransform);
+				}
+			}
+		}
+
+		/// <summary>A scroll view whose content is the given object.</summary>
+		static ScrollRect ScrollRectAround(RectTransform content)
+		{
+			var scrollRect = Part<ScrollRect>(content.parent, "ScrollRect");
+			content.SetParent(scrollRect.transform, false);
+			scrollRect.content = content;
+			return scrollRect;
+		}
+
+		/// <summary>A child object of a prefab or of the scene, carrying one component.</summary>
+		static T Part<T>(Transform parent, string name) where T : Component
+		{
+			GameObject part = new GameObject(name);
+			part.transform.SetParent(parent, false);
+			return part.AddComponent<T>();
+		}
+
+		/// <summary>
+		/// A prefab's own parts: each null serialized field whose type is one of the game's components (a button, a scroll view,
+		/// an image renderer) gets a child object carrying it, named after the field, as the prefab held it. Fields that point at
+		/// shared objects (states, state machines, popups, managers) are left to the scene.
+		/// </summary>
+		static void FillParts(object target, int depth, List<Type> path)
+		{
+			if (depth > 4)
+			{
+				return;
+			}
+			Transform parent = target is Component ? ((Component)target).transform : null;
+			foreach (FieldInfo field in SerializedFields(target.GetType()))
+			{
+				Type type = field.FieldType;
+				object value = field.GetValue(target);
+				if (value == null && parent != null && (IsPart(type) || abstractParts.ContainsKey(type)) && !path.Contains(type))
+				{
+					var part = new GameObject(field.Name);
+					part.transform.SetParent(parent, false);
+					var component = part.AddComponent(abstractParts.ContainsKey(type) ? abstractParts[type] : type);
+					field.SetValue(target, component);
+					path.Add(type);
+					FillParts(component, depth + 1, path);
+					path.Remove(type);
+				}
+				else if (value != null && !(value is UnityEngine.Object) && !(value is string) && !(value is System.Collections.IEnumerable) && type.IsClass && type.IsSerializable)
+				{
+					FillPartsOf(value, parent, depth, path);
+				}
+			}
+		}
+
+		static void FillPartsOf(object value, Transform parent, int depth, List<Type> path)
+		{
+			foreach (FieldInfo field in SerializedFields(value.GetType()))
+			{
+				if (field.GetValue(value) == null && (IsPart(field.FieldType) || abstractParts.ContainsKey(field.FieldType)) && !path.Contains(field.FieldType))
+				{
+					var part = new GameObject(field.Name);
+					part.transform.SetParent(parent, false);
+					var component = part.AddComponent(abstractParts.ContainsKey(field.FieldType) ? abstractParts[field.FieldType] : field.FieldType);
+					field.SetValue(value, component);
+					path.Add(field.FieldType);
+					FillParts(component, depth + 1, path);
+					path.Remove(field.FieldType);
+				}
+			}
+		}
+
+		static bool IsPart(Type type)
+		{
+			return typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly == typeof(GameStart).Assembly
+				&& !typeof(StateBase).IsAssignableFrom(type) && !typeof(StateManager).IsAssignableFrom(type)
+				&& !typeof(BasicPopup).IsAssignableFrom(type) && !typeof(GUIWidgetManager).IsAssignableFrom(type)
+				&& !typeof(PoolBase).IsAssignableFrom(type) && !typeof(FactoryBase).IsAssignableFrom(type)
+				&& type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) == null;
+		}
+
+		static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (Type t = type; t != null && t.Assembly == typeof(GameStart).Assembly; t = t.BaseType)
+			{
+				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsInitOnly && (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsNotSerialized)
+					{
+						yield return field;
+					}
+				}
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,5 +1,6 @@
 // Stand-in for the device that runs the game: it loads the first scene (Fashionista.GameStart), runs frames, and reads typed
-// commands from standard input, one a line: tap <name>, type <name> <text>, wait <seconds>, screen, quit.
+// commands from standard input, one a line: tap <name>, type <name> <text>, wait <seconds>, screen, quit. tap takes an object's
+// name, a path suffix ("Parent/Child") or the text a button shows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -158,6 +159,26 @@ namespace Fashionista.Device
 			return ActiveObjects().Where(go => go.name == name || PathOf(go.transform).EndsWith("/" + name)).Where(usable).LastOrDefault();
 		}
 
+		/// <summary>The active label showing that text; the last one is the one drawn on top.</summary>
+		static GameObject FindLabel(string text)
+		{
+			return ActiveObjects().Where(go => go.GetComponent<Text>() != null && go.GetComponent<Text>().text == text).LastOrDefault();
+		}
+
+		/// <summary>The button a label sits on: the one click handler of the nearest object that holds the label and a handler.</summary>
+		static GameObject ButtonOf(GameObject label)
+		{
+			for (Transform holder = label.transform; holder != null; holder = holder.parent)
+			{
+				IPointerClickHandler[] handlers = holder.GetComponentsInChildren<IPointerClickHandler>().Where(h => ((Component)h).gameObject.activeInHierarchy).ToArray();
+				if (handlers.Length > 0)
+				{
+					return handlers.Length == 1 ? ((Component)handlers[0]).gameObject : null;
+				}
+			}
+			return null;
+		}
+
 		#endregion
 
 		#region Commands
@@ -165,6 +186,10 @@ namespace Fashionista.Device
 		static bool Tap(string name)
 		{
 			GameObject target = Find(name, go => go.GetComponents<IPointerClickHandler>().Length > 0 || go.GetComponentInParent<IPointerClickHandler>() != null);
+			if (target == null && FindLabel(name) != null)
+			{
+				target = ButtonOf(FindLabel(name));
+			}
 			if (target == null)
 			{
 				return false;
@@ -178,9 +203,22 @@ namespace Fashionista.Device
 			pointer.pointerPress = handler.gameObject;
 			foreach (IPointerClickHandler click in handler.GetComponents<IPointerClickHandler>())
 			{
-				click.OnPointerClick(pointer);
+				Execute(() => click.OnPointerClick(pointer));
 			}
 			return true;
+		}
+
+		/// <summary>Sends an input event as Unity's event system does: an exception in a handler is logged, and the game goes on.</summary>
+		static void Execute(Action handler)
+		{
+			try
+			{
+				handler();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 		}
 
 		static bool Type(string name, string text)
@@ -190,7 +228,7 @@ namespace Fashionista.Device
 			{
 				return false;
 			}
-			target.GetComponent<InputField>().SimulateTyping(text);
+			Execute(() => target.GetComponent<InputField>().SimulateTyping(text));
 			return true;
 		}
 

@@ -82,6 +82,7 @@ namespace Fashionista.Syncing
             instance = this;
             RequestBuilder = SyncRequestBuilder.NewRequest(NextRequestID());
             resultModule = new SyncResultHandler();
+            ResetManager.Register(this);
 
             SetState(InternalState.Ok);
         }

@@ -99,17 +99,15 @@ namespace Backend.Serialization
 
         private void WriteArray<T>(string name, IEnumerable<T> value, Action<T> writeElement)
         {
+            // A missing list is written empty, as SerializedObject reads a list that isn't there
             WriteName(name);
-            if (value == null)
-            {
-                writer.WriteNull();
-                return;
-            }
-
             writer.WriteStartArray();
-            foreach (var element in value)
+            if (value != null)
             {
-                writeElement(element);
+                foreach (var element in value)
+                {
+                    writeElement(element);
+                }
             }
             writer.WriteEndArray();
         }

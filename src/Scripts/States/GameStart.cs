@@ -18,6 +18,7 @@ using Fashionista.Game.Showcase;
 using Fashionista.GameCenter;
 using Fashionista.GUI;
 using Fashionista.GUI.Buttons;
+using Fashionista.GUI.Extensions;
 using Fashionista.GUI.Helpers;
 using Fashionista.GUI.Popups;
 using Fashionista.GUI.Widgets;
@@ -157,7 +158,7 @@ namespace Fashionista
 		{
 			{ "BottomScrollViewButton", typeof(GenericButton) }, { "BottomScrollViewButtonLevelLocked", typeof(GenericButtonLevelLock) },
 			{ "BottombarScrollView", typeof(BottombarScrollView) }, { "ExtendedBottombarScrollView", typeof(ExtendedBottombarScrollView) },
-			{ "BackgroundButton", typeof(BackgroundButton) }, { "ColorButton", typeof(GenericButton) }, { "ItemButton", typeof(GenericItemButton) },
+			{ "BackgroundButton", typeof(BackgroundButton) }, { "ColorButton", typeof(ColorButton) }, { "ItemButton", typeof(GenericItemButton) },
 			{ "StoreItemButton", typeof(GenericStoreItemButton) }, { "TailorItemButton", typeof(GenericStoreItemButton) },
 			{ "StoreButton", typeof(DressupStoreButton) }, { "ShowcaseModelButton", typeof(HireModelButton) },
 			{ "LookSlotAvatar", typeof(LookSlotModelAvatar) }, { "StudioCollectionPrefab", typeof(StudioCollectionButton) },
@@ -204,6 +205,7 @@ namespace Fashionista
 
 			// As a scene loads: every object is made and its fields set first, then the active ones wake.
 			var sceneObjects = sceneManagers.Select(type => SceneObject(type.Name, type)).ToList();
+			sceneObjects.Add(MainCamera());
 			GameObject managersObject = new GameObject("Managers");
 			managersObject.SetActive(false);
 			foreach (Type type in managers)
@@ -261,6 +263,16 @@ namespace Fashionista
 			go.SetActive(false);
 			Setup(go.AddComponent(type));
 			return go;
+		}
+
+		/// <summary>The scene's camera, at the origin, that the bottom bars centre their buttons on.</summary>
+		static GameObject MainCamera()
+		{
+			GameObject camera = new GameObject("Main Camera");
+			camera.SetActive(false);
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			return camera;
 		}
 
 		#region Managers
@@ -333,12 +345,23 @@ namespace Fashionista
 		/// <summary>Sets a serialized field that the class keeps private, as the scene's data did.</summary>
 		static void SetField(object target, string name, object value)
 		{
+			SerializedField(target, name).SetValue(target, value);
+		}
+
+		/// <summary>A serialized field's value that the class keeps private.</summary>
+		static object FieldOf(object target, string name)
+		{
+			return SerializedField(target, name).GetValue(target);
+		}
+
+		static FieldInfo SerializedField(object target, string name)
+		{
 			Type type = target.GetType();
 			while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
 			{
 				type = type.BaseType;
 			}
-			type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(target, value);
+			return type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 		}
 
 		static PoolBase Pool(Transform owner, string name, Dictionary<string, Type> templates)
@@ -424,7 +447,8 @@ namespace Fashionista
 		}
 
 		/// <summary>
-		/// What a prefab joined that its fields alone don't tell: which of its objects carries a layout, a scroll view's content.
+		/// What a prefab joined that its fields alone don't tell: which of its objects carries a layout, a scroll view's content,
+		/// which objects start hidden.
 		/// </summary>
 		static void Compose(Component template)
 		{
@@ -436,19 +460,51 @@ namespace Fashionista
 					selectPreset.SnapExtension.LayoutGroup = selectPreset.PresetsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
 					selectPreset.SnapExtension.ScrollRectComponent.content = (RectTransform)selectPreset.PresetsHolder;
 				}
+				var bottombar = part as BottombarScrollView;
+				if (bottombar != null)
+				{
+					var focusLine = (RectTransform)FieldOf(FieldOf(bottombar, "components"), "FocusLine");
+					focusLine.gameObject.AddComponent<Image>();
+				}
+				var customization = part as GUICustomizationWidget;
+				if (customization != null)
+				{
+					ScrollRectAround<ExtendedScrollRect>(customization.ItemWidget.ContentTransform);
+					OnboardingNextButton(customization.OnBoardingNextButton).AddComponent<OnbordingNextButton>();
+				}
+				var dressingRoom = part as GUIDressingRoomWidget;
+				if (dressingRoom != null)
+				{
+					OnboardingNextButton(dressingRoom.OnBoardingNextButton);
+				}
 				var scrollViewWidget = part as GUIGenericScrollViewWidget;
 				if (scrollViewWidget != null)
 				{
 					SetField(scrollViewWidget, "scrollView", scrollViewWidget.gameObject.AddComponent<ButtonScrollView>());
-					ScrollRectAround(scrollViewWidget.ContentTransform);
+					if (scrollViewWidget.GetComponentInChildren<ScrollRect>(true) == null)
+					{
+						ScrollRectAround<ScrollRect>(scrollViewWidget.ContentTransform);
+					}
 				}
+			}
+			foreach (var scrollView in template.GetComponentsInChildren<ScrollView>(true))
+			{
+				((Transform)FieldOf(scrollView, "InactiveContainer")).gameObject.SetActive(false);
 			}
 		}
 
-		/// <summary>A scroll view whose content is the given object.</summary>
-		static ScrollRect ScrollRectAround(RectTransform content)
+		/// <summary>The button that onboarding shows once the player has picked something; hidden until then.</summary>
+		static GameObject OnboardingNextButton(GameObject button)
 		{
-			var scrollRect = Part<ScrollRect>(content.parent, "ScrollRect");
+			button.AddComponent<Button>();
+			button.SetActive(false);
+			return button;
+		}
+
+		/// <summary>A scroll view whose content is the given object.</summary>
+		static T ScrollRectAround<T>(RectTransform content) where T : ScrollRect
+		{
+			var scrollRect = Part<T>(content.parent, "ScrollRect");
 			content.SetParent(scrollRect.transform, false);
 			scrollRect.content = content;
 			return scrollRect;

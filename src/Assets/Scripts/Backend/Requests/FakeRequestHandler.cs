@@ -74,6 +74,9 @@ namespace Backend.Requests {
             Add(Endpoints.Agency.GET_RATED, (string postJson, out string resultJson) => FakeAgencyRequestModule.GetRated(out resultJson));
             Add(Endpoints.Agency.COLLECT, FakeAgencyRequestModule.Collect);
 
+            Add(Endpoints.Collection.LAUNCH, FakeCollectionRequestModule.Launch);
+            Add(Endpoints.Collection.COLLECT, FakeCollectionRequestModule.Collect);
+
             Add(Endpoints.Item.RECYCLE, FakeItemRequestModule.Recycle);
             Add(Endpoints.Item.UPGRADE, FakeItemRequestModule.Upgrade);
 

@@ -99,15 +99,17 @@ namespace Backend.Serialization
 
         private void WriteArray<T>(string name, IEnumerable<T> value, Action<T> writeElement)
         {
-            // A missing list is written empty, as SerializedObject reads a list that isn't there
             WriteName(name);
-            writer.WriteStartArray();
-            if (value != null)
+            if (value == null)
             {
-                foreach (var element in value)
-                {
-                    writeElement(element);
-                }
+                writer.WriteNull();
+                return;
+            }
+
+            writer.WriteStartArray();
+            foreach (var element in value)
+            {
+                writeElement(element);
             }
             writer.WriteEndArray();
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Backend.Assets;
 using Backend.Credentials;
 using Backend.IO;
 using Fashionista.Assets;
@@ -65,13 +66,13 @@ namespace Fashionista
 			typeof(TransitionManager), typeof(ABTesting), typeof(ApplicationUtility)
 		};
 
-		/// <summary>The "Managers" object's children, in the order they wake.</summary>
+		/// <summary>The "Managers" object's children, in the order they wake (the cache reads users, so it starts after the items).</summary>
 		static readonly Type[] managers =
 		{
 			typeof(SaveManager), typeof(DatabaseManager), typeof(RequestManager), typeof(UserManager), typeof(CredentialManager),
-			typeof(SettingsManager), typeof(CacheManager), typeof(SyncManager), typeof(PrefetchManager), typeof(TimeManager),
+			typeof(SettingsManager), typeof(SyncManager), typeof(PrefetchManager), typeof(TimeManager),
 			typeof(GUIManager), typeof(GUIBackButtonManager), typeof(GUILockManager), typeof(FontManager), typeof(PresentationManager),
-			typeof(WebpManager), typeof(ImageManager), typeof(ItemsManager), typeof(AssetPresetsManager), typeof(AssetManager),
+			typeof(WebpManager), typeof(ImageManager), typeof(ItemsManager), typeof(AssetPresetsManager), typeof(AssetManager), typeof(CacheManager),
 			typeof(RenderToTextureManager), typeof(AudioManager), typeof(CityManager), typeof(UnlockManager),
 			typeof(PackageManager), typeof(FeedManager), typeof(BeautyFeedManager),
 			typeof(AgencyManager), typeof(LocationManager), typeof(OnboardingManager), typeof(FacebookManager),
@@ -448,7 +449,7 @@ namespace Fashionista
 
 		/// <summary>
 		/// What a prefab joined that its fields alone don't tell: which of its objects carries a layout, a scroll view's content,
-		/// which objects start hidden.
+		/// which objects start hidden, which fields point at prefabs of their own.
 		/// </summary>
 		static void Compose(Component template)
 		{
@@ -459,6 +460,7 @@ namespace Fashionista
 				{
 					selectPreset.SnapExtension.LayoutGroup = selectPreset.PresetsHolder.gameObject.AddComponent<HorizontalLayoutGroup>();
 					selectPreset.SnapExtension.ScrollRectComponent.content = (RectTransform)selectPreset.PresetsHolder;
+					selectPreset.SnapExtension.PaginationPrefab.transform.SetParent(prefabs, false);
 				}
 				var bottombar = part as BottombarScrollView;
 				if (bottombar != null)
@@ -476,6 +478,25 @@ namespace Fashionista
 				if (dressingRoom != null)
 				{
 					OnboardingNextButton(dressingRoom.OnBoardingNextButton);
+					ScrollContent(dressingRoom.ScrollRect, dressingRoom.ScrollView.transform);
+					dressingRoom.ModelButtons = Enumerable.Range(0, (int)ClothCollectionSize.Large)
+						.Select(i => Part<Button>(dressingRoom.ButtonLayoutGroup.transform, "ModelButton" + i)).ToArray();
+					foreach (Component showcasePart in new Component[] { dressingRoom.ShowcaseNextButton, dressingRoom.Dresscode, dressingRoom.StoreBlocker })
+					{
+						showcasePart.gameObject.SetActive(false);
+					}
+				}
+				var mainStat = part as GUIMainStat;
+				if (mainStat != null)
+				{
+					mainStat.WebpAssets = Enum.GetValues(typeof(StatType)).Cast<StatType>().Where(stat => stat != StatType.None)
+						.Select(stat => new GUIMainStat.StatAsset { Stat = stat }).ToArray();
+				}
+				var uiAsset = part as UIAsset;
+				if (uiAsset != null)
+				{
+					uiAsset.gameObject.AddComponent<Image>();
+					uiAsset.gameObject.AddComponent<UIAssetLoader>();
 				}
 				var scrollViewWidget = part as GUIGenericScrollViewWidget;
 				if (scrollViewWidget != null)
@@ -504,9 +525,14 @@ namespace Fashionista
 		/// <summary>A scroll view whose content is the given object.</summary>
 		static T ScrollRectAround<T>(RectTransform content) where T : ScrollRect
 		{
-			var scrollRect = Part<T>(content.parent, "ScrollRect");
+			return ScrollContent(Part<T>(content.parent, "ScrollRect"), content);
+		}
+
+		/// <summary>A scroll view's content: the object it holds and scrolls.</summary>
+		static T ScrollContent<T>(T scrollRect, Transform content) where T : ScrollRect
+		{
 			content.SetParent(scrollRect.transform, false);
-			scrollRect.content = content;
+			scrollRect.content = (RectTransform)content;
 			return scrollRect;
 		}
 

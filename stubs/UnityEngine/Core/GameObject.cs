@@ -250,7 +250,10 @@ namespace UnityEngine
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			GameObject go = new GameObject(type.ToString());
-			go.AddComponent<MeshRenderer>();
+			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+			Material material = new Material(Shader.Find("Standard"));
+			material.name = "Default-Material";
+			go.AddComponent<MeshRenderer>().sharedMaterial = material;
 			return go;
 		}
 

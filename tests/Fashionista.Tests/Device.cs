@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Fashionista.RenderToTexture;
+using Fashionista.States;
+using Foundation.States;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Webp;
+using Xunit;
+
+namespace Fashionista.Tests
+{
+	/// <summary>The device's hands, for tests: waits as the device does, taps and types on what is shown, plays the first run.</summary>
+	public static class Device
+	{
+		public const int MAX_FRAMES = 30 * 120;
+		public const int IDLE_FRAMES = 60;
+		public const string USERNAME = "Alice";
+		public const int BODY_ITEM = 1;
+		public const int MEDIUM_HAIR_ITEM = 302;
+
+		#region Device
+
+		/// <summary>Runs frames until images and renders have been done for a while, as the device waits before a tap.</summary>
+		public static void Settle()
+		{
+			int idle = 0;
+			Engine.RunUntil(() => (idle = Idle() ? idle + 1 : 0) >= IDLE_FRAMES, MAX_FRAMES);
+		}
+
+		public static bool Idle()
+		{
+			return (WebpManager.Instance == null || WebpManager.Instance.AllReadyToRender())
+				&& (RenderToTextureManager.Instance == null || RenderToTextureManager.Instance.IsIdling);
+		}
+
+		public static IEnumerable<GameObject> Shown()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(go => go.activeInHierarchy);
+		}
+
+		public static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		/// <summary>The click handler shown under that name or path, or the one button that the label showing that text sits on.</summary>
+		public static GameObject Button(string name)
+		{
+			GameObject named = Shown().LastOrDefault(go => (go.name == name || PathOf(go.transform).EndsWith("/" + name)) && go.GetComponent<IPointerClickHandler>() != null);
+			if (named != null)
+			{
+				return named;
+			}
+			GameObject label = Shown().LastOrDefault(go => go.GetComponent<Text>() != null && go.GetComponent<Text>().text == name);
+			for (Transform holder = label != null ? label.transform : null; holder != null; holder = holder.parent)
+			{
+				IPointerClickHandler[] handlers = holder.GetComponentsInChildren<IPointerClickHandler>();
+				if (handlers.Length > 0)
+				{
+					return handlers.Length == 1 ? ((Component)handlers[0]).gameObject : null;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Waits until the button is shown and the screen is idle, then presses it through its click handlers.</summary>
+		public static void Tap(string name)
+		{
+			Assert.True(Engine.RunUntil(() => Button(name) != null, MAX_FRAMES), name + " isn't shown");
+			Settle();
+			GameObject button = Button(name);
+			PointerEventData pointer = new PointerEventData(EventSystem.current);
+			pointer.pointerPress = button;
+			foreach (IPointerClickHandler handler in button.GetComponents<IPointerClickHandler>())
+			{
+				handler.OnPointerClick(pointer);
+			}
+		}
+
+		public static void Type(string name, string text)
+		{
+			Func<InputField> input = () => Shown().Where(go => go.name == name).Select(go => go.GetComponent<InputField>()).LastOrDefault(i => i != null);
+			Assert.True(Engine.RunUntil(() => input() != null, MAX_FRAMES), name + " isn't shown");
+			Settle();
+			input().SimulateTyping(text);
+		}
+
+		#endregion
+
+		/// <summary>The first run as a player types it: a preset, a hairstyle, a piece of clothing in the dressing room, a username.</summary>
+		public static StateManager PlayFirstRun()
+		{
+			StateManager root = GameStart.LoadFirstScene();
+			Tap("DoneButton");
+			Tap("GUIGenericText/Hair");
+			Tap("GUIGenericText/Medium");
+			Tap("ItemButton/Button");
+			Tap("Customization(Clone)/OnBoardingNextButton");
+			Tap("ItemButton/Button");
+			Tap("DressingRoom(Clone)/OnBoardingNextButton");
+			Type("InputField", USERNAME);
+			Tap("Button1");
+			return root;
+		}
+
+		public static IngameState InWorld(StateManager root)
+		{
+			Assert.True(Engine.RunUntil(() => root.CurrentState is IngameState && ((IngameState)root.CurrentState).SubStateManager.CurrentState is WorldState, MAX_FRAMES));
+			return (IngameState)root.CurrentState;
+		}
+	}
+}

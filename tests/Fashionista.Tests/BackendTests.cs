@@ -70,24 +70,11 @@ namespace Fashionista.Tests
 		/// <summary>
 		/// The canvas layers and the popup manager with the loading popup that requests show.
 		/// </summary>
-		private static void StartLoadingPopups()
+		private void StartLoadingPopups()
 		{
 			new GameObject("ActiveGameObjectManager").AddComponent<ActiveGameObjectManager>();
-			GameObject canvasObject = new GameObject("CanvasManager");
-			canvasObject.SetActive(false);
-			CanvasManager canvases = canvasObject.AddComponent<CanvasManager>();
-			for (int i = 0; i < 8; i++)
-			{
-				canvases.CanvasLayers.Add(new GameObject("Canvas" + i).AddComponent<Canvas>());
-			}
-			canvasObject.SetActive(true);
-
-			GameObject templates = new GameObject("Templates");
-			templates.SetActive(false);
-			GameObject template = new GameObject("Loading");
-			template.transform.SetParent(templates.transform, false);
-			LoadingPopup loading = template.AddComponent<LoadingPopup>();
-			loading.type = PopupType.Loading;
+			StartCanvases(8);
+			LoadingPopup loading = Template<LoadingPopup>("Loading", p => p.type = PopupType.Loading);
 			new GameObject("PopupManager").AddComponent<PopupManager>().PopupTemplates.Add(loading);
 		}
 

@@ -24,33 +24,15 @@ namespace Fashionista.Tests
 	{
 		readonly CanvasManager canvases;
 		readonly GUIManager gui;
-		readonly GameObject templates;
 
 		public GuiTests()
 		{
 			new GameObject("EventManager").AddComponent<EventManager>();
 			new GameObject("ActiveGameObjectManager").AddComponent<ActiveGameObjectManager>();
 
-			GameObject canvasObject = new GameObject("CanvasManager");
-			canvasObject.SetActive(false);
-			canvases = canvasObject.AddComponent<CanvasManager>();
-			for (int i = 0; i < 8; i++)
-			{
-				canvases.CanvasLayers.Add(new GameObject("Canvas" + i).AddComponent<Canvas>());
-			}
-			canvasObject.SetActive(true);
+			canvases = StartCanvases(8);
 
 			gui = new GameObject("GUIManager").AddComponent<GUIManager>();
-
-			templates = new GameObject("Templates");
-			templates.SetActive(false);
-		}
-
-		T Template<T>(string name) where T : Component
-		{
-			GameObject template = new GameObject(name);
-			template.transform.SetParent(templates.transform, false);
-			return template.AddComponent<T>();
 		}
 
 		BasicPopup PopupTemplate(PopupType type)

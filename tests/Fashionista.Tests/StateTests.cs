@@ -28,7 +28,6 @@ namespace Fashionista.Tests
 {
 	public class StateTests : GameTest
 	{
-		private GameObject templates;
 
 		#region Scene
 
@@ -38,81 +37,16 @@ namespace Fashionista.Tests
 		/// </summary>
 		private void BuildBaseScene()
 		{
-			templates = new GameObject("Templates");
-			templates.SetActive(false);
 
 			Manager<EventManager>();
 			Manager<ActiveGameObjectManager>();
 
-			GameObject canvasObject = new GameObject("CanvasManager");
-			canvasObject.SetActive(false);
-			CanvasManager canvases = canvasObject.AddComponent<CanvasManager>();
-			for (int i = 0; i < 9; i++)
-			{
-				canvases.CanvasLayers.Add(new GameObject("Canvas" + i).AddComponent<Canvas>());
-			}
-			canvasObject.SetActive(true);
+			StartCanvases();
 
 			Manager<GUIManager>();
 			PopupManager popups = Manager<PopupManager>();
 			popups.PopupTemplates.Add(Template<LoadingPopup>("LoadingPopup", p => p.type = PopupType.Loading));
 			popups.PopupTemplates.Add(Template<BasicPopup>("AlertPopup", p => p.type = PopupType.Alert));
-		}
-
-		/// <summary>
-		/// The "Managers" object with the managers a test needs, switched on once the data folders exist, as BootState does.
-		/// </summary>
-		private static void StartManagers(params System.Type[] more)
-		{
-			FilePaths.CreateAppDataDirectories();
-
-			GameObject managers = new GameObject("Managers");
-			managers.SetActive(false);
-			AddManager<SaveManager>(managers);
-			AddManager<DatabaseManager>(managers);
-			AddManager<SyncManager>(managers);
-			AddManager<RequestManager>(managers);
-			AddManager<ItemsManager>(managers);
-			AddManager<AssetPresetsManager>(managers);
-			AddManager<CityManager>(managers).CityPresets = new List<CityPreset>
-			{
-				Resources.Load<CityPreset>("Game/Cities/NewYork"),
-				Resources.Load<CityPreset>("Game/Cities/London")
-			};
-			AddManager<UnlockManager>(managers);
-			AddManager<UserManager>(managers);
-			foreach (System.Type type in more)
-			{
-				GameObject go = new GameObject(type.Name);
-				go.transform.SetParent(managers.transform, false);
-				go.AddComponent(type);
-			}
-			managers.SetActive(true);
-			Engine.RunFrames(1);
-		}
-
-		private static T AddManager<T>(GameObject managers) where T : Component
-		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.transform.SetParent(managers.transform, false);
-			return go.AddComponent<T>();
-		}
-
-		private static T Manager<T>() where T : Component
-		{
-			return new GameObject(typeof(T).Name).AddComponent<T>();
-		}
-
-		private T Template<T>(string name, System.Action<T> setup = null) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(templates.transform, false);
-			T component = go.AddComponent<T>();
-			if (setup != null)
-			{
-				setup(component);
-			}
-			return component;
 		}
 
 		private static T Child<T>(Component parent, string name) where T : Component

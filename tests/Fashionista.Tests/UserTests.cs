@@ -32,55 +32,11 @@ namespace Fashionista.Tests
 	{
 		const int StoreItemId = 1001;
 
-		void StartManagers()
-		{
-			new GameObject("EventManager").AddComponent<EventManager>();
-			new GameObject("ActiveGameObjectManager").AddComponent<ActiveGameObjectManager>();
-			FilePaths.CreateAppDataDirectories();
-
-			GameObject managers = new GameObject("Managers");
-			managers.SetActive(false);
-			AddManager<SaveManager>(managers);
-			AddManager<DatabaseManager>(managers);
-			AddManager<SyncManager>(managers);
-			AddManager<ItemsManager>(managers);
-			AddManager<AssetPresetsManager>(managers);
-			AddManager<CityManager>(managers).CityPresets = new List<CityPreset>
-			{
-				Resources.Load<CityPreset>("Game/Cities/NewYork"),
-				Resources.Load<CityPreset>("Game/Cities/London")
-			};
-			AddManager<UnlockManager>(managers);
-			AddManager<UserManager>(managers);
-			managers.SetActive(true);
-			Engine.RunFrames(1);
-		}
-
-		static T AddManager<T>(GameObject managers) where T : Component
-		{
-			GameObject go = new GameObject(typeof(T).Name);
-			go.transform.SetParent(managers.transform, false);
-			return go.AddComponent<T>();
-		}
-
 		/// <summary>The popups a level up shows: the canvas layers and the popup manager with an "unlocked" popup template.</summary>
 		PopupManager StartPopups()
 		{
-			GameObject canvasObject = new GameObject("CanvasManager");
-			canvasObject.SetActive(false);
-			CanvasManager canvases = canvasObject.AddComponent<CanvasManager>();
-			for (int i = 0; i < 8; i++)
-			{
-				canvases.CanvasLayers.Add(new GameObject("Canvas" + i).AddComponent<Canvas>());
-			}
-			canvasObject.SetActive(true);
-
-			GameObject templates = new GameObject("Templates");
-			templates.SetActive(false);
-			GameObject template = new GameObject("Unlocked");
-			template.transform.SetParent(templates.transform, false);
-			UnlockedPopup unlocked = template.AddComponent<UnlockedPopup>();
-			unlocked.type = PopupType.Unlocked;
+			StartCanvases(8);
+			UnlockedPopup unlocked = Template<UnlockedPopup>("Unlocked", p => p.type = PopupType.Unlocked);
 			FillPrefabParts(unlocked, "Components");
 
 			PopupManager popups = new GameObject("PopupManager").AddComponent<PopupManager>();

@@ -253,7 +253,7 @@ namespace Fashionista.GUI.Widgets
 			
 			ReadOnlyCollection<int> playerColorList = player.Wardrobe.GetColorPresets(type, subType);
 			
-			ReadOnlyCollection<PresetTemplate> presetList = AssetPresetsManager.Instance.GetPresetItems (type, subType);
+			ReadOnlyCollection<PresetTemplate> presetList = AssetPresetsManager.Instance.GetPresetItems (type, subType, true);
 			
 			if (firstStart) 
 			{

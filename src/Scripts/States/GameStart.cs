@@ -5,12 +5,15 @@ using System.Reflection;
 using Backend.Assets;
 using Backend.Credentials;
 using Backend.IO;
+using Backend.Requests;
+using Default.Namespace;
 using Fashionista.Assets;
 using Fashionista.BeautyFeed;
 using Fashionista.Cache;
 using Fashionista.Database;
 using Fashionista.Facebook;
 using Fashionista.Feed;
+using Fashionista.FX;
 using Fashionista.Game;
 using Fashionista.Game.Agency;
 using Fashionista.Game.Audio;
@@ -21,6 +24,7 @@ using Fashionista.GUI;
 using Fashionista.GUI.Buttons;
 using Fashionista.GUI.Extensions;
 using Fashionista.GUI.Helpers;
+using Fashionista.GUI.News;
 using Fashionista.GUI.Popups;
 using Fashionista.GUI.Widgets;
 using Fashionista.Helpers;
@@ -168,6 +172,10 @@ namespace Fashionista
 			{ "DresscodeStat", typeof(GUIDresscodeStat) }, { "ModelAgencyRatedItem", typeof(AgencyRatedItem) },
 			{ "ResourceItem", typeof(ResourcePopupItem) }, { "ResourceButtonV2", typeof(BuyResourceButton) }, { "VIPButtonV2", typeof(BuyResourceButton) },
 			{ "AdResourceButton", typeof(BuyResourceButton) }, { "UILoader", typeof(UILoader) },
+			{ "AdminNews", typeof(AdminNews) }, { "GDPRNews", typeof(GDPRNews) }, { "VoteOnRunwayNews", typeof(VoteOnRunwayNews) },
+			{ "EventNews", typeof(EventNews) }, { "EarnLikesNews", typeof(EarnLikesNews) }, { "CovergirlNews", typeof(CovergirlNews) },
+			{ "EarnedStarsNews", typeof(EarnedStarsNews) }, { "StyledNews", typeof(StyledNews) }, { "StyleFriendsNews", typeof(StyleFriendsNews) },
+			{ "FacebookNews", typeof(FacebookNews) }, { "InstagramNews", typeof(InstagramNews) },
 			{ "FacebookRenderToTextureDoll", typeof(FacebookRenderToTextureWidget) },
 			{ "FacebookRenderToTexturePoloroid", typeof(FacebookRenderToTextureWidget) }
 		};
@@ -178,6 +186,9 @@ namespace Fashionista
 
 		/// <summary>The cities whose presets and locations the scene held.</summary>
 		static readonly string[] cities = { "NewYork", "London" };
+
+		/// <summary>The apartment backgrounds the scene gave CityManager (art is absent: only their names).</summary>
+		static readonly string[] apartmentBackgrounds = { "apartment_01", "apartment_02", "apartment_03" };
 
 		/// <summary>Canvas layers 0 to 8: world, backgrounds, widgets, front widgets, popups, HUD, transition, HUD blocker, onboarding.</summary>
 		const int CanvasLayerCount = 9;
@@ -322,11 +333,21 @@ namespace Fashionista
 			else if (manager is CityManager)
 			{
 				((CityManager)manager).CityPresets = cities.Select(c => Resources.Load<CityPreset>("Game/Cities/" + c)).ToList();
+				SetField(manager, "apartmentBackgrounds", apartmentBackgrounds.Select(name => Background(name)).ToArray());
 			}
 			else if (manager is LocationManager)
 			{
 				((LocationManager)manager).Prefabs = cities.Select(c => CityLocation(c)).ToArray();
 			}
+		}
+
+		/// <summary>A background image asset of the scene.</summary>
+		static WebpAsset Background(string name)
+		{
+			var background = ScriptableObject.CreateInstance<WebpAsset>();
+			background.name = name;
+			background.Name = name;
+			return background;
 		}
 
 		/// <summary>A field that points at a template of the scene: the blank object the engine gave it goes.</summary>
@@ -389,6 +410,10 @@ namespace Fashionista
 		static GameObject CityLocation(string city)
 		{
 			var location = Template<WorldLocation>(city);
+			location.TailorButton.Type = ButtonType.Tailor;
+			location.AirportButton.Type = ButtonType.Airport;
+			location.CovergirlFashionButton.Type = ButtonType.CovergirlFashion;
+			location.CovergirlBeautyButton.Type = ButtonType.CovergirlBeauty;
 			var preset = Resources.Load<CityPreset>("Game/Cities/" + city);
 			if (preset != null)
 			{
@@ -396,9 +421,13 @@ namespace Fashionista
 				{
 					var button = Part<WorldStoreButton>(location.transform, store.Name);
 					FillParts(button, 1, new List<Type> { typeof(WorldLocation), typeof(WorldStoreButton) });
+					Compose(button);
 					location.StoreLocations.Add(button);
 				}
 			}
+			// The lines that the animator draws to each unlocked location
+			var lines = (List<GUISimpleSlider>)FieldOf(FieldOf(location.ButtonAnimator, "lineAnimator"), "sliders");
+			lines.AddRange(location.GetComponentsInChildren<WorldButtonBase>(true).Select(button => button.Slider));
 			return location.gameObject;
 		}
 
@@ -498,6 +527,241 @@ namespace Fashionista
 					uiAsset.gameObject.AddComponent<Image>();
 					uiAsset.gameObject.AddComponent<UIAssetLoader>();
 				}
+				var popup = part as BasicPopup;
+				if (popup != null)
+				{
+					foreach (Button button in new[] { popup.Button1, popup.Button2 }.Where(b => b != null && b.GetComponentInChildren<Text>(true) == null))
+					{
+						Part<Text>(button.transform, "Text");
+					}
+				}
+				var hud = part as GUIHUDWidget;
+				if (hud != null)
+				{
+					foreach (ParticleSystem gain in new[] { hud.CashGain, hud.GemsGain, hud.XpGain })
+					{
+						gain.gameObject.AddComponent<ParticleAnimation>();
+					}
+				}
+				if (part is BasicPopup && part.name == PopupType.Cheats + "Popup")
+				{
+					part.gameObject.AddComponent<CheatsScript>();
+				}
+				var buyResources = part as GUIBuyResourcesWidget;
+				if (buyResources != null)
+				{
+					ScrollContent(buyResources.ScrollRect, buyResources.ButtonGrid).content.gameObject.AddComponent<VerticalLayoutGroup>();
+				}
+				var worldButton = part as WorldButtonBase;
+				if (worldButton != null)
+				{
+					worldButton.GameObject = Replace(worldButton.GameObject, worldButton.gameObject);
+					worldButton.Button = Replace(worldButton.Button, worldButton.gameObject.AddComponent<Button>());
+					worldButton.LockedText.transform.SetParent(worldButton.LockedGo.transform, false);
+				}
+				var storeWidget = part as GUIStoreWidget;
+				if (storeWidget != null)
+				{
+					ScrollContent(storeWidget.scrollRect, storeWidget.ButtonScrollView.transform).content.gameObject.AddComponent<GridLayoutGroup>();
+				}
+				var airport = part as GUIAirportWidget;
+				if (airport != null)
+				{
+					airport.DestinationButtonPrefabs = cities.Select(city => DestinationButton(city)).ToList();
+				}
+				var buttonAnimator = part as WorldButtonAnimator;
+				if (buttonAnimator != null)
+				{
+					FillParts(buttonAnimator.gameObject.AddComponent<WorldPanning>(), 1, new List<Type> { typeof(WorldLocation), typeof(WorldPanning) });
+				}
+				var apartment = part as GUIApartmentWidget;
+				if (apartment != null)
+				{
+					var lookSlots = Part<VerticalLayoutGroup>(apartment.transform, "LookSlots");
+					apartment.LookSlotButtons = GameSettings.PlayerSettings.LookSlotSettings.Select((slot, i) => Part<LookSlotModelAvatar>(lookSlots.transform, "LookSlot" + i)).ToList();
+					apartment.LookSlotButtons.ForEach(button => FillParts(button, 1, new List<Type> { typeof(GUIApartmentWidget), typeof(LookSlotModelAvatar) }));
+					ScrollContent(apartment.GUIApartmentList.ScrollRect, apartment.GUIApartmentList.ScrollView.transform);
+				}
+				var feed = part as GUIFeedWidget;
+				if (feed != null)
+				{
+					feed.Slots = Enumerable.Range(0, 2).Select(i => Element<FeedSlot>(feed.Container.transform, "Slot" + i)).ToArray();
+					feed.BeautySlots = Enumerable.Range(0, 2).Select(i => Element<BeautyFeedSlot>(feed.BeautyModelSlotsContainer.transform, "BeautySlot" + i)).ToArray();
+					feed.VersusInterface.OwnerAvatar = Enumerable.Range(0, 2).Select(i => Element<FeedModelAvatar>(feed.VersusBar, "OwnerAvatar" + i)).ToArray();
+					feed.BeautyVersusInterface.OwnerAvatar = Enumerable.Range(0, 2).Select(i => Element<BeautyFeedAvatar>(feed.BeautyContainer.transform, "OwnerAvatar" + i)).ToArray();
+					// Each tab holds its voting pair, that swipes, and its versus bar
+					feed.Container.transform.SetParent(feed.Swipe, false);
+					foreach (Transform fashionPart in new[] { feed.Swipe, feed.VersusBar, feed.NoEntriesText.transform })
+					{
+						fashionPart.SetParent(feed.FashionTab.transform, false);
+					}
+					feed.BeautyContainer.transform.SetParent(feed.BeautySwipe, false);
+					feed.BeautyModelSlotsContainer.transform.SetParent(feed.BeautySwipe, false);
+					feed.BeautySwipe.SetParent(feed.BeautyTab.transform, false);
+					feed.NoBeautyEntriesText.transform.SetParent(feed.BeautyTab.transform, false);
+				}
+				var yourShows = part as GUIFeedWidget;
+				if (yourShows != null)
+				{
+					// The Your Shows tab: three runway shows each for fashion and beauty, the look slots to enter with, the bar that enters
+					Transform tab = yourShows.YourShowsTab.transform;
+					yourShows.FashionRunwayEventButtons = Enumerable.Range(0, 3).Select(i => Part<RunwayEventButton>(tab, "FashionRunway" + i)).ToArray();
+					yourShows.BeautyRunwayEventButtons = Enumerable.Range(0, 3).Select(i => Part<RunwayEventButton>(tab, "BeautyRunway" + i)).ToArray();
+					foreach (AvatarSlotHolder holder in new[] { yourShows.FashionAvatarSlotHolder, yourShows.BeautyAvatarSlotHolder })
+					{
+						holder.AvatarSlotContainer.transform.SetParent(tab, false);
+						holder.AvatarSlots = GameSettings.PlayerSettings.LookSlotSettings.Select((slot, i) => Part<Image>(holder.AvatarSlotContainer.transform, "AvatarSlot" + i).gameObject).ToArray();
+					}
+					foreach (Component enterPart in new Component[] { yourShows.RunwayEventEditLookButton, yourShows.RunwayEventEnterButton, yourShows.RunwayEnterCost })
+					{
+						enterPart.transform.SetParent(yourShows.RunwayEventEnter.transform, false);
+					}
+					foreach (Transform tabPart in new[] { yourShows.RunwayEventEnter.transform, yourShows.RunwayEventStatus.transform, yourShows.RunwayEventLikes.transform, yourShows.LookSlotHiderButton.transform })
+					{
+						tabPart.SetParent(tab, false);
+					}
+				}
+				var dresscodeStat = part as GUIDresscodeStat;
+				if (dresscodeStat != null)
+				{
+					dresscodeStat.gameObject.AddComponent<Button>();
+					dresscodeStat.gameObject.AddComponent<Animator>();
+				}
+				var eventItem = part as EventBillboardItem;
+				if (eventItem != null)
+				{
+					((GameObject)FieldOf(FieldOf(eventItem, "ActiveEvent"), "Giftbox")).AddComponent<Animator>();
+				}
+				var choicesPopup = part as PromptChoicesPopup;
+				if (choicesPopup != null)
+				{
+					Part<Text>(choicesPopup.Button1Choice.transform, "Text");
+				}
+				var fameBar = part as GUIHUDWidget;
+				if (fameBar != null)
+				{
+					// The fame bar's fill, whose end the level animation's sparkles follow
+					fameBar.XpSlider.fillRect = (RectTransform)Part<Image>(fameBar.XpSlider.transform, "Fill").transform;
+				}
+				var showcaseReward = part as ShowcaseRewardPopup;
+				if (showcaseReward != null)
+				{
+					// The judges' five stars, each with its background, and the cash, fame and gems rewards, over an animated popup
+					showcaseReward.gameObject.AddComponent<Animator>();
+					var stars = Enumerable.Range(0, 5).Select(i => Part<Image>(showcaseReward.transform, "Star" + i)).ToArray();
+					SetField(showcaseReward, "stars", stars);
+					SetField(showcaseReward, "starAnimators", stars.Select(star => star.gameObject.AddComponent<Animator>()).ToArray());
+					SetField(showcaseReward, "starBackgrounds", Enumerable.Range(0, 5).Select(i => Part<Image>(showcaseReward.transform, "StarBackground" + i)).ToArray());
+					var rewards = new[] { "CashReward", "FameReward", "GemsReward" }.Select(name => Part<SimpleResourceReward>(showcaseReward.transform, name)).ToArray();
+					rewards.ToList().ForEach(reward => FillParts(reward, 1, new List<Type> { typeof(ShowcaseRewardPopup), typeof(SimpleResourceReward) }));
+					SetField(showcaseReward, "resourceRewards", rewards);
+				}
+				var showcaseWidget = part as GUIShowcaseWidget;
+				if (showcaseWidget != null)
+				{
+					ScrollContent(showcaseWidget.ScrollRect, showcaseWidget.ModelList).transform.SetParent(showcaseWidget.ModelHolder.transform, false);
+				}
+				var covergirlList = part as GUICovergirlListWidget;
+				if (covergirlList != null)
+				{
+					ScrollContent(covergirlList.ScrollRect, covergirlList.ScrollView.transform);
+					var covergirlTypes = new[] { CovergirlType.None, CovergirlType.FashionDaily, CovergirlType.FashionWeekly, CovergirlType.FashionAlltime };
+					covergirlList.ListState = covergirlTypes.Select(type => Element<GUICovergirlListWidget.CovergirlState>(covergirlList.transform, type + "State")).ToArray();
+					for (int i = 0; i < covergirlTypes.Length; i++)
+					{
+						covergirlList.ListState[i].Type = covergirlTypes[i];
+					}
+					foreach (var filter in new[] { covergirlList.Everyone, covergirlList.Friends })
+					{
+						Transform filterHolder = new GameObject(filter == covergirlList.Everyone ? "Everyone" : "Friends").transform;
+						filterHolder.SetParent(covergirlList.transform, false);
+						foreach (Component filterPart in new Component[] { filter.Text, filter.Button, filter.FocusLine.transform })
+						{
+							filterPart.transform.SetParent(filterHolder, false);
+						}
+					}
+				}
+				var friends = part as GUIFriendsWidget;
+				if (friends != null)
+				{
+					ScrollContent((ScrollRect)FieldOf(friends, "ScrollRect"), (Transform)FieldOf(friends, "ScrollContent"));
+					friends.SearchField.transform.SetParent(Part<VerticalLayoutGroup>(friends.transform, "SearchList").transform, false);
+				}
+				var friendButton = part as FriendButton;
+				if (friendButton != null)
+				{
+					var friendObjects = (FriendObjects)FieldOf(friendButton, "friendObjects");
+					foreach (Component request in new Component[] { friendObjects.TextField, friendObjects.DeclineButton, friendObjects.DeclineButtonText, friendObjects.AcceptButton, friendObjects.AcceptButtonText })
+					{
+						request.transform.SetParent(friendObjects.RequestGameObject.transform, false);
+					}
+					((Component)FieldOf(friendButton, "worldInfo")).gameObject.SetActive(false);
+					((Component)FieldOf(friendButton, "toplistInfo")).gameObject.SetActive(false);
+				}
+				var news = part as GUINewsWidget;
+				if (news != null)
+				{
+					SetField(news.News, "elementNames", guiPool.Keys.Where(item => item.EndsWith("News")).ToArray());
+				}
+				var agency = part as GUIModelAgencyWidget;
+				if (agency != null)
+				{
+					agency.Stars = Enumerable.Range(0, 5).Select(i => Element<ModelAgencyStar>(agency.RatingInterface.Stars.transform, "Star" + (i + 1))).ToArray();
+					ScrollContent(agency.CollectInterface.ScrollView.ScrollRect, agency.CollectInterface.ScrollViewContent);
+					agency.NoEntriesText.transform.SetParent(agency.NoEntriesBackground, false);
+					var rating = agency.RatingInterface;
+					foreach (Component ratingPart in new Component[] { rating.Stars.transform, rating.ShowcaseOwnerText, rating.ProfileButton, rating.ModelPositon })
+					{
+						ratingPart.transform.SetParent(rating.Container.transform, false);
+					}
+					var collect = agency.CollectInterface;
+					collect.ScrollView.ScrollRect.transform.SetParent(collect.EntryContainer.transform, false);
+					foreach (Component collectPart in new Component[] { collect.EntryContainer.transform, collect.ReceivedStarsText, collect.Stars, collect.CollectButton })
+					{
+						collectPart.transform.SetParent(collect.Container.transform, false);
+					}
+				}
+				var covergirlDisplay = part as GUICovergirlDisplayWidget;
+				if (covergirlDisplay != null)
+				{
+					foreach (GameObject background in new[] { covergirlDisplay.BackgroundDaily, covergirlDisplay.BackgroundWeekly, covergirlDisplay.BackgroundAllTime })
+					{
+						background.AddComponent<Image>();
+						background.AddComponent<WebpSpriteRenderer>();
+					}
+				}
+				var settings = part as GUISettingsWidget;
+				if (settings != null)
+				{
+					foreach (string toggle in new[] { "toggleMusicOn", "toggleMusicOff", "toggleSFXOn", "toggleSFXOff", "musicVolume", "sfxVolume" })
+					{
+						var selectable = (Selectable)FieldOf(settings, toggle);
+						selectable.gameObject.AddComponent<Animator>();
+						if (selectable is Button)
+						{
+							Part<Text>(selectable.transform, "Text");
+						}
+					}
+				}
+				var socialAccounts = part as SocialAccountPopup;
+				if (socialAccounts != null)
+				{
+					socialAccounts.AndroidSocialAccounts = new[] { AuthType.Facebook, AuthType.GooglePlay }.Select(account => SocialAccountItem(socialAccounts, account)).ToArray();
+					socialAccounts.IOSSocialAccounts = new[] { AuthType.Facebook, AuthType.GameCenter }.Select(account => SocialAccountItem(socialAccounts, account)).ToArray();
+				}
+				var resourceItem = part as ResourcePopupItem;
+				if (resourceItem != null)
+				{
+					var resourceStates = (Array)FieldOf(resourceItem, "states");
+					for (int i = 0; i < resourceStates.Length; i++)
+					{
+						var state = Element(resourceStates.GetType().GetElementType(), resourceItem.transform, ((ResourceType)i).ToString());
+						var stateParent = (GameObject)FieldOf(state, "Parent");
+						((Text)FieldOf(state, "RewardAmount")).transform.SetParent(stateParent.transform, false);
+						stateParent.SetActive(false);
+						resourceStates.SetValue(state, i);
+					}
+				}
 				var scrollViewWidget = part as GUIGenericScrollViewWidget;
 				if (scrollViewWidget != null)
 				{
@@ -512,6 +776,24 @@ namespace Fashionista
 			{
 				((Transform)FieldOf(scrollView, "InactiveContainer")).gameObject.SetActive(false);
 			}
+		}
+
+		/// <summary>The airport's button for a city, known by the city's name.</summary>
+		static AirportDestinationButton DestinationButton(string city)
+		{
+			var button = Template<AirportDestinationButton>(city + "Destination");
+			button.DestinationName = city;
+			button.gameObject.AddComponent<ExtendedButton>();
+			return button;
+		}
+
+		/// <summary>A sign-in choice of the social accounts popup: a button for one account, hidden until the popup offers it.</summary>
+		static SocialAccountPopupItem SocialAccountItem(SocialAccountPopup popup, AuthType account)
+		{
+			var item = Part<SocialAccountPopupItem>(popup.LayoutGroup.transform, account.ToString());
+			item.Account = account;
+			item.gameObject.SetActive(false);
+			return item;
 		}
 
 		/// <summary>The button that onboarding shows once the player has picked something; hidden until then.</summary>
@@ -534,6 +816,35 @@ namespace Fashionista
 			content.SetParent(scrollRect.transform, false);
 			scrollRect.content = (RectTransform)content;
 			return scrollRect;
+		}
+
+		/// <summary>An element of a prefab's list of serializable parts: an object of its own, holding each part the element names.</summary>
+		static T Element<T>(Transform parent, string name) where T : new()
+		{
+			return (T)Element(typeof(T), parent, name);
+		}
+
+		static object Element(Type type, Transform parent, string name)
+		{
+			var element = Activator.CreateInstance(type, true);
+			Transform holder = new GameObject(name).transform;
+			holder.SetParent(parent, false);
+			foreach (FieldInfo field in SerializedFields(type).Where(f => f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+			{
+				var part = new GameObject(field.Name);
+				part.transform.SetParent(holder, false);
+				if (field.FieldType == typeof(GameObject) || typeof(Transform).IsAssignableFrom(field.FieldType))
+				{
+					field.SetValue(element, field.FieldType == typeof(GameObject) ? (object)part : part.transform);
+				}
+				else
+				{
+					var component = part.AddComponent(field.FieldType);
+					field.SetValue(element, component);
+					FillParts(component, 1, new List<Type> { field.FieldType });
+				}
+			}
+			return element;
 		}
 
 		/// <summary>A child object of a prefab or of the scene, carrying one component.</summary>

@@ -116,6 +116,7 @@ namespace Fashionista.Collections
         public void SetPresetData(LookPresets lookPresets)
         {
             lookSlotData.lookPresets = lookPresets;
+            lookSlotData.lookPresets.OnPresetChanged = OnPresetsChanged;
 
             SyncManager.RequestBuilder.PresetChanged(SlotID);
         }

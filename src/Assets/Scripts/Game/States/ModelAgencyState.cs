@@ -1,6 +1,7 @@
 using Backend.Requests;
 using Fashionista.Events;
 using Fashionista.Game.Agency;
+using Fashionista.GUI.Helpers;
 using Fashionista.GUI.Widgets;
 using Fashionista.Helpers;
 using Fashionista.Onboarding;
@@ -9,6 +10,8 @@ using Foundation.Events;
 using Foundation.GUI;
 using Foundation.States;
 using I2.Loc;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace Fashionista.States
 {
@@ -36,6 +39,7 @@ namespace Fashionista.States
 
             agencyWidget = WidgetManager.CreateWidget("ModelAgency", 2) as GUIModelAgencyWidget;
             agencyWidget.CollectInterface.CollectButton.onClick.AddListener(CollectStars);
+            SetupRatedScrollView(agencyWidget.CollectInterface);
 
             bottombar = BottombarScrollView.GetBottombar(gameObject, 2);
             bottombar.Initialize(false);
@@ -115,6 +119,16 @@ namespace Fashionista.States
         #endregion
 
         #region Collect
+
+        private void SetupRatedScrollView(ModelAgencyCollectInterface collectInterface)
+        {
+            ScrollRect scrollRect = collectInterface.ScrollView.ScrollRect;
+            RectTransform scrollRectTransform = scrollRect.transform as RectTransform;
+            ScrollViewSettings settings = new ScrollViewSettings(collectInterface.ScrollViewContent, scrollRectTransform, new Vector2(scrollRectTransform.rect.width, collectInterface.ScrollViewItemsLayout.preferredHeight), Vector2.zero, 0);
+
+            collectInterface.ScrollView.SetupScrollViewHandling(scrollRect, settings);
+            collectInterface.ScrollView.SetupCallback(GoToProfileState);
+        }
 
         private void SwitchToCollect()
         {

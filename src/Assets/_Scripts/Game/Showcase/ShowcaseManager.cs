@@ -863,6 +863,7 @@ namespace Fashionista.Game.Showcase
 		public void ShareRunewayToFacebook(int showcaseId)
 		{
             this.cachedActiveLookslot = Backend.Serialization.JsonUtility.Copy<UserLookSlot>(UserManager.LocalPlayer.ActiveLookSlot);
+            FacebookManager.Instance.ShareShowcase(showcaseId, this.OnFacebookShareCallback);
 		}
 
 		public void StartEventWithoutSpawntime()

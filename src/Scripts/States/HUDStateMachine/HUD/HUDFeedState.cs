@@ -312,6 +312,10 @@ namespace Fashionista.States
             {
                 Debug.LogError("[ApartmentState:OnRunwaySuccesCallback] Tried to share runway event to facebook but showcaseId was 0");
             }
+            else
+            {
+                this.ShareRunwayToFacebook(showcaseId);
+            }
         }
 
         private void ShareRunwayToFacebook(int showcaseId)
@@ -678,6 +682,14 @@ namespace Fashionista.States
 
         private void GoToCity()
         {
+            IngameState ingameState = this.ParentStateAs<IngameState>();
+            if (ingameState.HUDSubStateManager.CurrentState == this)
+            {
+                // Opened from the HUD menu: going back closes it over the city
+                ingameState.CloseHUDState();
+                return;
+            }
+
             this.CreateAndChangeState("WorldState", null);
         }
 

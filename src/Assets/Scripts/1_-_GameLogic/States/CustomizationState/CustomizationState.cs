@@ -53,7 +53,7 @@ namespace Fashionista.States
             customizationWidget = WidgetManager.CreateWidget("Customization", 2) as GUICustomizationWidget;
 
             bottomScrollWidget = BottombarScrollView.GetBottombar(this.gameObject, 2);
-            bottomScrollWidget.Initialize();
+            bottomScrollWidget.Initialize(false);
             bottomScrollWidget.AddBackButtonSoundCallback();
 
             if (!firstStart)

@@ -1,4 +1,5 @@
 using Backend.Assets;
+using Fashionista.Assets;
 using Fashionista.Events;
 using Fashionista.Game;
 using Fashionista.GUI;
@@ -55,12 +56,23 @@ namespace Fashionista.States
             scrollView.ForceUpdate(keepScrollPosition);
 
             SetupColorSelection(category, subCategory);
-            var scrollItems = GUIHelper.PrepareBodyItemScrollView(category, subCategory, true);
+            var presets = AssetPresetsManager.Instance.GetPresetItems(category, subCategory, false);
 
-            scrollView.ChangeItems(scrollItems, category, subCategory, false);
+            scrollView.SetupScrollView(presets, category, subCategory, AssignPreset, BuyPreset);
             EventManager.Instance.Trigger(new OnboardingEvent(NodeConditionType.OnEvent, "ScrollbarSpawned"));
             currentCategory = category;
             currentSubCategory = subCategory;
+        }
+
+        private void AssignPreset(int presetId)
+        {
+            currentLookSlot.PresetData.SetItemPreset(currentCategory, currentSubCategory, presetId);
+            customizationWidget.CurrentMeshDollAsset.UpdatePresetsOnMeshItem(MeshAssetUtility.ItemTypeToMeshTemplateType(currentCategory, currentSubCategory));
+
+            EventManager.Instance.Trigger(new ButtonClicked(ButtonType.Customization, 1));
+            EventManager.Instance.Trigger(new OnboardingEvent(NodeConditionType.OnEvent, "Assignment"));
+
+            scrollView.ForceUpdate(true);
         }
 
         private void SetupColorSelection(ItemType type, int subCategory)
@@ -142,7 +154,6 @@ namespace Fashionista.States
                 }, i);
             }
 
-            scrollView.SetupScrollView(null, category, subCategories[0], false, AssignItem, BuyItem);
             FillCategory(category, subCategories[0], true);
 
             bottomScrollWidget.BackButton.onClick.RemoveListener(GoToApartment);

@@ -199,7 +199,7 @@ namespace Backend.Requests
                     break;
                 case ShowcaseEventType.Runway:
                 case ShowcaseEventType.BeautyRunway:
-                    results = ShowcaseResultManager.GetRunwayShowcaseResults(player.Stats.FameLevel, UnityEngine.Random.Range(0, 20));
+                    results = ShowcaseResultManager.GetRunwayShowcaseResults(player.Stats.FameLevel, showcase.Likes);
                     break;
                 case ShowcaseEventType.Static:
                     results = ShowcaseResultManager.GetStaticShowcaseResults(showcaseEvent.EventLevel, showcaseEvent.DressCode, player, userOutfits);
@@ -326,11 +326,19 @@ namespace Backend.Requests
             // Get the request
             var requestData = Backend.Serialization.SerializedObject.DeserializeString<ShowcaseLikesSendData>(postJson);
             
-            // Roll for random likes
-            int newLikeCount = UnityEngine.Random.Range(0, 1000);
+            // Try to get the showcase, return an error if it does not exist
+            ShowcaseStoreData foundShowcase;
+            if (!FakeRequestDatabase.TryGetShowcase(requestData.ShowcaseId, out foundShowcase))
+            {
+                resultJson = string.Empty;
+                return BackendError.ResourceDoesNotExist;
+            }
+
+            // Roll for the likes the show got since it was last asked
+            foundShowcase.Likes += UnityEngine.Random.Range(0, 20);
             
             // Return the new like count
-            var resultData = new ShowcaseLikesResultData(requestData.ShowcaseId, newLikeCount);
+            var resultData = new ShowcaseLikesResultData(requestData.ShowcaseId, foundShowcase.Likes);
             resultJson = Backend.Serialization.JsonSerializer.SerializeAsString(resultData, true);
             
             return BackendError.OK;

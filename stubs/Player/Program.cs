@@ -185,7 +185,7 @@ namespace Fashionista.Device
 
 		static bool Tap(string name)
 		{
-			GameObject target = Find(name, go => go.GetComponents<IPointerClickHandler>().Length > 0 || go.GetComponentInParent<IPointerClickHandler>() != null);
+			GameObject target = Find(name, go => go.GetComponentInParent<IPointerClickHandler>() != null || go.GetComponentInParent<IPointerDownHandler>() != null);
 			if (target == null && FindLabel(name) != null)
 			{
 				target = ButtonOf(FindLabel(name));
@@ -194,18 +194,30 @@ namespace Fashionista.Device
 			{
 				return false;
 			}
-			Transform handler = target.transform;
-			while (handler != null && handler.GetComponents<IPointerClickHandler>().Length == 0)
-			{
-				handler = handler.parent;
-			}
 			PointerEventData pointer = new PointerEventData(EventSystem.current);
-			pointer.pointerPress = handler.gameObject;
-			foreach (IPointerClickHandler click in handler.GetComponents<IPointerClickHandler>())
-			{
-				Execute(() => click.OnPointerClick(pointer));
-			}
+			pointer.pointerPress = target;
+			Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(pointer));
+			Send<IPointerDownHandler>(target, h => h.OnPointerDown(pointer));
+			Send<IPointerUpHandler>(target, h => h.OnPointerUp(pointer));
+			Send<IPointerClickHandler>(target, h => h.OnPointerClick(pointer));
 			return true;
+		}
+
+		/// <summary>Sends a pointer event as Unity's event system does: to the first object up from the target that handles it.</summary>
+		static void Send<T>(GameObject target, Action<T> handle)
+		{
+			for (Transform t = target.transform; t != null; t = t.parent)
+			{
+				T[] handlers = t.GetComponents<T>();
+				if (handlers.Length > 0)
+				{
+					foreach (T handler in handlers)
+					{
+						Execute(() => handle(handler));
+					}
+					return;
+				}
+			}
 		}
 
 		/// <summary>Sends an input event as Unity's event system does: an exception in a handler is logged, and the game goes on.</summary>

@@ -67,17 +67,38 @@ namespace Fashionista.Tests
 			return null;
 		}
 
-		/// <summary>Waits until the button is shown and the screen is idle, then presses it through its click handlers.</summary>
+		/// <summary>Waits until the button is shown and the screen is idle, then touches it.</summary>
 		public static void Tap(string name)
 		{
 			Assert.True(Engine.RunUntil(() => Button(name) != null, MAX_FRAMES), name + " isn't shown");
+			Touch(Button(name));
+		}
+
+		/// <summary>A touch, once the screen is idle: pointer enter, down, up and click, each sent to the first object up from the target that handles it.</summary>
+		public static void Touch(GameObject target)
+		{
 			Settle();
-			GameObject button = Button(name);
 			PointerEventData pointer = new PointerEventData(EventSystem.current);
-			pointer.pointerPress = button;
-			foreach (IPointerClickHandler handler in button.GetComponents<IPointerClickHandler>())
+			pointer.pointerPress = target;
+			Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(pointer));
+			Send<IPointerDownHandler>(target, h => h.OnPointerDown(pointer));
+			Send<IPointerUpHandler>(target, h => h.OnPointerUp(pointer));
+			Send<IPointerClickHandler>(target, h => h.OnPointerClick(pointer));
+		}
+
+		static void Send<T>(GameObject target, Action<T> handle)
+		{
+			for (Transform t = target.transform; t != null; t = t.parent)
 			{
-				handler.OnPointerClick(pointer);
+				T[] handlers = t.GetComponents<T>();
+				if (handlers.Length > 0)
+				{
+					foreach (T handler in handlers)
+					{
+						handle(handler);
+					}
+					return;
+				}
 			}
 		}
 

@@ -45,17 +45,6 @@ namespace Fashionista.Tests
 		}
 
 		/// <summary>Presses a shown object as Device.Tap does, for objects that share their name with others.</summary>
-		static void Press(GameObject button)
-		{
-			Device.Settle();
-			PointerEventData pointer = new PointerEventData(EventSystem.current);
-			pointer.pointerPress = button;
-			foreach (IPointerClickHandler handler in button.GetComponents<IPointerClickHandler>())
-			{
-				handler.OnPointerClick(pointer);
-			}
-		}
-
 		static ShowcaseEvent FirstEvent
 		{
 			get { return ShowcaseManager.Instance.CurrentShowcaseEvents.First(e => e.EventId == 1); }
@@ -93,7 +82,7 @@ namespace Fashionista.Tests
 					.Where(b => b != null && b.AssignedUserItem != null).OrderBy(b => b.transform.GetSiblingIndex()).ToArray();
 				GenericButton item = items.FirstOrDefault(b => missing.Contains(b.AssignedUserItem.ItemTemplate.MainStat)) ?? items.First();
 				missing.Remove(item.AssignedUserItem.ItemTemplate.MainStat);
-				Press(item.transform.Find("Button").gameObject);
+				Device.Touch(item.transform.Find("Button").gameObject);
 			}
 			Assert.Empty(missing);
 		}
@@ -109,7 +98,7 @@ namespace Fashionista.Tests
 		static ShowcaseEvent HireDressAndSubmit(IngameState ingame, int model)
 		{
 			ShowcaseEvent showcase = FirstEvent;
-			Press(ModelButtons()[model].ModelPicture.MainButton.gameObject);
+			Device.Touch(ModelButtons()[model].ModelPicture.MainButton.gameObject);
 			DressForDresscode(ingame, showcase);
 			Device.Tap("ShowcaseNextButton");
 			Assert.True(Engine.RunUntil(() => InState<EventState>(ingame) && showcase.EventState == ShowcaseEventState.Active, Device.MAX_FRAMES));
@@ -133,7 +122,7 @@ namespace Fashionista.Tests
 			Device.Settle();
 			for (BasicPopup popup = Popup<BasicPopup>(); popup != null; popup = Popup<BasicPopup>())
 			{
-				Press(popup.Button1.gameObject);
+				Device.Touch(popup.Button1.gameObject);
 				Device.Settle();
 			}
 		}
@@ -192,7 +181,7 @@ namespace Fashionista.Tests
 			IngameState ingame = InCity(1);
 			OpenFirstEvent(ingame);
 			ShowcaseEvent showcase = FirstEvent;
-			Press(ModelButtons()[0].ModelPicture.MainButton.gameObject);
+			Device.Touch(ModelButtons()[0].ModelPicture.MainButton.gameObject);
 			Assert.True(Engine.RunUntil(() => InState<DressUpState>(ingame), Device.MAX_FRAMES));
 
 			// Shoes alone, in none of the dress code's styles
@@ -200,7 +189,7 @@ namespace Fashionista.Tests
 			Device.Settle();
 			GenericButton offCode = Device.Shown().Select(go => go.GetComponent<GenericButton>())
 				.First(b => b != null && b.AssignedUserItem != null && !showcase.DressCode.Contains(b.AssignedUserItem.ItemTemplate.MainStat));
-			Press(offCode.transform.Find("Button").gameObject);
+			Device.Touch(offCode.transform.Find("Button").gameObject);
 			Device.Tap("ShowcaseNextButton");
 			Device.Settle();
 
@@ -388,7 +377,7 @@ namespace Fashionista.Tests
 		{
 			InCity(1);
 			ShowcaseEvent runway = StartRunway();
-			Press(Popup<EventBoosterPopup>().Button2.gameObject);
+			Device.Touch(Popup<EventBoosterPopup>().Button2.gameObject);
 			Player player = UserManager.LocalPlayer;
 			int likes = player.Stats.Likes;
 

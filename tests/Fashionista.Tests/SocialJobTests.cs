@@ -81,29 +81,6 @@ namespace Fashionista.Tests
 		}
 
 		/// <summary>A finger on a touch screen: it enters the object, goes down, comes up and clicks, as Unity's input module sends them.</summary>
-		static void Touch(GameObject target)
-		{
-			Device.Settle();
-			PointerEventData pointer = new PointerEventData(EventSystem.current);
-			pointer.pointerPress = target;
-			foreach (IPointerEnterHandler handler in target.GetComponents<IPointerEnterHandler>())
-			{
-				handler.OnPointerEnter(pointer);
-			}
-			foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>())
-			{
-				handler.OnPointerDown(pointer);
-			}
-			foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>())
-			{
-				handler.OnPointerUp(pointer);
-			}
-			foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
-			{
-				handler.OnPointerClick(pointer);
-			}
-		}
-
 		static IEnumerable<GameObject> ShownNamed(string name)
 		{
 			return Device.Shown().Where(go => go.name == name);
@@ -340,7 +317,7 @@ namespace Fashionista.Tests
 			for (int i = 0; i < entries; i++)
 			{
 				int rated = AgencyManager.Instance.GetProgress();
-				Touch(ShownNamed("Star4").Single().transform.Find("EventTrigger").gameObject);
+				Device.Touch(ShownNamed("Star4").Single().transform.Find("EventTrigger").gameObject);
 				WaitFor(() => AgencyManager.Instance.GetProgress() > rated || player.Stats.Fans > fans);
 			}
 			WaitFor(() => player.Stats.Fans == fans + entries);

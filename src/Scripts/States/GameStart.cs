@@ -850,9 +850,14 @@ namespace Fashionista
 		/// <summary>A child object of a prefab or of the scene, carrying one component.</summary>
 		static T Part<T>(Transform parent, string name) where T : Component
 		{
+			return (T)Part(parent, name, typeof(T));
+		}
+
+		static Component Part(Transform parent, string name, Type type)
+		{
 			GameObject part = new GameObject(name);
 			part.transform.SetParent(parent, false);
-			return part.AddComponent<T>();
+			return part.AddComponent(type);
 		}
 
 		/// <summary>
@@ -869,40 +874,34 @@ namespace Fashionista
 			Transform parent = target is Component ? ((Component)target).transform : null;
 			foreach (FieldInfo field in SerializedFields(target.GetType()))
 			{
-				Type type = field.FieldType;
 				object value = field.GetValue(target);
-				if (value == null && parent != null && (IsPart(type) || abstractParts.ContainsKey(type)) && !path.Contains(type))
+				if (value == null && parent != null)
 				{
-					var part = new GameObject(field.Name);
-					part.transform.SetParent(parent, false);
-					var component = part.AddComponent(abstractParts.ContainsKey(type) ? abstractParts[type] : type);
-					field.SetValue(target, component);
-					path.Add(type);
-					FillParts(component, depth + 1, path);
-					path.Remove(type);
+					FillPart(target, field, parent, depth, path);
 				}
-				else if (value != null && !(value is UnityEngine.Object) && !(value is string) && !(value is System.Collections.IEnumerable) && type.IsClass && type.IsSerializable)
+				else if (value != null && !(value is UnityEngine.Object) && !(value is string) && !(value is System.Collections.IEnumerable) && field.FieldType.IsClass && field.FieldType.IsSerializable)
 				{
-					FillPartsOf(value, parent, depth, path);
+					foreach (FieldInfo nested in SerializedFields(value.GetType()).Where(f => f.GetValue(value) == null))
+					{
+						FillPart(value, nested, parent, depth, path);
+					}
 				}
 			}
 		}
 
-		static void FillPartsOf(object value, Transform parent, int depth, List<Type> path)
+		/// <summary>Gives a field that names one of the game's parts a child carrying it, and fills that part's own parts.</summary>
+		static void FillPart(object owner, FieldInfo field, Transform parent, int depth, List<Type> path)
 		{
-			foreach (FieldInfo field in SerializedFields(value.GetType()))
+			Type type = field.FieldType;
+			if (!(IsPart(type) || abstractParts.ContainsKey(type)) || path.Contains(type))
 			{
-				if (field.GetValue(value) == null && (IsPart(field.FieldType) || abstractParts.ContainsKey(field.FieldType)) && !path.Contains(field.FieldType))
-				{
-					var part = new GameObject(field.Name);
-					part.transform.SetParent(parent, false);
-					var component = part.AddComponent(abstractParts.ContainsKey(field.FieldType) ? abstractParts[field.FieldType] : field.FieldType);
-					field.SetValue(value, component);
-					path.Add(field.FieldType);
-					FillParts(component, depth + 1, path);
-					path.Remove(field.FieldType);
-				}
+				return;
 			}
+			var component = Part(parent, field.Name, abstractParts.ContainsKey(type) ? abstractParts[type] : type);
+			field.SetValue(owner, component);
+			path.Add(type);
+			FillParts(component, depth + 1, path);
+			path.Remove(type);
 		}
 
 		static bool IsPart(Type type)

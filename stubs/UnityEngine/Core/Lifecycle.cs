@@ -12,11 +12,11 @@ namespace UnityEngine
 	{
 		const BindingFlags InstanceMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + parameterCount;
+			var key = (type, name, parameterCount);
 			MethodInfo found;
 			if (methods.TryGetValue(key, out found))
 			{

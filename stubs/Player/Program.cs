@@ -1,6 +1,7 @@
 // Stand-in for the device that runs the game: it loads the first scene (Fashionista.GameStart), runs frames, and reads typed
-// commands from standard input, one a line: tap <name>, type <name> <text>, wait <seconds>, screen, quit. tap takes an object's
-// name, a path suffix ("Parent/Child") or the text a button shows.
+// commands from standard input, one a line: tap <name>, type <name> <text>, swipe <name> <left|right|up|down>, slide <name> <value>,
+// back, wait <seconds>, screen, quit. tap takes an object's name, a path suffix ("Parent/Child") or the text a button shows; back
+// presses the back key; quit pauses the app (as a phone does when its user leaves it), then quits.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,8 +77,12 @@ namespace Fashionista.Device
 			switch (parts[0])
 			{
 				case "quit":
+					Engine.SendToAll("OnApplicationPause", true);
 					Application.Quit();
 					return false;
+				case "back":
+					Input.SimulateKeyDown(KeyCode.Escape);
+					break;
 				case "screen":
 					Console.Out.WriteLine(Screen());
 					break;
@@ -108,8 +113,30 @@ namespace Fashionista.Device
 						Console.Out.WriteLine(parts.Length < 3 ? "usage: type <name> <text>" : "no input field: " + parts[1]);
 					}
 					break;
+				case "swipe":
+					TKSwipeDirection direction;
+					if (parts.Length < 3 || !Enum.TryParse(parts[2], true, out direction))
+					{
+						Console.Out.WriteLine("usage: swipe <name> <left|right|up|down>");
+					}
+					else if (!Swipe(parts[1], direction))
+					{
+						Console.Out.WriteLine("nothing to swipe: " + parts[1]);
+					}
+					break;
+				case "slide":
+					float value;
+					if (parts.Length < 3 || !float.TryParse(parts[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+					{
+						Console.Out.WriteLine("usage: slide <name> <value>");
+					}
+					else if (!Slide(parts[1], value))
+					{
+						Console.Out.WriteLine("no slider: " + parts[1]);
+					}
+					break;
 				default:
-					Console.Out.WriteLine("commands: tap <name>, type <name> <text>, wait <seconds>, screen, quit");
+					Console.Out.WriteLine("commands: tap <name>, type <name> <text>, swipe <name> <left|right|up|down>, slide <name> <value>, back, wait <seconds>, screen, quit");
 					break;
 			}
 			return true;
@@ -241,6 +268,43 @@ namespace Fashionista.Device
 				return false;
 			}
 			Execute(() => target.GetComponent<InputField>().SimulateTyping(text));
+			return true;
+		}
+
+		/// <summary>
+		/// A finger drag across the object (a clone answers to its prefab's name too): begin drag, drag and end drag to the first
+		/// object up from it that handles each, or from the topmost handler inside it; TouchKit sees the swipe as the finger moves.
+		/// </summary>
+		static bool Swipe(string name, TKSwipeDirection direction)
+		{
+			GameObject named = Find(name, go => true) ?? Find(name + "(Clone)", go => true);
+			GameObject target = named == null || named.GetComponentInParent<IBeginDragHandler>() != null ? named
+				: named.GetComponentsInChildren<IBeginDragHandler>().Select(h => ((Component)h).gameObject).Where(go => go.activeInHierarchy)
+					.OrderBy(go => PathOf(go.transform).Count(c => c == '/')).FirstOrDefault();
+			if (target == null)
+			{
+				return false;
+			}
+			PointerEventData pointer = new PointerEventData(EventSystem.current);
+			pointer.pointerDrag = target;
+			Send<IBeginDragHandler>(target, h => h.OnBeginDrag(pointer));
+			pointer.dragging = true;
+			pointer.delta = 200f * (direction == TKSwipeDirection.Left ? Vector2.left : direction == TKSwipeDirection.Right ? Vector2.right
+				: direction == TKSwipeDirection.Up ? Vector2.up : Vector2.down);
+			Send<IDragHandler>(target, h => h.OnDrag(pointer));
+			Execute(() => TouchKit.Swipe(direction));
+			Send<IEndDragHandler>(target, h => h.OnEndDrag(pointer));
+			return true;
+		}
+
+		static bool Slide(string name, float value)
+		{
+			GameObject target = Find(name, go => go.GetComponent<Slider>() != null);
+			if (target == null)
+			{
+				return false;
+			}
+			Execute(() => target.GetComponent<Slider>().value = value);
 			return true;
 		}
 

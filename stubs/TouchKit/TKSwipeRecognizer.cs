@@ -5,7 +5,9 @@ using System;
 public enum TKSwipeDirection
 {
 	Left,
-	Right
+	Right,
+	Up,
+	Down
 }
 
 public class TKSwipeRecognizer : TKAbstractGestureRecognizer

@@ -269,12 +269,20 @@ namespace Fashionista.Tests
 		#region 41: quitting
 
 		[Fact]
-		public void BackButtonOnTheCityAsksAndQuits()
+		public void BackButtonOnTheCityAsksThenStaysOrQuits()
 		{
 			IngameState ingame = Device.InWorld(Device.PlayFirstRun());
 			EnterCity(ingame);
 
-			Input.SimulateKeyDown(KeyCode.Escape);
+			Device.Back();
+			Assert.True(Engine.RunUntil(() => PopupManager.Instance.HasPopup(PopupType.Prompt), Device.MAX_FRAMES));
+			Device.Tap("PromptPopup(Clone)/Button2");
+			Device.Settle();
+			Assert.False(Application.IsQuitRequested);
+			Assert.False(PopupManager.Instance.HasPopup(PopupType.Prompt));
+			Assert.True(InState<WorldState>(ingame));
+
+			Device.Back();
 			Assert.True(Engine.RunUntil(() => PopupManager.Instance.HasPopup(PopupType.Prompt), Device.MAX_FRAMES));
 			Assert.Equal(I2.Loc.ScriptLocalization.GUI___Popups.gui_p_sureQuit, PopupManager.Instance.CurrentPopup.MainText.text);
 			Device.Tap("PromptPopup(Clone)/Button1");

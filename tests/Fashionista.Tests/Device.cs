@@ -13,7 +13,10 @@ using Xunit;
 
 namespace Fashionista.Tests
 {
-	/// <summary>The device's hands, for tests: waits as the device does, taps and types on what is shown, plays the first run.</summary>
+	/// <summary>
+	/// The device's hands, for tests: waits as the device does, taps, types, swipes and slides on what is shown, presses the back key,
+	/// quits, plays the first run.
+	/// </summary>
 	public static class Device
 	{
 		public const int MAX_FRAMES = 30 * 120;
@@ -86,6 +89,27 @@ namespace Fashionista.Tests
 			Send<IPointerClickHandler>(target, h => h.OnPointerClick(pointer));
 		}
 
+		/// <summary>
+		/// A finger drag across the object (or a clone of that name), once the screen is idle: begin drag, drag and end drag from the
+		/// topmost drag handler inside it, each to the first object up from there that handles it, and TouchKit's swipe as the finger moves.
+		/// </summary>
+		public static void Swipe(string name, TKSwipeDirection direction)
+		{
+			Func<GameObject> named = () => Shown().LastOrDefault(go => go.name == name || go.name == name + "(Clone)");
+			Assert.True(Engine.RunUntil(() => named() != null, MAX_FRAMES), name + " isn't shown");
+			Settle();
+			GameObject target = named().GetComponentsInChildren<IBeginDragHandler>().Select(h => ((Component)h).gameObject)
+				.OrderBy(go => PathOf(go.transform).Count(c => c == '/')).First();
+			PointerEventData pointer = new PointerEventData(EventSystem.current);
+			pointer.pointerDrag = target;
+			Send<IBeginDragHandler>(target, h => h.OnBeginDrag(pointer));
+			pointer.dragging = true;
+			pointer.delta = 200f * (direction == TKSwipeDirection.Left ? Vector2.left : Vector2.right);
+			Send<IDragHandler>(target, h => h.OnDrag(pointer));
+			TouchKit.Swipe(direction);
+			Send<IEndDragHandler>(target, h => h.OnEndDrag(pointer));
+		}
+
 		static void Send<T>(GameObject target, Action<T> handle)
 		{
 			for (Transform t = target.transform; t != null; t = t.parent)
@@ -108,6 +132,30 @@ namespace Fashionista.Tests
 			Assert.True(Engine.RunUntil(() => input() != null, MAX_FRAMES), name + " isn't shown");
 			Settle();
 			input().SimulateTyping(text);
+		}
+
+		/// <summary>Moves the slider to the value, as a drag leaves it.</summary>
+		public static void Slide(string name, float value)
+		{
+			Func<Slider> slider = () => Shown().Where(go => go.name == name).Select(go => go.GetComponent<Slider>()).LastOrDefault(s => s != null);
+			Assert.True(Engine.RunUntil(() => slider() != null, MAX_FRAMES), name + " isn't shown");
+			Settle();
+			slider().value = value;
+		}
+
+		/// <summary>One press of the back key, once the screen is idle.</summary>
+		public static void Back()
+		{
+			Settle();
+			Input.SimulateKeyDown(KeyCode.Escape);
+		}
+
+		/// <summary>Leaves the app as the device's quit does: the phone pauses it, then it quits.</summary>
+		public static void Quit()
+		{
+			Settle();
+			Engine.SendToAll("OnApplicationPause", true);
+			Application.Quit();
 		}
 
 		#endregion

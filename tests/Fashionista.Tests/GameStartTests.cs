@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Fashionista.Assets;
 using Fashionista.Helpers;
 using Fashionista.RenderToTexture;
 using Fashionista.States;
@@ -33,6 +34,20 @@ namespace Fashionista.Tests
 			// The avatar keeps its body and the chosen hair through the first sync and the restore that follows it
 			Assert.Contains(player.ActiveLookSlot.LookOutfit.ToArray(), item => item.ItemTemplate.Id == Device.BODY_ITEM);
 			Assert.Contains(player.ActiveLookSlot.LookOutfit.ToArray(), item => item.ItemTemplate.Id == Device.MEDIUM_HAIR_ITEM);
+		}
+
+		[Fact]
+		public void FirstRunTakesThePresetSwipedTo()
+		{
+			GameStart.LoadFirstScene();
+
+			// A finger moving left shows the next page: the second doll preset
+			Device.Swipe("SelectPreset", TKSwipeDirection.Left);
+			Device.Tap("DoneButton");
+
+			DollPreset second = AssetPresetsManager.Instance.GetDollPresets()[1];
+			Assert.Equal(AssetPresetsManager.Instance.GetClothOutfitPreset(second.ClothPreset).Items.OrderBy(id => id),
+				UserManager.LocalPlayer.ActiveLookSlot.ClothOutfit.Select(item => item.ItemTemplate.Id).OrderBy(id => id));
 		}
 
 		[Fact]

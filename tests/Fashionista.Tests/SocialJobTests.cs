@@ -324,7 +324,7 @@ namespace Fashionista.Tests
 		}
 
 		[Fact]
-		public void MutingAndVolumesAreKeptOverARestart()
+		public void MutingJustBeforeQuittingIsKept()
 		{
 			IngameState ingame = InCity(out _);
 			Device.Tap("SettingsButton");
@@ -332,20 +332,37 @@ namespace Fashionista.Tests
 
 			Device.Tap("toggleMusicOff");
 			Device.Tap("toggleSFXOff");
-			// The SFX slider dragged to a quarter
-			ShownNamed("sfxVolume").Single().GetComponent<Slider>().value = 0.25f;
 			Assert.True(AudioManager.Instance.MusicMuted);
 			Assert.True(AudioManager.Instance.SFXMuted);
-			Assert.Equal(0.25f, AudioManager.Instance.SFXVolume);
 			Assert.False(ShownNamed("toggleMusicOff").Single().GetComponent<Button>().interactable);
 
-			// The phone sends the game to the background, and it is started again
-			Engine.SendToAll("OnApplicationPause", true);
+			// The player leaves the app at once, and starts it again
+			Device.Quit();
 			Engine.Reset();
 			Device.InWorld(GameStart.LoadFirstScene());
 
 			Assert.True(AudioManager.Instance.MusicMuted);
 			Assert.True(AudioManager.Instance.SFXMuted);
+		}
+
+		[Fact]
+		public void VolumesSlidAreKeptOverARestart()
+		{
+			IngameState ingame = InCity(out _);
+			Device.Tap("SettingsButton");
+			WaitFor(() => InHudState<HUDSettingsState>(ingame));
+
+			Device.Slide("musicVolume", 0.5f);
+			Device.Slide("sfxVolume", 0.25f);
+			Assert.Equal(0.5f, AudioManager.Instance.MusicVolume);
+			Assert.Equal(0.25f, AudioManager.Instance.SFXVolume);
+
+			// The game saves on its own within a minute; the app is then closed and started again
+			Engine.RunSeconds(60);
+			Engine.Reset();
+			Device.InWorld(GameStart.LoadFirstScene());
+
+			Assert.Equal(0.5f, AudioManager.Instance.MusicVolume);
 			Assert.Equal(0.25f, AudioManager.Instance.SFXVolume);
 		}
 

@@ -243,6 +243,30 @@ namespace Fashionista.Tests
 		}
 
 		[Fact]
+		public void AnEventStartedBeforeARestartIsCollectedAfterIt()
+		{
+			int showcaseId = AttendFirstEvent(InCity(1)).ShowcaseId;
+
+			// The player leaves and comes back; the server still knows the show
+			Engine.Reset();
+			Device.InWorld(GameStart.LoadFirstScene());
+			Device.Tap("introductionCityButton");
+			ShowcaseEvent showcase = FirstEvent;
+			Assert.Equal(showcaseId, showcase.ShowcaseId);
+			Player player = UserManager.LocalPlayer;
+			int cash = player.Cash;
+
+			Cheat(cheats => cheats.FinishAllActiveShowcases());
+			Device.Tap("Events/Button");
+			Assert.True(Engine.RunUntil(() => showcase.EventState == ShowcaseEventState.Done, Device.MAX_FRAMES));
+			Device.Tap("EventBillboardItem/Button");
+			Assert.True(Engine.RunUntil(() => Popup<ShowcaseRewardPopup>() != null, Device.MAX_FRAMES));
+
+			Assert.True(player.Cash > cash);
+			Assert.DoesNotContain(showcase, ShowcaseManager.Instance.CurrentShowcaseEvents);
+		}
+
+		[Fact]
 		public void WithoutGemsForTheHurryTheEventKeepsRunning()
 		{
 			IngameState ingame = InCity(1);

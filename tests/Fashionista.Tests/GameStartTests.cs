@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Fashionista.GUI;
 using Fashionista.Helpers;
 using Fashionista.RenderToTexture;
 using Fashionista.States;
@@ -33,6 +34,54 @@ namespace Fashionista.Tests
 			// The avatar keeps its body and the chosen hair through the first sync and the restore that follows it
 			Assert.Contains(player.ActiveLookSlot.LookOutfit.ToArray(), item => item.ItemTemplate.Id == Device.BODY_ITEM);
 			Assert.Contains(player.ActiveLookSlot.LookOutfit.ToArray(), item => item.ItemTemplate.Id == Device.MEDIUM_HAIR_ITEM);
+		}
+
+		[Fact]
+		public void ANewerBuildOnTheServerIsOfferedOnTheCityMapAndUpdatedFromTheStore()
+		{
+			var urls = new List<string>();
+			Application.LogCallback log = (condition, stackTrace, type) =>
+			{
+				if (condition.StartsWith("[Application] OpenURL "))
+				{
+					urls.Add(condition.Substring("[Application] OpenURL ".Length));
+				}
+			};
+			Environment.SetEnvironmentVariable("FASHIONISTA_LATEST_VERSION", "10001");
+			Application.logMessageReceived += log;
+			try
+			{
+				Device.InWorld(Device.PlayFirstRun());
+				Assert.True(Engine.RunUntil(() => PopupManager.Instance.HasPopup(PopupType.Alert), Device.MAX_FRAMES));
+				Assert.Equal(I2.Loc.ScriptLocalization.GUIGenericText.gui_t_newVersion, PopupManager.Instance.CurrentPopup.MainText.text);
+				Device.Tap("AlertPopup(Clone)/Button1");
+
+				Assert.Equal(new[] { "market://details?id=" + Application.identifier }, urls);
+			}
+			finally
+			{
+				Application.logMessageReceived -= log;
+				Environment.SetEnvironmentVariable("FASHIONISTA_LATEST_VERSION", null);
+			}
+		}
+
+		[Fact]
+		public void AnUnsupportedBuildStopsTheBootAtTheUpdatePrompt()
+		{
+			Environment.SetEnvironmentVariable("FASHIONISTA_UNSUPPORTED_VERSIONS", "9999,10000");
+			try
+			{
+				StateManager root = GameStart.LoadFirstScene();
+				Assert.True(Engine.RunUntil(() => PopupManager.Instance.HasPopup(PopupType.Prompt), Device.MAX_FRAMES));
+				Device.Settle();
+
+				Assert.Equal(I2.Loc.ScriptLocalization.GUIGenericText.gui_t_newVersion, PopupManager.Instance.CurrentPopup.MainText.text);
+				Assert.Equal("CheckVersionState", ((BootState)root.CurrentState).SubStateManager.CurrentStateName);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FASHIONISTA_UNSUPPORTED_VERSIONS", null);
+			}
 		}
 
 		[Fact]

@@ -294,6 +294,25 @@ namespace Fashionista.Tests
 		}
 
 		[Fact]
+		public void AdministrativeNewsOfTheServerIsShownAmongTheNews()
+		{
+			Environment.SetEnvironmentVariable("FASHIONISTA_ADMIN_NEWS", "Sale today");
+			try
+			{
+				IngameState ingame = InCityAtLevel3(out _);
+
+				Device.Tap("NewsButton");
+				WaitFor(() => InHudState<HUDNewsState>(ingame));
+
+				Assert.Equal("Sale today", TextAt("AdminNews/news"));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FASHIONISTA_ADMIN_NEWS", null);
+			}
+		}
+
+		[Fact]
 		public void TheModelAgencyCollectsStarsAndRewardsRatings()
 		{
 			IngameState ingame = InCityAtLevel3(out _);

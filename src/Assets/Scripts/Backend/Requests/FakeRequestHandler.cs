@@ -7,6 +7,7 @@ namespace Backend.Requests {
     /// The request handler of the fake backend: it answers each request with the Fake*RequestModule method
     /// of its name, wrapped the way the backend answers ("result" or the root object, or "error"),
     /// and hands it out as a FakeRequest. A name that has no fake method is not implemented.
+    /// The state that a request may have changed is kept after it.
     /// </summary>
     public class FakeRequestHandler : IRequestHandler {
 
@@ -106,6 +107,7 @@ namespace Backend.Requests {
 
             string resultJson;
             BackendError error = endpoint.Method(requestParams.Json, out resultJson);
+            FakeRequestDatabase.Save();
 
             request = new FakeRequest(requestParams.RequestID, CreateResponse(error, resultJson, endpoint.AnswersAtRoot), requestParams.Callback);
             return RequestStatus.OK;

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using Backend.Serialization;
 using Backend.Users;
 using Fashionista.Collections;
 using Fashionista.Users;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace Backend.Requests.Internal
@@ -12,23 +15,91 @@ namespace Backend.Requests.Internal
     /// <summary>
     /// The state of the fake backend: the player (kept locally, as the fake backend keeps everything locally),
     /// the other stylistas, friends, enlistments and showcases. The stylistas are the game's NPCs as users,
-    /// and the fake stylistas accept every friend request at once. The id counter outlives the app, so ids stay unique.
+    /// and the fake stylistas accept every friend request at once. The id counter outlives the app, so ids stay unique;
+    /// so does what the backend was told and a later request looks up, kept in the data folder as a server keeps it.
     /// </summary>
     public static class FakeRequestDatabase
     {
         private const string NEXT_ID_KEY = "fake_backend_next_id";
         private const int FIRST_ID = 100;
         private const int USER_ID_OFFSET = 100000;
+        private const string STATE_FILE = "fake_backend.json";
 
         private static NPCDatabase npcDatabase;
         private static List<User> users;
         private static Dictionary<int, NpcEnlistmentStoreData> npcEnlistments;
 
-        private static List<FriendStoreData> friends = new List<FriendStoreData>();
-        private static Dictionary<int, EnlistmentStoreData> enlistments = new Dictionary<int, EnlistmentStoreData>();
-        private static List<int> expiredEnlistments = new List<int>();
-        private static Dictionary<int, ShowcaseStoreData> showcases = new Dictionary<int, ShowcaseStoreData>();
-        private static Dictionary<int, int> agencyRatings = new Dictionary<int, int>();
+        private static State state;
+
+        #region State
+        /// <summary>
+        /// What the backend was told and a later request looks up.
+        /// </summary>
+        private class State
+        {
+            public List<FriendStoreData> Friends = new List<FriendStoreData>();
+            public Dictionary<int, EnlistmentStoreData> Enlistments = new Dictionary<int, EnlistmentStoreData>();
+            public List<int> ExpiredEnlistments = new List<int>();
+            public Dictionary<int, ShowcaseStoreData> Showcases = new Dictionary<int, ShowcaseStoreData>();
+            public Dictionary<int, int> AgencyRatings = new Dictionary<int, int>();
+            public DateTime LastFeedReward;
+            public DateTime LastBeautyFeedReward;
+        }
+
+        /// <summary>
+        /// Writes the game's own serializable objects (users, looks) inside the state with the game's serializer.
+        /// </summary>
+        private class GameObjectConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType)
+            {
+                return typeof(IJsonSerializable).IsAssignableFrom(objectType);
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer)
+            {
+                writer.WriteRawValue(Backend.Serialization.JsonSerializer.SerializeAsString((IJsonSerializable)value));
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
+            {
+                var value = (IJsonSerializable)Activator.CreateInstance(objectType);
+                value.Deserialize(new SerializedObject(JObject.Load(reader), string.Empty));
+                return value;
+            }
+        }
+
+        private static string StatePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, STATE_FILE); }
+        }
+
+        /// <summary>
+        /// The state, loaded from the data folder when a request first looks at it (its looks need the loaded items).
+        /// </summary>
+        private static State Data
+        {
+            get
+            {
+                if (state == null)
+                {
+                    state = File.Exists(StatePath) ? JsonConvert.DeserializeObject<State>(File.ReadAllText(StatePath), new GameObjectConverter()) : new State();
+                }
+                return state;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the state in the data folder once a request has looked at it, as the request may have changed it.
+        /// </summary>
+        public static void Save()
+        {
+            if (state != null)
+            {
+                File.WriteAllText(StatePath, JsonConvert.SerializeObject(state, new GameObjectConverter()));
+            }
+        }
+        #endregion
 
         #region Ids
         /// <summary>
@@ -139,12 +210,12 @@ namespace Backend.Requests.Internal
         #region Friends
         public static ReadOnlyCollection<FriendStoreData> Friends
         {
-            get { return new ReadOnlyCollection<FriendStoreData>(friends); }
+            get { return new ReadOnlyCollection<FriendStoreData>(Data.Friends); }
         }
 
         public static bool TryGetFriend(int userId, out FriendStoreData friend)
         {
-            friend = friends.Find(a => a.UserData.id == userId);
+            friend = Data.Friends.Find(a => a.UserData.id == userId);
             return friend != null;
         }
 
@@ -166,19 +237,19 @@ namespace Backend.Requests.Internal
                 return;
             }
 
-            friends.Add(new FriendStoreData((int)FriendStatus.Friend, user.Data, user.ActiveLookSlot));
+            Data.Friends.Add(new FriendStoreData((int)FriendStatus.Friend, user.Data, user.ActiveLookSlot));
         }
 
         public static void RemoveFriend(FriendStoreData friend)
         {
-            friends.Remove(friend);
+            Data.Friends.Remove(friend);
         }
         #endregion
 
         #region Enlistments
         public static Dictionary<int, EnlistmentStoreData> Enlistments
         {
-            get { return enlistments; }
+            get { return Data.Enlistments; }
         }
 
         public static Dictionary<int, NpcEnlistmentStoreData> NpcEnlistments
@@ -195,13 +266,13 @@ namespace Backend.Requests.Internal
         /// </summary>
         public static ReadOnlyCollection<int> ExpiredEnlistments
         {
-            get { return new ReadOnlyCollection<int>(expiredEnlistments); }
+            get { return new ReadOnlyCollection<int>(Data.ExpiredEnlistments); }
         }
 
         public static bool TryGetEnlistment(int userId, RequestFilterType filter, UnlockType unlock, out EnlistmentStoreData enlistment)
         {
             enlistment = null;
-            foreach (EnlistmentStoreData found in enlistments.Values)
+            foreach (EnlistmentStoreData found in Data.Enlistments.Values)
             {
                 if (found.UserId == userId)
                 {
@@ -226,7 +297,7 @@ namespace Backend.Requests.Internal
 
             int cityId = Player != null ? Player.CurrentCityID : 0;
             var enlistment = new EnlistmentStoreData(NextID(), userId, (ushort)user.ActiveLookSlot.SlotID, (ushort)cityId, DateTime.UtcNow);
-            enlistments[enlistment.EnlistmentID] = enlistment;
+            Data.Enlistments[enlistment.EnlistmentID] = enlistment;
             return enlistment;
         }
 
@@ -243,13 +314,13 @@ namespace Backend.Requests.Internal
         public static int AddShowcase(BasicUserData[] selectedModels, int collectionId, int eventId)
         {
             int id = NextID();
-            showcases[id] = new ShowcaseStoreData(id, selectedModels, collectionId, eventId, 0, DateTime.UtcNow);
+            Data.Showcases[id] = new ShowcaseStoreData(id, selectedModels, collectionId, eventId, 0, DateTime.UtcNow);
             return id;
         }
 
         public static bool TryGetShowcase(int showcaseId, out ShowcaseStoreData showcase)
         {
-            return showcases.TryGetValue(showcaseId, out showcase);
+            return Data.Showcases.TryGetValue(showcaseId, out showcase);
         }
         #endregion
 
@@ -257,12 +328,20 @@ namespace Backend.Requests.Internal
         /// <summary>
         /// When the player was last rewarded for a fashion feed batch.
         /// </summary>
-        public static DateTime LastFeedReward { get; set; }
+        public static DateTime LastFeedReward
+        {
+            get { return Data.LastFeedReward; }
+            set { Data.LastFeedReward = value; }
+        }
 
         /// <summary>
         /// When the player was last rewarded for a beauty feed batch.
         /// </summary>
-        public static DateTime LastBeautyFeedReward { get; set; }
+        public static DateTime LastBeautyFeedReward
+        {
+            get { return Data.LastBeautyFeedReward; }
+            set { Data.LastBeautyFeedReward = value; }
+        }
         #endregion
 
         #region Agency
@@ -271,7 +350,7 @@ namespace Backend.Requests.Internal
         /// </summary>
         public static Dictionary<int, int> AgencyRatings
         {
-            get { return agencyRatings; }
+            get { return Data.AgencyRatings; }
         }
         #endregion
     }

@@ -182,10 +182,12 @@ namespace Backend.Requests
             // Build collections
             UserData[] userData = new UserData[showcase.SelectedModels.Length];
             UserOutfit[] userOutfits = new UserOutfit[showcase.SelectedModels.Length];
+            var collection = player.GetCollectionByServerId(showcase.CollectionId);
             for (int i = 0; i < userData.Length; i++)
             {
                 userData[i] = showcase.SelectedModels[i].UserData;
-                userOutfits[i] = showcase.SelectedModels[i].LookSlot.ClothOutfit;
+                // The outfit of the player's collection, with the player's own items (a kept showcase holds only their ids)
+                userOutfits[i] = collection.GetOutfitByServerID(showcase.SelectedModels[i].LookSlot.ClothOutfit.ServerID);
             }
 
             // Make a result data set

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Fashionista.Assets;
+using Fashionista.GUI;
 using Fashionista.Helpers;
 using Fashionista.RenderToTexture;
 using Fashionista.States;
@@ -48,6 +49,54 @@ namespace Fashionista.Tests
 			DollPreset second = AssetPresetsManager.Instance.GetDollPresets()[1];
 			Assert.Equal(AssetPresetsManager.Instance.GetClothOutfitPreset(second.ClothPreset).Items.OrderBy(id => id),
 				UserManager.LocalPlayer.ActiveLookSlot.ClothOutfit.Select(item => item.ItemTemplate.Id).OrderBy(id => id));
+		}
+
+		[Fact]
+		public void ANewerBuildOnTheServerIsOfferedOnTheCityMapAndUpdatedFromTheStore()
+		{
+			var urls = new List<string>();
+			Application.LogCallback log = (condition, stackTrace, type) =>
+			{
+				if (condition.StartsWith("[Application] OpenURL "))
+				{
+					urls.Add(condition.Substring("[Application] OpenURL ".Length));
+				}
+			};
+			Environment.SetEnvironmentVariable("FASHIONISTA_LATEST_VERSION", "10001");
+			Application.logMessageReceived += log;
+			try
+			{
+				Device.InWorld(Device.PlayFirstRun());
+				Assert.True(Engine.RunUntil(() => PopupManager.Instance.HasPopup(PopupType.Alert), Device.MAX_FRAMES));
+				Assert.Equal(I2.Loc.ScriptLocalization.GUIGenericText.gui_t_newVersion, PopupManager.Instance.CurrentPopup.MainText.text);
+				Device.Tap("AlertPopup(Clone)/Button1");
+
+				Assert.Equal(new[] { "market://details?id=" + Application.identifier }, urls);
+			}
+			finally
+			{
+				Application.logMessageReceived -= log;
+				Environment.SetEnvironmentVariable("FASHIONISTA_LATEST_VERSION", null);
+			}
+		}
+
+		[Fact]
+		public void AnUnsupportedBuildStopsTheBootAtTheUpdatePrompt()
+		{
+			Environment.SetEnvironmentVariable("FASHIONISTA_UNSUPPORTED_VERSIONS", "9999,10000");
+			try
+			{
+				StateManager root = GameStart.LoadFirstScene();
+				Assert.True(Engine.RunUntil(() => PopupManager.Instance.HasPopup(PopupType.Prompt), Device.MAX_FRAMES));
+				Device.Settle();
+
+				Assert.Equal(I2.Loc.ScriptLocalization.GUIGenericText.gui_t_newVersion, PopupManager.Instance.CurrentPopup.MainText.text);
+				Assert.Equal("CheckVersionState", ((BootState)root.CurrentState).SubStateManager.CurrentStateName);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FASHIONISTA_UNSUPPORTED_VERSIONS", null);
+			}
 		}
 
 		[Fact]

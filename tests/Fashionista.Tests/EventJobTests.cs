@@ -314,8 +314,8 @@ namespace Fashionista.Tests
 
 		#region Start a runway and share it (17), likes on the shows (19)
 
-		/// <summary>At level 3, the runway's Your Shows: the first show's slot entered with the active look, confirmed; the show starts.</summary>
-		static ShowcaseEvent StartRunway()
+		/// <summary>At level 3, the runway's Your Shows: the first show's slot (of the fashion or the beauty shows) entered with the active look, confirmed; the show starts.</summary>
+		static ShowcaseEvent StartRunway(string slot = "FashionRunway0", ShowcaseEventType type = ShowcaseEventType.Runway)
 		{
 			Cheat(cheats => cheats.LevelUp());
 			DismissPopups();
@@ -323,11 +323,26 @@ namespace Fashionista.Tests
 			DismissPopups();
 			Device.Tap("Runway/Button");
 			Device.Tap("GUIGenericText/gui_t_yourShows");
-			Device.Tap("FashionRunway0/Button");
+			Device.Tap(slot + "/Button");
 			Device.Tap("RunwayEventEnterButton");
 			Device.Tap("StartRunwayEventPopup(Clone)/Button1");
 			Assert.True(Engine.RunUntil(() => Popup<EventBoosterPopup>() != null, Device.MAX_FRAMES));
-			return ShowcaseManager.Instance.CurrentShowcaseEvents.Single(e => e.Type == ShowcaseEventType.Runway);
+			return ShowcaseManager.Instance.CurrentShowcaseEvents.Single(e => e.Type == type);
+		}
+
+		[Fact]
+		public void BeautyRunwayStartsFromYourShowsForGems()
+		{
+			InCity(1);
+			Player player = UserManager.LocalPlayer;
+			int gems = player.Gems;
+
+			ShowcaseEvent runway = StartRunway("BeautyRunway0", ShowcaseEventType.BeautyRunway);
+
+			Assert.Equal(ShowcaseEventState.Active, runway.EventState);
+			Assert.Equal(gems - DynamicGameSettings.EventSettings.RunwayEventGemCost, player.Gems);
+			ShowcaseStoreData show;
+			Assert.True(FakeRequestDatabase.TryGetShowcase(runway.ShowcaseId, out show));
 		}
 
 		[Fact]

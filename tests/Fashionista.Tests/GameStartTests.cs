@@ -48,5 +48,26 @@ namespace Fashionista.Tests
 			Assert.Equal(id, UserManager.LocalPlayer.ID);
 			Assert.Equal(Device.USERNAME, UserManager.LocalPlayer.Stats.Name);
 		}
+
+		[Fact]
+		public void SecondStartLoadsWhatTheFirstSavedWithoutAnError()
+		{
+			Device.InWorld(Device.PlayFirstRun());
+
+			Engine.Reset();
+			var errors = new List<string>();
+			Application.LogCallback log = (condition, stackTrace, type) =>
+			{
+				if (type == LogType.Error && condition.StartsWith("[SaveManager"))
+				{
+					errors.Add(condition);
+				}
+			};
+			Application.logMessageReceived += log;
+			Device.InWorld(GameStart.LoadFirstScene());
+			Application.logMessageReceived -= log;
+
+			Assert.Empty(errors);
+		}
 	}
 }

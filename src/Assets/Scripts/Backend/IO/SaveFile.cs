@@ -39,7 +39,8 @@ namespace Backend.IO
 
       public override void Save(IJsonSerializer serializer)
       {
-        serializer.WriteObject(Name, Obj);
+        // SaveManager reads an array of a save file back only as an array
+        serializer.WriteObject(Name, Obj ?? new T[0]);
       }
     }
 

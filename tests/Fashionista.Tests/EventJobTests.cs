@@ -391,7 +391,7 @@ namespace Fashionista.Tests
 
 			// Once the show is over, its button collects them (the button looks at the clock once a second)
 			Cheat(cheats => cheats.FinishAllActiveShowcases());
-			UnityEngine.UI.Text plate = Device.Shown().Single(go => go.name == "StartedPlateText" && go.transform.parent.name == "FashionRunway0").GetComponent<UnityEngine.UI.Text>();
+			UnityEngine.UI.Text plate = Device.Shown().Single(go => go.name == "StartedPlateText" && go.transform.parent.parent.name == "FashionRunway0").GetComponent<UnityEngine.UI.Text>();
 			Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(1); return plate.text == I2.Loc.ScriptLocalization.GUI___Buttons.gui_b_collect.ToUpper(); }, Device.MAX_FRAMES));
 			Device.Tap("FashionRunway0/Button");
 			Assert.True(Engine.RunUntil(() => Popup<RewardPopup>() != null, Device.MAX_FRAMES));

@@ -317,7 +317,7 @@ namespace Fashionista.Tests
 			for (int i = 0; i < entries; i++)
 			{
 				int rated = AgencyManager.Instance.GetProgress();
-				Device.Touch(ShownNamed("Star4").Single().transform.Find("EventTrigger").gameObject);
+				Device.Tap("Star4/Button");
 				WaitFor(() => AgencyManager.Instance.GetProgress() > rated || player.Stats.Fans > fans);
 			}
 			WaitFor(() => player.Stats.Fans == fans + entries);

@@ -580,7 +580,13 @@ namespace Fashionista
 					var lookSlots = Part<VerticalLayoutGroup>(apartment.transform, "LookSlots");
 					apartment.LookSlotButtons = GameSettings.PlayerSettings.LookSlotSettings.Select((slot, i) => Part<LookSlotModelAvatar>(lookSlots.transform, "LookSlot" + i)).ToList();
 					apartment.LookSlotButtons.ForEach(button => FillParts(button, 1, new List<Type> { typeof(GUIApartmentWidget), typeof(LookSlotModelAvatar) }));
+					apartment.LookSlotButtons.ForEach(Compose);
 					ScrollContent(apartment.GUIApartmentList.ScrollRect, apartment.GUIApartmentList.ScrollView.transform);
+				}
+				var lookSlot = part as LookSlotModelAvatar;
+				if (lookSlot != null)
+				{
+					lookSlot.CostText.transform.SetParent(lookSlot.CostGameObject.transform, false);
 				}
 				var feed = part as GUIFeedWidget;
 				if (feed != null)
@@ -607,6 +613,10 @@ namespace Fashionista
 					Transform tab = yourShows.YourShowsTab.transform;
 					yourShows.FashionRunwayEventButtons = Enumerable.Range(0, 3).Select(i => Part<RunwayEventButton>(tab, "FashionRunway" + i)).ToArray();
 					yourShows.BeautyRunwayEventButtons = Enumerable.Range(0, 3).Select(i => Part<RunwayEventButton>(tab, "BeautyRunway" + i)).ToArray();
+					foreach (RunwayEventButton runway in yourShows.FashionRunwayEventButtons.Concat(yourShows.BeautyRunwayEventButtons))
+					{
+						runway.StartedPlateText.transform.SetParent(runway.StartedPlate.transform, false);
+					}
 					foreach (AvatarSlotHolder holder in new[] { yourShows.FashionAvatarSlotHolder, yourShows.BeautyAvatarSlotHolder })
 					{
 						holder.AvatarSlotContainer.transform.SetParent(tab, false);
@@ -630,7 +640,9 @@ namespace Fashionista
 				var eventItem = part as EventBillboardItem;
 				if (eventItem != null)
 				{
-					((GameObject)FieldOf(FieldOf(eventItem, "ActiveEvent"), "Giftbox")).AddComponent<Animator>();
+					var activeEvent = FieldOf(eventItem, "ActiveEvent");
+					((GameObject)FieldOf(activeEvent, "Giftbox")).AddComponent<Animator>();
+					((Text)FieldOf(activeEvent, "TimerText")).transform.SetParent(((GameObject)FieldOf(activeEvent, "Timer")).transform, false);
 				}
 				var choicesPopup = part as PromptChoicesPopup;
 				if (choicesPopup != null)
@@ -707,6 +719,7 @@ namespace Fashionista
 				if (agency != null)
 				{
 					agency.Stars = Enumerable.Range(0, 5).Select(i => Element<ModelAgencyStar>(agency.RatingInterface.Stars.transform, "Star" + (i + 1))).ToArray();
+					Array.ForEach(agency.Stars, star => star.EventTrigger = Replace(star.EventTrigger, star.Button.gameObject.AddComponent<EventTrigger>()));
 					ScrollContent(agency.CollectInterface.ScrollView.ScrollRect, agency.CollectInterface.ScrollViewContent);
 					agency.NoEntriesText.transform.SetParent(agency.NoEntriesBackground, false);
 					var rating = agency.RatingInterface;

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Backend.Requests.Internal;
 using Fashionista.Assets;
+using Fashionista.Game.Agency;
 using Fashionista.GUI;
 using Fashionista.Helpers;
 using Fashionista.RenderToTexture;
@@ -116,19 +118,39 @@ namespace Fashionista.Tests
 		[Fact]
 		public void SecondStartLoadsWhatTheFirstSavedWithoutAnError()
 		{
+			// A player at level 3 whose News fetched the model agency's entries, other stylistas' looks, before leaving
 			Device.InWorld(Device.PlayFirstRun());
+			Device.Tap("introductionCityButton");
+			UserManager.LocalPlayer.AddFame(400);
+			Device.Tap("LevelupPopup(Clone)/Button1");
+			Device.Tap("NewRankPopup(Clone)/Button1");
+			Device.Tap("NewsButton");
+			Assert.True(Engine.RunUntil(() => AgencyManager.Instance.EntriesCount > 0, Device.MAX_FRAMES));
+			Device.Quit();
 
 			Engine.Reset();
 			var errors = new List<string>();
 			Application.LogCallback log = (condition, stackTrace, type) =>
 			{
-				if (type == LogType.Error && condition.StartsWith("[SaveManager"))
+				if (type == LogType.Exception || type == LogType.Error && (condition.StartsWith("[SaveManager") || condition.Contains("Couldn't find item")))
 				{
 					errors.Add(condition);
 				}
 			};
 			Application.logMessageReceived += log;
 			Device.InWorld(GameStart.LoadFirstScene());
+			Device.Tap("introductionCityButton");
+			Device.Tap("NewsButton");
+			Device.Tap("EarnedStarsNews/button");
+			Assert.True(Engine.RunUntil(() => Device.Shown().Any(go => go.name == "ModelAgencyRatedItem"), Device.MAX_FRAMES));
+			int stars = UserManager.LocalPlayer.Stars + FakeRequestDatabase.AgencyRatings.Values.Sum();
+			Device.Tap("CollectButton");
+			Assert.True(Engine.RunUntil(() => UserManager.LocalPlayer.Stars == stars, Device.MAX_FRAMES));
+			// The saved looks are rated with the stars
+			Device.Tap("GUI - Buttons/gui_b_rateIt");
+			long fans = UserManager.LocalPlayer.Stats.Fans;
+			Device.Tap("Star4/Button");
+			Assert.True(Engine.RunUntil(() => AgencyManager.Instance.GetProgress() > 0 || UserManager.LocalPlayer.Stats.Fans > fans, Device.MAX_FRAMES));
 			Application.logMessageReceived -= log;
 
 			Assert.Empty(errors);

@@ -79,15 +79,15 @@ namespace Fashionista
 			typeof(WebpManager), typeof(ImageManager), typeof(ItemsManager), typeof(AssetPresetsManager), typeof(AssetManager), typeof(CacheManager),
 			typeof(RenderToTextureManager), typeof(AudioManager), typeof(CityManager), typeof(UnlockManager),
 			typeof(PackageManager), typeof(FeedManager), typeof(BeautyFeedManager),
-			typeof(AgencyManager), typeof(LocationManager), typeof(OnboardingManager), typeof(FacebookManager),
+			typeof(LocationManager), typeof(OnboardingManager), typeof(FacebookManager),
 			typeof(GameCenterManager), typeof(SocialAccountLoginTimer), typeof(MetricsManager)
 		};
 
 		/// <summary>
-		/// Managers that read the local player or the databases when they wake, so they wake with IngameState, once the player
-		/// is loaded and the databases are in: the IngameState prefab holds them.
+		/// Managers that read the local player or the databases when they wake (the agency's saved looks name items), so they wake
+		/// with IngameState, once the player is loaded and the databases are in: the IngameState prefab holds them.
 		/// </summary>
-		static readonly Type[] ingameManagers = { typeof(StoreManager), typeof(OfferManager), typeof(ShowcaseManager) };
+		static readonly Type[] ingameManagers = { typeof(StoreManager), typeof(OfferManager), typeof(ShowcaseManager), typeof(AgencyManager) };
 
 		/// <summary>State templates by StateName.</summary>
 		static readonly Dictionary<string, Type> states = new Dictionary<string, Type>

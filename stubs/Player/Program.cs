@@ -1,7 +1,7 @@
 // Stand-in for the device that runs the game: it loads the first scene (Fashionista.GameStart), runs frames, and reads typed
 // commands from standard input, one a line: tap <name>, type <name> <text>, swipe <name> <left|right|up|down>, slide <name> <value>,
 // back, wait <seconds>, screen, quit. tap takes an object's name, a path suffix ("Parent/Child") or the text a button shows; back
-// presses the back key; quit pauses the app (as a phone does when its user leaves it), then quits.
+// presses the back key; quit quits the app, which the phone pauses first (as whenever the app ends).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,7 +77,6 @@ namespace Fashionista.Device
 			switch (parts[0])
 			{
 				case "quit":
-					Engine.SendToAll("OnApplicationPause", true);
 					Application.Quit();
 					return false;
 				case "back":
@@ -309,7 +308,7 @@ namespace Fashionista.Device
 		}
 
 		/// <summary>
-		/// The active UI: each active object with a Text, Button, Toggle, InputField or Image, indented, with its text; the objects
+		/// The active UI: each active object with a Text, Button, Toggle, Slider (with its value), InputField or Image, indented, with its text; the objects
 		/// that only hold such objects show as "name/", so that each can be told by its path.
 		/// </summary>
 		static string Screen()
@@ -355,6 +354,10 @@ namespace Fashionista.Device
 			if (toggle != null)
 			{
 				kinds.Add(toggle.isOn ? "toggle, on" : "toggle, off");
+			}
+			if (go.GetComponent<Slider>() != null)
+			{
+				kinds.Add("slider, " + go.GetComponent<Slider>().value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			}
 			if (input != null)
 			{

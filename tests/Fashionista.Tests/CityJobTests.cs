@@ -273,6 +273,13 @@ namespace Fashionista.Tests
 		{
 			IngameState ingame = Device.InWorld(Device.PlayFirstRun());
 			EnterCity(ingame);
+			// Music muted just before leaving; the settings' back key order holds until the city is entered anew
+			Device.Tap("SettingsButton");
+			Device.Tap("toggleMusicOff");
+			Device.Back();
+			Device.Tap("HomeButton");
+			Device.Tap("CityButton");
+			EnterCity(ingame);
 
 			Device.Back();
 			Assert.True(Engine.RunUntil(() => PopupManager.Instance.HasPopup(PopupType.Prompt), Device.MAX_FRAMES));
@@ -288,6 +295,10 @@ namespace Fashionista.Tests
 			Device.Tap("PromptPopup(Clone)/Button1");
 
 			Assert.True(Application.IsQuitRequested);
+			// The phone paused the app as it ended, so the game saved the mute
+			Engine.Reset();
+			Device.InWorld(GameStart.LoadFirstScene());
+			Assert.True(Fashionista.Game.Audio.AudioManager.Instance.MusicMuted);
 		}
 
 		#endregion

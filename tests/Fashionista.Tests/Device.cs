@@ -150,11 +150,10 @@ namespace Fashionista.Tests
 			Input.SimulateKeyDown(KeyCode.Escape);
 		}
 
-		/// <summary>Leaves the app as the device's quit does: the phone pauses it, then it quits.</summary>
+		/// <summary>Leaves the app as the device's quit does: it quits, and the phone pauses it first.</summary>
 		public static void Quit()
 		{
 			Settle();
-			Engine.SendToAll("OnApplicationPause", true);
 			Application.Quit();
 		}
 

@@ -219,7 +219,7 @@ namespace UnityEngine
 
 		public static bool runInBackground;
 
-		/// <summary>Set once Quit was called; the device stand-in stops then.</summary>
+		/// <summary>Set once Quit was called (which pauses the app, then quits it); the device stand-in stops then.</summary>
 		public static bool IsQuitRequested { get; private set; }
 
 		public static string persistentDataPath
@@ -313,6 +313,8 @@ namespace UnityEngine
 				return;
 			}
 			IsQuitRequested = true;
+			// A phone pauses an app whose activity ends, whichever side ends it
+			Scene.Broadcast("OnApplicationPause", true);
 			Scene.Broadcast("OnApplicationQuit");
 		}
 

@@ -1,7 +1,8 @@
 // Stand-in for the device that runs the game: it loads the first scene (Fashionista.GameStart), runs frames, and reads typed
-// commands from standard input, one a line: tap <name>, type <name> <text>, swipe <name> <left|right|up|down>, slide <name> <value>,
-// back, wait <seconds>, screen, quit. tap takes an object's name, a path suffix ("Parent/Child") or the text a button shows; back
-// presses the back key; quit quits the app, which the phone pauses first (as whenever the app ends).
+// commands from standard input, one a line: tap <name>[#n], type <name> <text>, swipe <name> <left|right|up|down>, slide <name> <value>,
+// back, wait <seconds>, screen, quit. tap takes an object's name, a path suffix ("Parent/Child") or the text a button shows, and
+// "#n" picks the n-th of those in the order screen prints them; back presses the back key; quit quits the app, which the phone
+// pauses first (as whenever the app ends).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,7 +100,7 @@ namespace Fashionista.Device
 				case "tap":
 					if (parts.Length < 2)
 					{
-						Console.Out.WriteLine("usage: tap <name>");
+						Console.Out.WriteLine("usage: tap <name>[#n]");
 					}
 					else if (!Tap(command.Substring(4).Trim()))
 					{
@@ -135,7 +136,7 @@ namespace Fashionista.Device
 					}
 					break;
 				default:
-					Console.Out.WriteLine("commands: tap <name>, type <name> <text>, swipe <name> <left|right|up|down>, slide <name> <value>, back, wait <seconds>, screen, quit");
+					Console.Out.WriteLine("commands: tap <name>[#n], type <name> <text>, swipe <name> <left|right|up|down>, slide <name> <value>, back, wait <seconds>, screen, quit");
 					break;
 			}
 			return true;
@@ -185,6 +186,24 @@ namespace Fashionista.Device
 			return ActiveObjects().Where(go => go.name == name || PathOf(go.transform).EndsWith("/" + name)).Where(usable).LastOrDefault();
 		}
 
+		/// <summary>The active objects in the order screen prints them: each root, then its children, depth first.</summary>
+		static IEnumerable<GameObject> InScreenOrder(Transform t)
+		{
+			return t.gameObject.activeInHierarchy ? new[] { t.gameObject }.Concat(t.Cast<Transform>().SelectMany(InScreenOrder)) : Enumerable.Empty<GameObject>();
+		}
+
+		/// <summary>The n-th (from 1) of the objects that a name, a path end or a button's label matches, in the order screen prints them.</summary>
+		static GameObject FindNth(string name, int n, Func<GameObject, bool> usable)
+		{
+			var shown = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(InScreenOrder).ToList();
+			var named = shown.Where(go => go.name == name || PathOf(go.transform).EndsWith("/" + name)).Where(usable).ToList();
+			if (named.Count == 0)
+			{
+				named = shown.Where(go => go.GetComponent<Text>() != null && go.GetComponent<Text>().text == name).Select(ButtonOf).Where(go => go != null).ToList();
+			}
+			return n >= 1 && n <= named.Count ? named[n - 1] : null;
+		}
+
 		/// <summary>The active label showing that text; the last one is the one drawn on top.</summary>
 		static GameObject FindLabel(string text)
 		{
@@ -211,11 +230,24 @@ namespace Fashionista.Device
 
 		static bool Tap(string name)
 		{
-			GameObject target = Find(name, go => go.GetComponentInParent<IPointerClickHandler>() != null || go.GetComponentInParent<IPointerDownHandler>() != null);
+			Func<GameObject, bool> pressable = go => go.GetComponentInParent<IPointerClickHandler>() != null || go.GetComponentInParent<IPointerDownHandler>() != null;
+			int hash = name.LastIndexOf('#');
+			int n;
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+			{
+				return Press(FindNth(name.Substring(0, hash), n, pressable));
+			}
+			GameObject target = Find(name, pressable);
 			if (target == null && FindLabel(name) != null)
 			{
 				target = ButtonOf(FindLabel(name));
 			}
+			return Press(target);
+		}
+
+		/// <summary>A touch on the object: pointer enter, down, up and click, each to the first object up from it that handles it.</summary>
+		static bool Press(GameObject target)
+		{
 			if (target == null)
 			{
 				return false;

@@ -50,9 +50,20 @@ namespace Fashionista.Tests
 			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 		}
 
-		/// <summary>The click handler shown under that name or path, or the one button that the label showing that text sits on.</summary>
+		/// <summary>
+		/// The click handler shown under that name or path, or the one button that the label showing that text sits on; "name#n" is
+		/// the n-th of the handlers shown under that name, in the order the device's screen prints them.
+		/// </summary>
 		public static GameObject Button(string name)
 		{
+			int hash = name.LastIndexOf('#');
+			if (hash > 0)
+			{
+				string nth = name.Substring(0, hash);
+				return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(InScreenOrder)
+					.Where(go => (go.name == nth || PathOf(go.transform).EndsWith("/" + nth)) && go.GetComponent<IPointerClickHandler>() != null)
+					.ElementAtOrDefault(int.Parse(name.Substring(hash + 1)) - 1);
+			}
 			GameObject named = Shown().LastOrDefault(go => (go.name == name || PathOf(go.transform).EndsWith("/" + name)) && go.GetComponent<IPointerClickHandler>() != null);
 			if (named != null)
 			{
@@ -68,6 +79,11 @@ namespace Fashionista.Tests
 				}
 			}
 			return null;
+		}
+
+		static IEnumerable<GameObject> InScreenOrder(Transform t)
+		{
+			return t.gameObject.activeInHierarchy ? new[] { t.gameObject }.Concat(t.Cast<Transform>().SelectMany(InScreenOrder)) : Enumerable.Empty<GameObject>();
 		}
 
 		/// <summary>Waits until the button is shown and the screen is idle, then touches it.</summary>

@@ -94,10 +94,10 @@ namespace Fashionista.Tests
 			return HireDressAndSubmit(ingame, 0);
 		}
 
-		/// <summary>In the event's preparation: hires the model, dresses for the dress code, submits; back on the events.</summary>
-		static ShowcaseEvent HireDressAndSubmit(IngameState ingame, int model)
+		/// <summary>In the event's preparation (the first event's, unless given): hires the model, dresses for the dress code, submits; back on the events.</summary>
+		static ShowcaseEvent HireDressAndSubmit(IngameState ingame, int model, ShowcaseEvent showcase = null)
 		{
-			ShowcaseEvent showcase = FirstEvent;
+			showcase = showcase ?? FirstEvent;
 			Device.Touch(ModelButtons()[model].ModelPicture.MainButton.gameObject);
 			DressForDresscode(ingame, showcase);
 			Device.Tap("ShowcaseNextButton");
@@ -127,6 +127,13 @@ namespace Fashionista.Tests
 			}
 		}
 
+		/// <summary>The text of the billboard's part of that name while it shows, or null.</summary>
+		static string Shows(EventBillboardItem billboard, string part)
+		{
+			UnityEngine.UI.Text text = billboard.GetComponentsInChildren<UnityEngine.UI.Text>().FirstOrDefault(t => t.name == part && t.gameObject.activeInHierarchy);
+			return text != null ? text.text : null;
+		}
+
 		static T Popup<T>() where T : BasicPopup
 		{
 			return Device.Shown().Select(go => go.GetComponent<T>()).LastOrDefault(p => p != null);
@@ -151,6 +158,33 @@ namespace Fashionista.Tests
 			Assert.Equal(showcase.CollectionId, show.CollectionId);
 			// The billboard now offers to finish the running event, with its timer
 			Assert.Equal(I2.Loc.ScriptLocalization.GUI___Buttons.gui_b_finish.ToUpper(), Device.Button("EventBillboardItem/Button").transform.parent.Find("ButtonName").GetComponent<UnityEngine.UI.Text>().text);
+		}
+
+		[Fact]
+		public void TwoEventsAreAttendedOneAfterTheOtherFromTheirBillboards()
+		{
+			IngameState ingame = InCity(1);
+			UserManager.LocalPlayer.AddFame(400);
+			DismissPopups();
+			Device.Tap("Events/Button");
+
+			foreach (string attend in new[] { "EventBillboardItem/Button#1", "EventBillboardItem/Button#2" })
+			{
+				Assert.True(Engine.RunUntil(() => Device.Button(attend) != null, Device.MAX_FRAMES));
+				ShowcaseEvent showcase = Device.Button(attend).GetComponentInParent<EventBillboardItem>().Showcase;
+				Device.Tap(attend);
+				Assert.True(Engine.RunUntil(() => InState<ShowcaseState>(ingame), Device.MAX_FRAMES));
+				HireDressAndSubmit(ingame, 0, showcase);
+			}
+
+			// Both run with their timers and without the gift box's; a waiting one shows its duration by its gift box
+			Func<EventBillboardItem[]> billboards = () => Device.Shown().Select(go => go.GetComponent<EventBillboardItem>()).Where(b => b != null).ToArray();
+			string finish = I2.Loc.ScriptLocalization.GUI___Buttons.gui_b_finish.ToUpper(), collect = I2.Loc.ScriptLocalization.GUI___Buttons.gui_b_collect.ToUpper();
+			Assert.Equal(2, billboards().Count(b => Shows(b, "ButtonName") == finish && !string.IsNullOrEmpty(Shows(b, "TimerText")) && Shows(b, "GiftboxTimerText") == null));
+			Assert.Contains(billboards(), b => Shows(b, "ButtonName") == I2.Loc.ScriptLocalization.GUI___Buttons.gui_b_attend.ToUpper() && !string.IsNullOrEmpty(Shows(b, "GiftboxTimerText")));
+			// Once ended, both offer to collect, still without it
+			Cheat(cheats => cheats.FinishAllActiveShowcases());
+			Assert.True(Engine.RunUntil(() => billboards().Count(b => Shows(b, "ButtonName") == collect && Shows(b, "GiftboxTimerText") == null) == 2, Device.MAX_FRAMES));
 		}
 
 		[Fact]

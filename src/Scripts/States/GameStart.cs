@@ -643,6 +643,10 @@ namespace Fashionista
 					var activeEvent = FieldOf(eventItem, "ActiveEvent");
 					((GameObject)FieldOf(activeEvent, "Giftbox")).AddComponent<Animator>();
 					((Text)FieldOf(activeEvent, "TimerText")).transform.SetParent(((GameObject)FieldOf(activeEvent, "Timer")).transform, false);
+					// The main button's gift box holds its timer, and the timer its text
+					var mainButton = FieldOf(eventItem, "MainButton");
+					((GameObject)FieldOf(mainButton, "GiftboxTimer")).transform.SetParent(((GameObject)FieldOf(mainButton, "Giftbox")).transform, false);
+					((Text)FieldOf(mainButton, "GiftboxTimerText")).transform.SetParent(((GameObject)FieldOf(mainButton, "GiftboxTimer")).transform, false);
 				}
 				var choicesPopup = part as PromptChoicesPopup;
 				if (choicesPopup != null)

@@ -183,7 +183,13 @@ namespace Fashionista.Device
 		/// <summary>The active objects of that name, or whose path ends with it; the last one is the one drawn on top.</summary>
 		static GameObject Find(string name, Func<GameObject, bool> usable)
 		{
-			return ActiveObjects().Where(go => go.name == name || PathOf(go.transform).EndsWith("/" + name)).Where(usable).LastOrDefault();
+			return ActiveObjects().Where(go => Named(go, name)).Where(usable).LastOrDefault();
+		}
+
+		/// <summary>Whether the object has that name, or its path ends with it.</summary>
+		static bool Named(GameObject go, string name)
+		{
+			return go.name == name || PathOf(go.transform).EndsWith("/" + name);
 		}
 
 		/// <summary>The active objects in the order screen prints them: each root, then its children, depth first.</summary>
@@ -196,7 +202,7 @@ namespace Fashionista.Device
 		static GameObject FindNth(string name, int n, Func<GameObject, bool> usable)
 		{
 			var shown = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(InScreenOrder).ToList();
-			var named = shown.Where(go => go.name == name || PathOf(go.transform).EndsWith("/" + name)).Where(usable).ToList();
+			var named = shown.Where(go => Named(go, name)).Where(usable).ToList();
 			if (named.Count == 0)
 			{
 				named = shown.Where(go => go.GetComponent<Text>() != null && go.GetComponent<Text>().text == name).Select(ButtonOf).Where(go => go != null).ToList();

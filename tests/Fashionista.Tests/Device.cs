@@ -61,10 +61,10 @@ namespace Fashionista.Tests
 			{
 				string nth = name.Substring(0, hash);
 				return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(InScreenOrder)
-					.Where(go => (go.name == nth || PathOf(go.transform).EndsWith("/" + nth)) && go.GetComponent<IPointerClickHandler>() != null)
+					.Where(go => HandlerNamed(go, nth))
 					.ElementAtOrDefault(int.Parse(name.Substring(hash + 1)) - 1);
 			}
-			GameObject named = Shown().LastOrDefault(go => (go.name == name || PathOf(go.transform).EndsWith("/" + name)) && go.GetComponent<IPointerClickHandler>() != null);
+			GameObject named = Shown().LastOrDefault(go => HandlerNamed(go, name));
 			if (named != null)
 			{
 				return named;
@@ -79,6 +79,12 @@ namespace Fashionista.Tests
 				}
 			}
 			return null;
+		}
+
+		/// <summary>Whether the object handles a click and has that name, or its path ends with it.</summary>
+		static bool HandlerNamed(GameObject go, string name)
+		{
+			return (go.name == name || PathOf(go.transform).EndsWith("/" + name)) && go.GetComponent<IPointerClickHandler>() != null;
 		}
 
 		static IEnumerable<GameObject> InScreenOrder(Transform t)

@@ -323,14 +323,16 @@ namespace Fashionista.Tests
 			Device.Tap("EarnedStarsNews/button");
 			WaitFor(() => InState<ModelAgencyState>(ingame));
 			WaitFor(() => ShownNamed("ModelAgencyRatedItem").Any());
-			int stars = player.Stars + FakeRequestDatabase.AgencyRatings.Values.Sum();
+			int received = FakeRequestDatabase.AgencyRatings.Values.Sum(), stars = player.Stars + received;
+			Assert.Equal("You received " + received + " stars", TextAt("ReceivedStarsText"));
 			Device.Tap("CollectButton");
 			WaitFor(() => player.Stars == stars);
 			Assert.Empty(FakeRequestDatabase.AgencyRatings);
 
-			// Rating each model of the batch brings a fan
+			// Rating each model of the batch brings a fan; the stylista of each is named
 			Device.Tap("GUI - Buttons/gui_b_rateIt");
 			WaitFor(() => AgencyManager.Instance.EntriesCount > 0);
+			Assert.Contains(TextAt("ShowcaseOwnerText"), FakeRequestDatabase.Users.Select(user => user.Stats.Name + " styled you"));
 			int entries = AgencyManager.Instance.EntriesCount;
 			long fans = player.Stats.Fans;
 			for (int i = 0; i < entries; i++)

@@ -132,7 +132,8 @@ namespace Fashionista.Tests
 			var errors = new List<string>();
 			Application.LogCallback log = (condition, stackTrace, type) =>
 			{
-				if (type == LogType.Exception || type == LogType.Error && (condition.StartsWith("[SaveManager") || condition.Contains("Couldn't find item")))
+				// A save that doesn't load, an item it names that isn't found, an image whose art can't be fetched for a doll
+				if (type == LogType.Exception || type == LogType.Error)
 				{
 					errors.Add(condition);
 				}

@@ -111,13 +111,13 @@ namespace Fashionista.Tests
 		{
 			StartDatabases();
 			Engine.RunFrame();
-			Assert.NotNull(ImageManager.Instance.GetImageData("event_ny_01"));
+			Assert.Null(ImageManager.Instance.GetImageData("event_ny_99"));
 
 			Image image = new GameObject("Banner").AddComponent<WebpSpriteRenderer>().GetComponent<Image>();
 			WebpSpriteRenderer spriteRenderer = image.GetComponent<WebpSpriteRenderer>();
 
-			// the Images database names it, its Resources path points at nothing
-			spriteRenderer.ExternalSetImage(WebpAssetFactory.CreateAsset("event_ny_01"));
+			// neither the Images database nor Resources has it, so its fetch fails
+			spriteRenderer.ExternalSetImage(WebpAssetFactory.CreateAsset("event_ny_99"));
 
 			int error = -1;
 			Assert.True(RunUntil(() => spriteRenderer.ReadyToRender(out error)));

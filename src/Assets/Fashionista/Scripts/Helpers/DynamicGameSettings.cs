@@ -79,7 +79,7 @@ namespace Fashionista.Helpers
             public static int NewEventGemCost { get { return GameSettingModule.GetInt("event_new_event_gem_cost"); } }
             [Obsolete("Migrated. See ShowcaseHelper.CalculateHurryGemCost", true)]
             public static int HurryEventGemCost { get { return GameSettingModule.GetInt("event_hurry_gem_cost"); } }
-            public static float[] Timescales { get { return ConvertCommaSeparatedData(GameSettingModule.GetString("event_timescales"), a => float.Parse(a)); } }
+            public static float[] Timescales { get { return ConvertCommaSeparatedData(GameSettingModule.GetString("event_timescales"), a => float.Parse(a, System.Globalization.CultureInfo.InvariantCulture)); } }
             public static Dictionary<int, int> DynamicHurryPairs
             {
                 get

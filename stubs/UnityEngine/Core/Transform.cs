@@ -221,7 +221,17 @@ namespace UnityEngine
 
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
-			Vector3 local = Quaternion.Inverse(rotation) * (point - position);
+			return InverseTransformVector(point - position);
+		}
+
+		public Vector3 TransformVector(Vector3 vector)
+		{
+			return rotation * Vector3.Scale(lossyScale, vector);
+		}
+
+		public Vector3 InverseTransformVector(Vector3 vector)
+		{
+			Vector3 local = Quaternion.Inverse(rotation) * vector;
 			Vector3 scale = lossyScale;
 			return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
 		}

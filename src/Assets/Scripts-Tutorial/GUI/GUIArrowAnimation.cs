@@ -39,7 +39,7 @@ namespace Fashionista.GUI.Tutorial {
 
             if (local) {
                 for (int i = 0; i < positions.Length; i++) {
-                    positions[i] = transform.TransformPoint(positions[i]);
+                    positions[i] = transform.parent.InverseTransformVector(transform.TransformVector(positions[i]));
                 }
             }
         }

@@ -46,6 +46,10 @@ namespace Backend.IO
       {
         var backupPath = FileUtil.GetBackupFileName(filePath);
         SafeMove(filePath, backupPath, writePath);
+        if (File.Exists(writePath))
+        {
+          return false;
+        }
       }
 
       return true;
@@ -71,6 +75,10 @@ namespace Backend.IO
 
         File.WriteAllBytes(writeTempPath, fileContent);
         SafeMove(filePath, backupPath, writeTempPath);
+        if (File.Exists(writeTempPath))
+        {
+          return false;
+        }
       }
       else
       {
@@ -120,6 +128,10 @@ namespace Backend.IO
       if (state.BackupMode == BackupMode.Full)
       {
         SafeMove(filePath, backupFilePath, tempFilePath);
+        if (File.Exists(tempFilePath))
+        {
+          return;
+        }
       }
 
       if (state.WriteCompleteCallback != null)

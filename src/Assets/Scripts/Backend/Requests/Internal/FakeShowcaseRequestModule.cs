@@ -213,14 +213,18 @@ namespace Backend.Requests
 
             // Serialize data into an object that is comprehensible by the UI
             var rewardData = new ShowcaseCollectResultData.RewardData();
-            rewardData.Likes = results.Likes;
-            rewardData.Cash = results.Cash;
-            rewardData.Fans = results.Fans;
-            rewardData.Fame = results.Fame;
-            rewardData.Gems = results.Gems;
-            rewardData.Tickets = results.Tickets;
-            rewardData.Stars = results.Stars;
-            int judgesVerdict = results.JudgesVerdict;
+            int judgesVerdict = 0;
+            if (results != null)
+            {
+                rewardData.Likes = results.Likes;
+                rewardData.Cash = results.Cash;
+                rewardData.Fans = results.Fans;
+                rewardData.Fame = results.Fame;
+                rewardData.Gems = results.Gems;
+                rewardData.Tickets = results.Tickets;
+                rewardData.Stars = results.Stars;
+                judgesVerdict = results.JudgesVerdict;
+            }
             
             var resultData = new ShowcaseCollectResultData(showcaseId, judgesVerdict, rewardData);
             

@@ -422,6 +422,12 @@ namespace Fashionista.GUI {
 					continue;
 				}
 
+				popup.Shutdown();
+				if (popup.BlockHud) {
+					Game.ActiveGameObjectManager.Instance.SetActive(hudBlocker.gameObject, false);
+					CanvasManager.Instance.ReturnCanvas(HUD_BLOCKER_LAYER);
+				}
+
 				Destroy(popup.gameObject);
 			}
 

@@ -59,10 +59,10 @@ namespace Fashionista.GUI.Popups {
 			if (yesSecondCallback != null) {
 				popup.Button1Choice.onClick.AddListener(yesSecondCallback);
 			}
-			if (popup.Button1Choice) {
+			if (closeOnPressButton && popup.Button1Choice) {
 				popup.Button1Choice.onClick.AddListener(delegate { PopupManager.Instance.RemovePopup(popup); });
 			}
-			if (popup.Button2Choice) {
+			if (closeOnPressButton && popup.Button2Choice) {
 				popup.Button2Choice.onClick.AddListener(delegate { PopupManager.Instance.RemovePopup(popup); });
 			}
 			return popup;

@@ -509,6 +509,8 @@ namespace Fashionista.Facebook
             fbPopup.Button2.onClick.AddListener(() =>
             {
                 renderToTextureShutdown();
+                activeRequests.Remove(request.InternalId);
+                request.Callback(FacebookError.Cancelled, request.DataId, string.Empty);
             });
 
             fbPopup.Button1.onClick.RemoveAllListeners();

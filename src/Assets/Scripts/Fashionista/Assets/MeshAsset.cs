@@ -361,7 +361,7 @@ namespace Fashionista.Assets
                 case ItemType.Tops: return MeshTemplateType.Top;
                 case ItemType.Bottoms: return MeshTemplateType.Pants;
                 case ItemType.Dresses: return MeshTemplateType.Dress;
-                case ItemType.Shoes: return MeshTemplateType.Pants;
+                case ItemType.Shoes: return MeshTemplateType.Shoes;
                 case ItemType.Bags: return MeshTemplateType.Bag;
                 case ItemType.Accessories:
                     switch ((ItemSubTypeAccessories)subType)
@@ -377,7 +377,7 @@ namespace Fashionista.Assets
                     switch ((ItemSubTypeJewelry)subType)
                     {
                         case ItemSubTypeJewelry.Earrings: return MeshTemplateType.Earrings;
-                        case ItemSubTypeJewelry.Necklace: return MeshTemplateType.FaceAccessory;
+                        case ItemSubTypeJewelry.Necklace: return MeshTemplateType.Necklace;
                         case ItemSubTypeJewelry.FaceJewelry: return MeshTemplateType.FaceAccessory;
                     }
                     break;

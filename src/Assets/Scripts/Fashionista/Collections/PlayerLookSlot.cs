@@ -126,6 +126,7 @@ namespace Fashionista.Collections
             lookSlotData = new LookSlotData(SlotID, currentSetting.CanBuy, currentSetting.LevelRequirement);
             lookOutfit = new PlayerOutfit(LOCAL_LOOK_OUTFIT_ID);
             clothOutfit = new PlayerOutfit(LOCAL_CLOTH_OUTFIT_ID);
+            SetupCallbacks();
         }
 
         public bool HasWardrobeItem(int wardrobeItemId)

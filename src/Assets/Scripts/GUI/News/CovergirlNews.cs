@@ -77,6 +77,7 @@ namespace Fashionista.GUI.News
 			{
 				AssetManager.Instance.DespawnAsset(dollAsset);
 			}
+			dollAsset = null;
 		}
 
 		private void GoToCovergirl()

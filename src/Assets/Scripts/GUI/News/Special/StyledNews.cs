@@ -78,6 +78,7 @@ namespace Fashionista.GUI.News {
         void RemoveDoll() {
             if (dollAsset) {
                 AssetManager.Instance.DespawnAsset(dollAsset);
+                dollAsset = null;
             }
         }
 

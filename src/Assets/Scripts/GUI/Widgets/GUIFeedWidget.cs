@@ -288,7 +288,7 @@ namespace Fashionista.GUI.Widgets {
 				if(!spawnedAvatars[i].AvatarReady()) {
 					return false;
 				}
-			return VersusInterface.AvatarsReady();
+			return BeautyVersusInterface.AvatarsReady();
 		}
 		public override void Shutdown() {
 			base.Shutdown();

@@ -36,8 +36,8 @@ namespace Fashionista.GUI.Widgets
 				{
 					for (var index = 0; index < objectLayouts.Length; index++)
 					{
-						objectLayouts[index].preferredHeight = parentRect.rect.width;
-						objectLayouts[index].preferredWidth = parentRect.rect.height;
+						objectLayouts[index].preferredHeight = parentRect.rect.height;
+						objectLayouts[index].preferredWidth = parentRect.rect.width;
 					}
 				}
 

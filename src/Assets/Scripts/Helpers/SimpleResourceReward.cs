@@ -70,6 +70,7 @@ namespace Fashionista.Helpers
             }
 
             triggered = true;
+            size = 1.0f;
             transform.localScale = Vector3.one;
 
             TriggerParticle.Effects effect;

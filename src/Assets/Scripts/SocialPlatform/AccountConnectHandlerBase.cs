@@ -173,6 +173,10 @@ public abstract class AccountConnectHandlerBase : IAccountConnectHandler
                 ExecuteCallback(SocialConnectStatus.AuthFailed, (int)backendError);
             }
         }
+        else
+        {
+            ExecuteCallback(SocialConnectStatus.ErrorBackend, (int)backendError);
+        }
     }
 
     protected void DoAccountConnectRequest(bool doAuthOnFail)

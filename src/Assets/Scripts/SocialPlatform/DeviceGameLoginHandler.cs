@@ -104,13 +104,13 @@ namespace Fashionista
             }
 
             var deviceId = RequestSettings.GetDeviceID();
-            CredentialManager.Register(AuthType.Device, deviceId);
 
             UserReplaceDeviceIdResultData resultData;
             BackendError backendError = RequestParser.UserReplaceDeviceId(result.Json, out resultData);
 
             if (backendError == BackendError.None)
             {
+                CredentialManager.Register(AuthType.Device, deviceId);
                 int userId = UserManager.LocalPlayer.ID;
                 DevLog.Print("Login", "Successfully updated device id to {0}. Trying to authenticate...", deviceId);
                 LogIntoGame(deviceId, userId);
@@ -136,14 +136,15 @@ namespace Fashionista
             }
 
             var deviceId = RequestSettings.GetDeviceID();
-            CredentialManager.Register(AuthType.Device, deviceId);
 
             UserWhoAmIResultData resultData;
             BackendError backendError = RequestParser.UserWhoAmI(result.Json, out resultData);
 
             if (backendError == BackendError.None)
             {
-                int userId = UserManager.LocalPlayer.ID;
+                CredentialManager.Register(AuthType.Device, deviceId);
+                int userId = resultData.UserId;
+                RequestHeader.SetActiveAuthentication(AuthType.Device, userId);
                 DevLog.Print("Login", "Detected device id change to {0}. Trying to authenticate...", deviceId);
                 LogIntoGame(deviceId, userId);
             }

@@ -18,6 +18,10 @@ namespace Fashionista.SocialPlatform
             {
                 ExecuteCallback(LoginResult.Success(null));
             }
+            else
+            {
+                ExecuteCallback(LoginResult.BackendError(BackendError.IncorrectAuthToken));
+            }
         }
 
         protected override void OnAuthenticationFinished(BackendError error, UserMeResultData resultData)

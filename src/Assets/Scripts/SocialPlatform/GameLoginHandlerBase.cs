@@ -198,6 +198,11 @@ namespace Fashionista.SocialPlatform
             IGameLoginHandler loginHandler = CredentialManager.GetLoginHandler(fallbackType);
             if(loginHandler != null)
             {
+                if(loadingPopup != null)
+                {
+                    PopupManager.Instance.RemovePopup(loadingPopup, skipAnimation: false);
+                    loadingPopup = null;
+                }
                 loginHandler.Login(loginCompleteCallback, loginOptions);
                 Debug.LogFormat("[GameLoginHandler]: Doing fallback login with: {0}", fallbackType);
             }

@@ -121,6 +121,7 @@ namespace Fashionista.Game.Showcase
 
             // request
             RequestAvailableModels();
+            RequestAvailableCollections();
 
             // tell the inner showcase
             ShowcaseManager.Instance.SetPreparingEvent(currentShowcase, true);

@@ -143,6 +143,8 @@ namespace Fashionista.GUI.Buttons
             if (IsTailorItem)
             {
                 ActiveGameObjectManager.Instance.SetActive(upgradeImage, false);
+                ActiveGameObjectManager.Instance.SetActive(SubImage.gameObject, false);
+                ActiveGameObjectManager.Instance.SetActive(lockedOverlay, false);
             }
             else
             {

@@ -133,6 +133,7 @@ namespace Fashionista.GUI.Widgets
                 if (modelDollUI)
                 {
                     AssetManager.Instance.DespawnAsset(modelDollUI);
+                    modelDollUI = null;
                 }
                 
                 modelDollMesh = AssetManager.Instance.SpawnDoll("ApartmentDoll", model.ActiveLookSlot, true, false);
@@ -148,6 +149,7 @@ namespace Fashionista.GUI.Widgets
                 if (modelDollMesh)
                 {
                     AssetManager.Instance.DespawnAsset(modelDollMesh);
+                    modelDollMesh = null;
                 }
 
                 modelDollUI = GUIHelper.CreateUIPortraitLarge("ProfileDollFashion", model.ActiveLookSlot, BeautyDollRect);

@@ -399,6 +399,9 @@ namespace Fashionista.Tests
 
 			Assert.Equal(ShowcaseEventState.Active, runway.EventState);
 			Assert.Equal(gems - DynamicGameSettings.EventSettings.RunwayEventGemCost, player.Gems);
+			// The show walks in the clothes of the active look
+			Assert.NotEmpty(player.ActiveLookSlot.ClothOutfit);
+			Assert.Equal(player.ActiveLookSlot.ClothOutfit.Select(item => item.WardrobeID), player.GetCollectionByServerId(runway.CollectionId).AllOutfits[0].Select(item => item.WardrobeID));
 			ShowcaseStoreData show;
 			Assert.True(FakeRequestDatabase.TryGetShowcase(runway.ShowcaseId, out show));
 		}

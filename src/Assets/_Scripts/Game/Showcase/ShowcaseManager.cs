@@ -176,6 +176,9 @@ namespace Fashionista.Game.Showcase
 
             typeId = (int)ShowcaseEventType.BeautyRunway;
             this.cityEventsByType[typeId] = Array.FindAll(showcaseEvents, x => x.TypeId == typeId && x.CityId == cityId);
+
+            typeId = (int)ShowcaseEventType.Static;
+            this.cityEventsByType[typeId] = Array.FindAll(showcaseEvents, x => x.TypeId == typeId && x.CityId == cityId);
         }
 
 		private void LoadShowcaseEvents()
@@ -804,7 +807,7 @@ namespace Fashionista.Game.Showcase
 				return false;
 			}
 
-			PlayerOutfit outfit = new PlayerOutfit();
+			PlayerOutfit outfit = collection.AllOutfits[0] as PlayerOutfit;
 			outfit.Clear(false);
 			outfit.Inherit(lookslot.ClothOutfit);
 			collection.SetReady(true);

@@ -326,6 +326,7 @@ namespace Fashionista.States
             BottombarScrollView.ReturnBottombar(this.gameObject);
 
             EventManager.Instance.Unsubscribe("LookSlotsSynced", OnLookSlotsSynced);
+            EventManager.Instance.Unsubscribe("WidgetDestruction", OnWidgetDestruction);
 
             WidgetManager.DestroyAllWidgets("");
 

@@ -133,7 +133,6 @@ namespace Fashionista.States
         {
             WidgetManager.DestroyWidget("vipwidget");
             hudScrollWidget.Reset();
-            AddCloseStateToBottombar(hudScrollWidget);
             SetupBottomScrollView(!UserManager.LocalPlayer.Stats.IsVIP);
         }
 

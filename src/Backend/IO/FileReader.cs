@@ -102,11 +102,11 @@ namespace Backend.IO
         private static bool ParseHeader(string header, out int fileVersion)
         {
             fileVersion = -1;
-            if (header != FileHeaderInfo.CurrentHeader)
+            if (string.IsNullOrEmpty(header))
                 return false;
 
             string[] splitHeader = header.Split('_');
-            if (splitHeader == null || splitHeader.Length != 2)
+            if (splitHeader == null || splitHeader.Length != 2 || splitHeader[0] != FileHeaderInfo.HEADER)
                 return false;
 
             if (!int.TryParse(splitHeader[1], out fileVersion))
@@ -168,6 +168,7 @@ namespace Backend.IO
         {
             FileAsyncState state = result.AsyncState as FileAsyncState;
             state.Stream.EndRead(result);
+            state.Stream.Dispose();
             if (state.AsString)
             {
                 if (state.ReadTextCompleteCallback != null)

@@ -407,6 +407,8 @@ namespace Fashionista.Syncing
                     DevLog.Print("SyncManager", "Creating and sending a request with the outdated items");
                 }
 
+                if (request == null) { request = new SyncRequest(requestID); }
+
                 SyncRequest outdatedItemsRequest = CreateOutdatedItemsRequest(request, resultModule.GetOutdatedItems());
 
                 // Copy the changes that have been affected
@@ -734,6 +736,7 @@ namespace Fashionista.Syncing
                 {
                     nextRequestID = allRequests[allRequests.Length - 1].RequestID + 1;
                     requests.AddRange(allRequests);
+                    RequestBuilder = NewRequestBuilder();
                 }
                 else
                 {

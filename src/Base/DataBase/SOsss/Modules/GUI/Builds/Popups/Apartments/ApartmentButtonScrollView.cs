@@ -52,6 +52,7 @@ namespace Fashionista.GUI
         private void SetupTemplate(int id, bool lastItem)
         {
             BackgroundButton template = ScrollViewHelper.GetAndAddToList<BackgroundButton>(inactiveTemplates, activeTemplates, currentScrollView.Container);
+            template.SortId = id;
             User localUser = UserManager.LocalPlayer;
             var apartment = GetBackgroundData(id);
 
@@ -68,7 +69,7 @@ namespace Fashionista.GUI
         public void UpdateButtons(int id)
         {
             for (int i = 0; i < activeTemplates.Count; i++)
-                activeTemplates[i].Selected(id == i);
+                activeTemplates[i].Selected(id == activeTemplates[i].SortId);
         }
 
         private void RemoveTemplate(int id)

@@ -4,6 +4,7 @@ using System.Linq;
 using Backend.Assets;
 using Backend.Requests.Internal;
 using Backend.Users;
+using Fashionista.Collections;
 using Fashionista.Game.Showcase;
 using Fashionista.GUI;
 using Fashionista.GUI.Buttons;
@@ -235,6 +236,22 @@ namespace Fashionista.Tests
 		#endregion
 
 		#region Collect an event's reward, hurry it (15)
+
+		[Fact]
+		public void ASecondModelWithoutTheDresscodeLeavesTheJudgesVerdictAsTheFirstAlone()
+		{
+			InCity(1);
+			Player player = UserManager.LocalPlayer;
+			ShowcaseEvent showcase = FirstEvent;
+			UserItem[] clothes = player.Wardrobe.GetAllClothes();
+			UserOutfit dressed = new PlayerOutfit(showcase.DressCode.Select(stat => clothes.First(item => item.ItemTemplate.MainStat == stat)));
+
+			ShowcaseResults alone = ShowcaseResultManager.GetNormalShowcaseResults(showcase.EventLevel, showcase.DressCode, player, new[] { dressed });
+			ShowcaseResults withSecond = ShowcaseResultManager.GetNormalShowcaseResults(showcase.EventLevel, showcase.DressCode, player, new UserOutfit[] { dressed, new PlayerOutfit() });
+
+			Assert.InRange(alone.JudgesVerdict, 2, 99);
+			Assert.Equal(alone.JudgesVerdict, withSecond.JudgesVerdict);
+		}
 
 		[Fact]
 		public void HurryingARunningEventWithGemsCollectsItsReward()

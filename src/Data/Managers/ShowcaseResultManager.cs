@@ -50,6 +50,7 @@ namespace Fashionista.Game.Showcase
             var noMatchCount = 0;
 
             var bestItems = new List<UserItem>();
+            var scoredCount = 0;
             foreach (var outfit in outfits)
             {
                 if (outfit == null)
@@ -59,7 +60,7 @@ namespace Fashionista.Game.Showcase
                 {
                     var dresscode = dresscodeWithoutMatch[iDresscode];
 
-                    var dresscodeItems = outfit.Where(x => x.ItemTemplate.MainStat == dresscode && !bestItems.Contains(x)).ToArray();
+                    var dresscodeItems = outfit.Where(x => x != null && x.ItemTemplate.MainStat == dresscode && !bestItems.Contains(x)).ToArray();
 
                     UserItem bestItem = null;
                     for (int i = 0; i < dresscodeItems.Length; i++)
@@ -80,7 +81,7 @@ namespace Fashionista.Game.Showcase
                     }
                 }
 
-                for (int i = 0; i < bestItems.Count; i++)
+                for (int i = scoredCount; i < bestItems.Count; i++)
                 {
                     var bestItem = bestItems[i];
 
@@ -112,6 +113,7 @@ namespace Fashionista.Game.Showcase
                         score += 5;
                     }
                 }
+                scoredCount = bestItems.Count;
             }
 
             if (dresscodeWithoutMatch.Count > 0)

@@ -78,6 +78,11 @@ namespace Fashionista.Assets
         public override void Shutdown()
         {
             base.Shutdown();
+            for (int i = stagingAssets.Count - 1; i >= 0; i--)
+            {
+                RemoveItem(stagingAssets[i]);
+            }
+            stagingAssets.Clear();
             for (int i = itemAssets.Count - 1; i >= 0; i--)
             {
                 RemoveItem(itemAssets[i]);
@@ -363,7 +368,7 @@ namespace Fashionista.Assets
                 }
                 SetupMeshItemAsset(newAsset);
 
-                HideItem(newAsset);
+                if (newAsset) HideItem(newAsset);
             }
 
 

@@ -405,11 +405,12 @@ namespace Fashionista.Collections
 
         public bool HasPresetItem(PresetTemplate presetItem)
         {
+            int subType = presetItem.Type == ItemType.Hair ? 0 : presetItem.SubType;
             if(presetItem.IsAColorPreset())
             {
-                return lookCollection.HasColorPreset(presetItem.Type, presetItem.SubType, presetItem.Id);
+                return lookCollection.HasColorPreset(presetItem.Type, subType, presetItem.Id);
             }
-            return lookCollection.HasItemPreset(presetItem.Type, presetItem.SubType, presetItem.Id);
+            return lookCollection.HasItemPreset(presetItem.Type, subType, presetItem.Id);
         }
 
         public bool AddPresetItem(int presetID)

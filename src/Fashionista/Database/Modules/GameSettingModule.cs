@@ -103,7 +103,7 @@ namespace Fashionista.Database
 		}
 		public static float GetFloat(string key)
 		{
-			return System.Single.Parse(instance.GetValue(key));
+			return System.Single.Parse(instance.GetValue(key), System.Globalization.CultureInfo.InvariantCulture);
 		}
 		public static string GetString(string key)
 		{

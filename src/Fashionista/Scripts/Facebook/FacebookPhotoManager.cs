@@ -29,7 +29,10 @@ namespace Fashionista.Facebook.Internal
         internal void AddPhotoRequest(FacebookRequest request)
         {
             photoRequests.Enqueue(request);
-            StartNextRequest();
+            if (currentRequest == null)
+            {
+                StartNextRequest();
+            }
         }
 
         private void StartNextRequest()
@@ -51,7 +54,7 @@ namespace Fashionista.Facebook.Internal
             {
                 case RequestType.ShareShowcase:
                     var showcaseEvent = ShowcaseManager.Instance.CurrentShowcaseEvents.FirstOrDefault(showcase => showcase.ShowcaseId == currentRequest.DataId);
-                    var collectionSlot = UserManager.LocalPlayer.GetCollectionByServerId(showcaseEvent.CollectionId);
+                    var collectionSlot = showcaseEvent == null ? null : UserManager.LocalPlayer.GetCollectionByServerId(showcaseEvent.CollectionId);
 
                     if (collectionSlot == null || collectionSlot.CollectionStatus != CollectionStatus.Showcased || collectionSlot.AllOutfits == null)
                     {
@@ -110,7 +113,8 @@ namespace Fashionista.Facebook.Internal
                 return;
             }
 
-            textureCallback(currentRequest.InternalId, texture, () => this.ShutdownRenderToTexture(currentWidget));
+            var finishedWidget = currentWidget;
+            textureCallback(currentRequest.InternalId, texture, () => this.ShutdownRenderToTexture(finishedWidget));
 
             this.StartNextRequest();
         }

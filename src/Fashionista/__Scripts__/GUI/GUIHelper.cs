@@ -490,21 +490,22 @@ namespace Fashionista.GUI {
 					int mascaraId = 0;
 					int shadowId = 0;
 					int pencilId = 0;
+					int presetId = presetItem != null ? presetItem.Id : 0;
 					switch((ItemSubTypeEyes)itemSubCategory) {
 						case ItemSubTypeEyes.Eyeshadow:
-							shadowId = presetItem.Id;
+							shadowId = presetId;
 							break;
 						case ItemSubTypeEyes.Eyepencil:
-							pencilId = presetItem.Id;
+							pencilId = presetId;
 							break;
 						case ItemSubTypeEyes.Glitter:
-							sparkleId = presetItem.Id;
+							sparkleId = presetId;
 							break;
 						case ItemSubTypeEyes.Eyeliner:
-							linerId = presetItem.Id;
+							linerId = presetId;
 							break;
 						case ItemSubTypeEyes.Mascara:
-							mascaraId = presetItem.Id;
+							mascaraId = presetId;
 							break;
 					}
 
@@ -544,14 +545,15 @@ namespace Fashionista.GUI {
 				case ItemType.Lips:
 					int lipstickId = 0;
 					int linerId = 0;
+					int presetId = presetItem != null ? presetItem.Id : 0;
 
 					switch((ItemSubTypeLips)itemSubCategory) {
 						case ItemSubTypeLips.Lipstick:
-							lipstickId = presetItem.Id;
+							lipstickId = presetId;
 							linerId = 0;
 							break;
 						case ItemSubTypeLips.Lipliner:
-							linerId = presetItem.Id;
+							linerId = presetId;
 							lipstickId = 0;
 							break;
 					}

@@ -484,7 +484,7 @@ namespace Fashionista.States
 		{
 			int location = showcase.Location;
 			button = null;
-			List<WorldShowcaseButton> list = null;
+			List<WorldShowcaseButton> list = worldLocation != null ? worldLocation.AllShowcaseButtons : null;
 
 			if (list == null || location < 0 || location >= list.Count)
 			{

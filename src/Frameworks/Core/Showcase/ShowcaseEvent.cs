@@ -133,7 +133,7 @@ namespace Fashionista.Game.Showcase {
 		public float GetProgressionLerped() {
 			if(startTime == DateTime.MinValue) return 0.0f;
 			if(EventState != ShowcaseEventState.Done) {
-				float value = (float)((completionTime - startTime).TotalSeconds / (DateTime.UtcNow - startTime).TotalSeconds);
+				float value = (float)((DateTime.UtcNow - startTime).TotalSeconds / (completionTime - startTime).TotalSeconds);
 				float lerp = Mathf.Lerp(0f, 1f, value);
 				return lerp;
 			}
@@ -149,7 +149,7 @@ namespace Fashionista.Game.Showcase {
 		}
 		//boxexpire
 		public float GetExpiresLerped() {
-			if(Type == ShowcaseEventType.Normal && spawnTime != DateTime.MinValue) return Mathf.Lerp(0f, 1f, (float)((expireTime - spawnTime).TotalSeconds / (DateTime.UtcNow - spawnTime).TotalSeconds));
+			if(Type == ShowcaseEventType.Normal && spawnTime != DateTime.MinValue) return Mathf.Lerp(0f, 1f, (float)((DateTime.UtcNow - spawnTime).TotalSeconds / (expireTime - spawnTime).TotalSeconds));
 			else return 1.0f;
 		}
 		public int GetExpiresInSeconds() {

@@ -320,12 +320,12 @@ namespace Fashionista.Assets
 
 		public DollPreset[] GetStoryDollPresets()
 		{
-			return assetPresets.DollPresets.Presets;
+			return assetPresets.DollPresets.StoryPresets;
 		}
 
 		public DollPreset[] GetMannequinDollPresets()
 		{
-			return assetPresets.DollPresets.Presets;
+			return assetPresets.DollPresets.MannequinPresets;
 		}
 
 		public DollPreset[] GetPreviewDollPresets()
@@ -410,7 +410,7 @@ namespace Fashionista.Assets
 			List<PresetTemplate> items;
 			if (presetItemsByType.TryGetValue(type, out items))
 			{
-				return items.Count;
+				return items.FindAll(x => x.SubType == subType).Count;
 			}
 			else //shouldnt happen :)
 			{

@@ -348,7 +348,7 @@ namespace Fashionista.Assets
 			return ConvertCommaSeparatedData(data, x =>
 			{
 				float result;
-				if(!float.TryParse(x, out result))
+				if(!float.TryParse(x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
 				{
 					Debug.LogErrorFormat("[ConvertVariableData] Failed to parse variable! Caller: {0} -> DataId: {1}", callerId, dataId);
 				}

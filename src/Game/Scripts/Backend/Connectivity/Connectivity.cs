@@ -73,7 +73,7 @@ namespace Backend.Connectivity
             //Check if there is an active Ping process
             if (IsPinging)
             {
-                if (ping.isDone)
+                if (ping.isDone && ping.time >= 0)
                 {
                     //did not timeout and returned an address, only way to know whether wifi or data enabled rn
                     SetConnectionStatus(InternetConnectionStatus.Connected);

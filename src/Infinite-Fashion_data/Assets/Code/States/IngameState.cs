@@ -124,7 +124,9 @@ namespace Fashionista.States
 		{
 			previousStates.Clear();
 			this.CloseHUDState();
+			this.player.OnPlayerDataChanged -= this.OnPlayerDataChanged;
 			this.player = UserManager.LocalPlayer;
+			this.player.OnPlayerDataChanged += this.OnPlayerDataChanged;
 			this.player.SetCurrentCity(2);
 			RestoreManager.TriggerRestore(UserRestoreSendData.RestoreAll());
 		}

@@ -114,6 +114,8 @@ namespace Fashionista.States
 					{
 						syncComplete = true;
 					}
+
+					CheckStateComplete();
 				}
 				else
 				{
@@ -214,11 +216,10 @@ namespace Fashionista.States
 				localPlayer.SetID(playerId);
 
 				int count;
-				SyncManager.SyncChanges(out count);
-
-				syncComplete = false;
+				syncComplete = !SyncManager.SyncChanges(out count);
 
 				DevLog.Print("SyncState", "Restore done.. Created new user..");
+				CheckStateComplete();
 				return;
 			}
 

@@ -255,7 +255,7 @@ namespace Fashionista.GUI.Widgets
 			
 			ReadOnlyCollection<PresetTemplate> presetList = AssetPresetsManager.Instance.GetPresetItems (type, subType, true);
 			
-			if (firstStart) 
+			if (firstStart && presetList != null) 
 			{
 				var tempList = new System.Collections.Generic.List<PresetTemplate>();
 				for (int i = 0; i < presetList.Count; i++) {

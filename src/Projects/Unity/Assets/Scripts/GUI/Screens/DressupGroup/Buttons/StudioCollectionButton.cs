@@ -237,7 +237,8 @@ namespace Fashionista.GUI.Buttons
 			case StudioCollectionState.Locked:
 				ActiveGameObjectManager.Instance.SetActive(Buyable.gameObject, true);
 				var playerCollectionSlot = (slot as PlayerCollectionSlot);
-				Buyable.TimeLeft.text = I2.Loc.ScriptLocalization.Get("GUIGenericText/gui_t_buyStyleSlot") + " " + playerCollectionSlot.GemCost + "<quad class=\"gems\">";
+				if (playerCollectionSlot != null)
+					Buyable.TimeLeft.text = I2.Loc.ScriptLocalization.Get("GUIGenericText/gui_t_buyStyleSlot") + " " + playerCollectionSlot.GemCost + "<quad class=\"gems\">";
 				break;
 			case StudioCollectionState.Empty:
 				ActiveGameObjectManager.Instance.SetActive(Empty.gameObject, true);

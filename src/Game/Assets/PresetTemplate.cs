@@ -259,7 +259,7 @@ namespace Fashionista.Assets
 
 		public float  GetVariable(byte length, byte index)
 		{
-			if (ValidItemPreset(length))
+			if (Variables != null && Variables.Length == length)
 			{
 				return Variables[index];
 			}

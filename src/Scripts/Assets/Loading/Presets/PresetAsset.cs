@@ -95,7 +95,7 @@ namespace Fashionista.Assets
 
         public float GetVariable( byte length, byte index)
         {
-            if ( ValidItemPreset(length) )
+            if ( Variables != null && Variables.Length == length )
                 return Variables[index];
             else
                 Debug.LogWarningFormat("[PresetItem:GetTextureId] Invalid variable length returning 0, id: {0} , type: {1}, subtype {2}", Id, Type, SubType);

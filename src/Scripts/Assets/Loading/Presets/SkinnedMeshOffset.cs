@@ -25,7 +25,7 @@ public class SkinnedMeshOffset : MonoBehaviour
             for (int i = 0; i < verts.Count; i++)
             {
                 var position = verts[i];
-                position.z -= position.z + 10.0f;
+                position.z -= 10.0f;
                 verts[i] = position;
             }
             mesh.SetVertices(verts);

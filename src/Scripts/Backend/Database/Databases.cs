@@ -71,7 +71,8 @@ namespace Fashionista.Database
                 a.Levels == b.Levels &&
                 a.Packages == b.Packages &&
                 a.Slots == b.Slots &&
-                a.GameSettings == b.GameSettings
+                a.GameSettings == b.GameSettings &&
+                a.Apartments == b.Apartments
                 );
         }
         public static bool operator !=(VersionsDatabase a, VersionsDatabase b) {

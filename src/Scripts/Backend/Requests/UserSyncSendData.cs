@@ -245,7 +245,7 @@ namespace Backend.Requests
 
                 public int CollectionClientID
                 {
-                    get { return slotID; }
+                    get { return clientCollectionID; }
                 }
 
                 public void RegisterOutfit(UserOutfit outfit)

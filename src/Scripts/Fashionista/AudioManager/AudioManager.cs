@@ -23,6 +23,7 @@ namespace Fashionista.Game.Audio
 
         private Dictionary<string, float> transitionTimes = new Dictionary<string, float>();
         private Dictionary<string, AudioClip> sounds = new Dictionary<string, AudioClip>();
+        private Dictionary<AudioSource, Coroutine> fades = new Dictionary<AudioSource, Coroutine>();
 
         private float musicVolume = 1.0f;
         private float sfxVolume = 1.0f;
@@ -342,7 +343,12 @@ namespace Fashionista.Game.Audio
                 return;
             }
 
-            StopAllCoroutines();
+            Coroutine fade;
+            if (fades.TryGetValue(targetSource, out fade) && fade != null)
+            {
+                StopCoroutine(fade);
+                fades.Remove(targetSource);
+            }
             targetSource.clip = sound;
             targetSource.volume = volume;
             targetSource.loop = loop;           
@@ -376,7 +382,7 @@ namespace Fashionista.Game.Audio
 
             if (targetSource != null && targetSource.isPlaying)
             {
-                StartCoroutine(FadeSound(targetSource, 0.01f, 0.5f));
+                fades[targetSource] = StartCoroutine(FadeSound(targetSource, 0.01f, 0.5f));
             }
         }
 

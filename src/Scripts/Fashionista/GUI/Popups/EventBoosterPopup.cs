@@ -79,7 +79,7 @@ namespace Fashionista.GUI.Popups
 
         private void ToggleBooster(bool feedBooster, bool setup = false)
         {
-            if (!setup && feedBooster && !UserManager.LocalPlayer.HasCash(15))
+            if (!setup && feedBooster && FeedToogle.States.State == ButtonState.Disabled && !UserManager.LocalPlayer.HasCash(15))
             {
                 OutOfResourcesPopup.Create(OutOfResourceType.Cash);
                 return;

@@ -58,7 +58,7 @@ namespace Fashionista.GUI
             backgroundImage.localRotation = Quaternion.Euler(0, 0, angle);
 
             CalculateSize(backgroundImage, 1);
-            CalculateSize(overlayImage, 0);
+            CalculateSize(overlayImage, value);
         }
 
         public void SetValue(float value)

@@ -280,6 +280,7 @@ namespace Fashionista.GUI.Widgets
 				if (receivedLevel == player.Stats.FameLevel)
 				{
 					Xp = (float)(player.Stats.Fame - PlayerResources.PlayerFameHelper.FameForLevel(receivedLevel)) / (float)xpTotal;
+					lowestLevelHad = 0;
 				}
 				else
 				{
@@ -383,6 +384,9 @@ namespace Fashionista.GUI.Widgets
 					baseCash = 0;
 				if (baseGems < 0)
 					baseGems = 0;
+
+				baseCash -= (int)CashAnimation.CurrentValue;
+				baseGems -= (int)GemsAnimation.CurrentValue;
 			}
 			else
 			{

@@ -138,17 +138,17 @@ namespace Fashionista.Leveling
 
                 case ButtonType.CovergirlFashion:
                     {
-                        return isButtonLocked = player.Stats.FameLevel < 1 && !this.IsPlaceVisited(ButtonType.Feed, 0);
+                        return isButtonLocked = player.Stats.FameLevel < 1 || !this.IsPlaceVisited(ButtonType.Feed, 0);
                     }
 
                 case ButtonType.CovergirlBeauty:
                     {
-                        return isButtonLocked = player.Stats.FameLevel < 1 && !this.IsPlaceVisited(ButtonType.Feed, 0);
+                        return isButtonLocked = player.Stats.FameLevel < 1 || !this.IsPlaceVisited(ButtonType.Feed, 0);
                     }
 
                 case ButtonType.BasicStore:
 					{
-						isButtonLocked = !(this.IsWorldUnLocked() && this.IsPlaceVisited(ButtonType.CovergirlFashion, 0));
+						isButtonLocked = !(this.IsWorldUnLocked() || this.IsPlaceVisited(ButtonType.CovergirlFashion, 0));
 
 						return isButtonLocked;
 					}

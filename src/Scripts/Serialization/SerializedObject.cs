@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using System.Collections.Generic;
+using System.Linq;
 
 using Backend.Requests;
 using Fashionista.Helpers;
@@ -36,8 +37,8 @@ namespace Backend.Serialization
             }
             // Check for open & close Object
             else if (
-                        (!b_jsonInput.StartsWith("{") && !b_jsonInput.StartsWith("[")) || 
-                        (!b_jsonInput.EndsWith("}") && !b_jsonInput.EndsWith("]"))
+                        !b_jsonInput.StartsWith("{") || 
+                        !b_jsonInput.EndsWith("}")
                     )
             {
                 b_jsonInput = "{}";
@@ -59,7 +60,7 @@ namespace Backend.Serialization
 
         public T ValueAt<T>(int index)
         {
-            return json[index].Value<T>();
+            return json.Properties().ElementAt(index).Value.Value<T>();
         }
 
         public bool HasChild(string childName)

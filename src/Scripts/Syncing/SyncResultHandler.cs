@@ -289,6 +289,11 @@ namespace Fashionista.Syncing
             {
                 var collection = collections[i];
                 var collectionSlot = player.GetCollectionByClientId(collection.ClientId) as PlayerCollectionSlot;
+                if (collectionSlot == null)
+                {
+                    Debug.LogErrorFormat("[SyncResultHandler:ProcessSyncResult]: Could not find Collection with ClientID: {0}", collection.ClientId);
+                    continue;
+                }
 
                 if(collection.Error == BackendError.None)
                 {
@@ -297,7 +302,8 @@ namespace Fashionista.Syncing
                     for (int j = 0; j < outfitsInCollection.Length; j++)
                     {
                         var outfit = collectionSlot.GetOutfitByClientID(outfitsInCollection[j].ClientId) as PlayerOutfit;
-                        outfit.SetServerID(outfitsInCollection[j].ServerId);
+                        if (outfit != null)
+                            outfit.SetServerID(outfitsInCollection[j].ServerId);
                     }
 
                     collectionSlot.SetCollectionServerID(collection.ServerId);

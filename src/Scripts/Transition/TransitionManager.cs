@@ -99,8 +99,9 @@ namespace Fashionista.Transition
 
                 if (callback != null)
                 {
-                    callback();
+                    FadeCallback pending = callback;
                     callback = null;
+                    pending();
                 }
             }
         }

@@ -55,6 +55,14 @@ namespace Fashionista.Users {
 			completeCallback = null;
 		}
 
+		private static void CheckComplete(){
+			if(friendData.Count == 0){
+				if(completeCallback != null)
+					completeCallback();
+				ForceReset();
+			}
+		}
+
 		/// <summary>
 		//	Returns true if we are waiting for some callbacks
 		/// </summary>
@@ -178,6 +186,7 @@ namespace Fashionista.Users {
 
 			if (result.Error != RequestError.None)
 			{
+				CheckComplete();
 				return;
 			}
 			
@@ -186,6 +195,7 @@ namespace Fashionista.Users {
 			if (error != BackendError.None)
 			{
 				Debug.LogFormat("[GUIFriendsWidget:FriendRequestCallback] Root error {0}", error);
+				CheckComplete();
 				return;
 			}
 			
@@ -261,6 +271,7 @@ namespace Fashionista.Users {
             
             if (result.Error != RequestError.None)
             {
+                CheckComplete();
                 return;
             }
 			
@@ -269,6 +280,7 @@ namespace Fashionista.Users {
             if (error != BackendError.None)
             {
                 Debug.LogFormat("[GUIFriendsWidget:RemoveFriendCallback] Root error {0}", error);
+                CheckComplete();
                 return;
             }
             

@@ -76,6 +76,11 @@ namespace Fashionista.Cache
 			CachedData.Messages = new string[] { resultData.News };
 
 			ManualSave();
+
+			if(onDataChanged != null)
+			{
+				onDataChanged();
+			}
 		}
 
 		private bool isSyncing;

@@ -51,7 +51,7 @@ namespace Fashionista.Syncing.Internal
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked(((int)Type * 397) ^ ObjectID);
         }
     }
 }

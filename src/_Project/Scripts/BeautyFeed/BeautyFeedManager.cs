@@ -107,6 +107,8 @@ namespace Fashionista.BeautyFeed
             var loadedBatch2 = new BeautyFeedBatch();
             if (SaveManager.Instance.LoadObject(loadedBatch2))
             {
+                if (feedBatch != null)
+                    SaveManager.Instance.Unregister(feedBatch);
                 SaveManager.Instance.Register(loadedBatch2);
                 feedBatch = loadedBatch2;
             }

@@ -105,7 +105,7 @@ namespace Fashionista.Feed
             }
 
             var loadedBatch2 = new FeedBatch();
-            if (SaveManager.Instance.LoadObject(loadedBatch2))
+            if (feedBatch == null && SaveManager.Instance.LoadObject(loadedBatch2))
             {
                 SaveManager.Instance.Register(loadedBatch2);
                 feedBatch = loadedBatch2;

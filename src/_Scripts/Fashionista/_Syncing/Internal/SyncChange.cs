@@ -40,7 +40,14 @@ namespace Fashionista.Syncing.Internal
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + ((int)Type).GetHashCode();
+                hash = hash * 31 + objectID;
+                hash = hash * 31 + subObjectID;
+                return hash;
+            }
         }
 
         // --------------------------------------------

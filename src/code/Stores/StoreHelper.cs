@@ -215,7 +215,7 @@ namespace Fashionista.Stores
                     if (item.ItemTemplate.Level < sameLevel)
                     {
                         int addedCount = AddRemaingOfSameLevel(items, cashQueue, gemsQueue, sameLevel);
-                        totalCount -= addedCount + 1;
+                        totalCount -= addedCount - 1;
                         cashCount = items.Count % 3;
                         sameLevel = 0;
                         continue;

@@ -780,7 +780,10 @@ namespace Fashionista.Users
         public void SetApartmentTier(int apartmentTier)
         {
             var city = GetUnlockedCity(CurrentCityID);
-            city.SetApartmentTier(apartmentTier);
+            if (city != null)
+            {
+                city.SetApartmentTier(apartmentTier);
+            }
             int playerApartmentTier = userData.currentApartmentTier;
             userData.currentApartmentTier = apartmentTier;
 

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play services Java bindings (Com.Google.Android.Gms.Common.Api): the types only, as
-// Result.cs and Stats.cs in src/Assets/google-build-v740185 name them. Nothing in the game calls into them.
+// Result.cs and Stats.cs under src/Com/Google/Android/Gms name them. Nothing in the game calls into them.
 namespace Com.Google.Android.Gms.Common.Api
 {
 	public abstract class GoogleApiClient

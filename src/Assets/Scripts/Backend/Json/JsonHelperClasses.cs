@@ -33,7 +33,7 @@ namespace Backend.Json {
 		public static string Serialize(T[] objs, bool writeNullValues, bool writeDefaultValues) {
 			settings.NullValueHandling = writeNullValues ? NullValueHandling.Include : NullValueHandling.Ignore;
 			settings.DefaultValueHandling = writeDefaultValues ? DefaultValueHandling.Include : DefaultValueHandling.Ignore;
-			settings.ContractResolver = new MyContractResolver2();
+			settings.ContractResolver = new AllMembersContractResolver();
 			return JsonConvert.SerializeObject(objs, Formatting.Indented, settings);
 		}
 

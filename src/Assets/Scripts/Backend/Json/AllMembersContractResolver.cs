@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 
 namespace Backend.Json {
-	public class MyContractResolver2 : DefaultContractResolver {
+	public class AllMembersContractResolver : DefaultContractResolver {
 		protected override IList<Newtonsoft.Json.Serialization.JsonProperty> CreateProperties(System.Type type, Newtonsoft.Json.MemberSerialization memberSerialization) {
 			List<Newtonsoft.Json.Serialization.JsonProperty> result = 
 				type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)

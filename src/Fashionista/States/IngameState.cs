@@ -154,7 +154,7 @@ namespace Fashionista.States
 		private void OnAuthenticationIngameComplete(RequestResult result)
 		{
 			isDoingAuth = false;
-			if (result.Error != 0)
+			if (result.Error != RequestError.None)
 			{
 				nextAuthenticationTime += AUTH_ERROR_INTERVAL;
 				return;
@@ -163,7 +163,7 @@ namespace Fashionista.States
 			UserMeResultData userMeResult;
 
 			var error = RequestParser.UserMe(result.Json, out userMeResult);
-			if (error != 0)
+			if (error != BackendError.None)
 			{
 				nextAuthenticationTime += AUTH_ERROR_INTERVAL;
 				return;
@@ -209,8 +209,8 @@ namespace Fashionista.States
 			{
 				this.StartHUDFromMenu(HUDMenuStates.Settings);
 			});
-			this.hudWidget.HomeButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.GoToApartment));
-			this.hudWidget.CityButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.GoToWorld));
+			this.hudWidget.HomeButton.onClick.AddListener(this.GoToApartment);
+			this.hudWidget.CityButton.onClick.AddListener(this.GoToWorld);
 			this.UpdateHUDImmediate();
 		}
 
@@ -319,37 +319,36 @@ namespace Fashionista.States
 		private void OnPlayerLevelUp()
 		{
 			this.CreateLevelUpPopup();
-			List<UserItem> list;
-			if (StoreManager.Instance.ItemsByLevel.TryGetValue(this.player.Stats.FameLevel, out list))
+			List<UserItem> unlockedItems;
+			if (StoreManager.Instance.ItemsByLevel.TryGetValue(this.player.Stats.FameLevel, out unlockedItems))
 			{
-				List<string> list2 = new List<string>();
-				for (int i = 0; i < list.Count; i++)
+				List<string> storeNames = new List<string>();
+				for (int i = 0; i < unlockedItems.Count; i++)
 				{
-					StoreInfo storeInfo = CityManager.Instance.Store(list[i].ItemTemplate.StoreId);
-					string storeName = storeInfo.Name;
-					if (!list2.Exists((string x) => x == storeName))
+					string storeName = CityManager.Instance.Store(unlockedItems[i].ItemTemplate.StoreId).Name;
+					if (!storeNames.Exists((string x) => x == storeName))
 					{
-						list2.Add(storeName);
+						storeNames.Add(storeName);
 					}
 				}
-				for (int j = 0; j < list2.Count; j++)
+				for (int j = 0; j < storeNames.Count; j++)
 				{
-					UnlockedPopup.ItemsUnlocked(list2[j]);
+					UnlockedPopup.ItemsUnlocked(storeNames[j]);
 				}
 			}
 			UserItem[] itemsOfType = this.player.Wardrobe.GetItemsOfType(ItemType.Hair);
 			if (itemsOfType != null)
 			{
-				bool flag = false;
+				bool hairUnlocked = false;
 				for (int i = 0; i < itemsOfType.Length; i++)
 				{
 					if (itemsOfType[i].ItemTemplate.UnlockLevel == this.player.Stats.FameLevel)
 					{
-						flag = true;
+						hairUnlocked = true;
 						break;
 					}
 				}
-				if (flag)
+				if (hairUnlocked)
 				{
 					UnlockedPopup.HairsUnlocked();
 				}
@@ -359,31 +358,31 @@ namespace Fashionista.States
 		private void ChangeStat(int stat, int change)
 		{
 			Action<int> action = null;
-			int num = 0;
+			int current = 0;
 			switch (stat)
 			{
 			case 0:
-				action = new Action<int>(this.player.SetStat01);
-				num = this.player.Stats.Stat01;
+				action = this.player.SetStat01;
+				current = this.player.Stats.Stat01;
 				break;
 			case 1:
-				action = new Action<int>(this.player.SetStat02);
-				num = this.player.Stats.Stat02;
+				action = this.player.SetStat02;
+				current = this.player.Stats.Stat02;
 				break;
 			case 2:
-				action = new Action<int>(this.player.SetStat03);
-				num = this.player.Stats.Stat03;
+				action = this.player.SetStat03;
+				current = this.player.Stats.Stat03;
 				break;
 			case 3:
-				action = new Action<int>(this.player.SetStat04);
-				num = this.player.Stats.Stat04;
+				action = this.player.SetStat04;
+				current = this.player.Stats.Stat04;
 				break;
 			}
-			if (num >= 20)
+			if (current >= 20)
 			{
 				return;
 			}
-			action(num + change);
+			action(current + change);
 		}
 
 		private void SetStatPoint(int whichStat, LevelupPopup popup)
@@ -398,7 +397,7 @@ namespace Fashionista.States
 				popup = null;
 			}
 			currentAddStatSendData.Add(new UserAddStatSendData(whichStat + 1));
-			RequestBuilder.UserAddStat(ListExtensions.LastItem<UserAddStatSendData>(currentAddStatSendData), OnAddStatCallback);
+			RequestBuilder.UserAddStat(currentAddStatSendData.LastItem(), OnAddStatCallback);
 		}
 
 		private void OnAddStatCallback(RequestResult result)
@@ -410,7 +409,7 @@ namespace Fashionista.States
 			}
 			UserAddStatResultData userAddStatResult;
 			BackendError error = RequestParser.UserAddStat(result.Json, out userAddStatResult);
-			if (error != 0)
+			if (error != BackendError.None)
 			{
 				Debug.LogErrorFormat("[IngameState]: Failed to add stat! Backend error: {0}", error);
 				return;
@@ -422,8 +421,7 @@ namespace Fashionista.States
 			}
             UserAddStatSendData sendData = this.currentAddStatSendData[0];
             this.currentAddStatSendData.RemoveAt(0);
-			int num = sendData.Stat - 1;
-			this.ChangeStat(num, 1);
+			this.ChangeStat(sendData.Stat - 1, 1);
 			if (this.player.CalculateAvailableStatPoints() > 0)
 			{
 				this.CreateLevelUpPopup();

@@ -50,7 +50,7 @@ namespace Fashionista.Assets
 				if(renderer)
 				{
 					Rect uv_rect = renderer.sharedMesh.uv.Length > 0 ? new Rect(renderer.sharedMesh.uv[0], Vector2.zero) : new Rect();
-					Rect vertex_rect = renderer.sharedMesh.vertexCount > 0 ? new Rect((Vector2)renderer.sharedMesh.vertices[0], Vector2.zero) : new Rect();
+					Rect vertex_rect = renderer.sharedMesh.vertexCount > 0 ? new Rect(renderer.sharedMesh.vertices[0], Vector2.zero) : new Rect();
 					foreach(var uv in renderer.sharedMesh.uv)
 					{
 						if(uv_rect.yMax < uv.y)

@@ -43,7 +43,7 @@ namespace Fashionista.Syncing.Internal
             unchecked
             {
                 int hash = 17;
-                hash = hash * 31 + ((int)Type).GetHashCode();
+                hash = hash * 31 + (int)Type;
                 hash = hash * 31 + objectID;
                 hash = hash * 31 + subObjectID;
                 return hash;

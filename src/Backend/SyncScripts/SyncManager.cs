@@ -736,12 +736,8 @@ namespace Fashionista.Syncing
                 {
                     nextRequestID = allRequests[allRequests.Length - 1].RequestID + 1;
                     requests.AddRange(allRequests);
-                    RequestBuilder = NewRequestBuilder();
                 }
-                else
-                {
-                    RequestBuilder = NewRequestBuilder();
-                }
+                RequestBuilder = NewRequestBuilder();
             }
 
             return readResult == FileReadResult.OK;

@@ -252,11 +252,7 @@ namespace Fashionista.Users {
 				}
 			}
             
-			if(friendData.Count == 0){
-				if(completeCallback != null)
-					completeCallback();
-				ForceReset();
-			}
+			CheckComplete();
 		}
 
         private static void RemoveFriendCallback(RequestResult result, uint requestId)
@@ -301,11 +297,7 @@ namespace Fashionista.Users {
                 }
             }
 			
-			if(friendData.Count == 0){
-				if(completeCallback != null)
-					completeCallback();
-				ForceReset();
-			}
+			CheckComplete();
         }
     }
 }

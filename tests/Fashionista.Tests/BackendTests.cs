@@ -158,6 +158,17 @@ namespace Fashionista.Tests
 		}
 
 		[Fact]
+		public void AnEnlistmentTheServerRefusedKeepsItsErrorThroughTheParser()
+		{
+			EnlistResultData.EnlistResultEntry refused = new EnlistResultData.EnlistResultEntry(0, 2, 1, BackendError.ResourceIsLocked);
+			string answer = "{\"result\":" + JsonSerializer.SerializeAsString(new EnlistResultData(new[] { refused })) + "}";
+
+			EnlistResultData parsed;
+			Assert.Equal(BackendError.None, RequestParser.EnlistmentEnlist(answer, out parsed));
+			Assert.Equal(BackendError.ResourceIsLocked, parsed.Enlistments.Single().Error);
+		}
+
+		[Fact]
 		public void SaveInterruptedAfterMovingTheOldFileLoadsTheBackup()
 		{
 			SaveManager save = new GameObject("SaveManager").AddComponent<SaveManager>();

@@ -3,6 +3,7 @@ using System.Reflection;
 using Backend.Users;
 using Fashionista.Game;
 using Fashionista.GUI;
+using Fashionista.GUI.Buttons;
 using Fashionista.GUI.Popups;
 using Fashionista.Transition;
 using Fashionista.Users;
@@ -217,6 +218,17 @@ namespace Fashionista.Tests
 			// The next spawn takes the same object back out of the pool
 			Assert.Same(item, gui.SpawnAgencyRatedItem());
 			Assert.True(item.gameObject.activeInHierarchy);
+		}
+
+		[Fact]
+		public void AButtonWithoutALabelIsResetWhole()
+		{
+			GenericButton button = Template<GenericButton>("IconButton");
+			button.ButtonText = null;
+			button.IndexId = 4;
+
+			button.Reset();
+			Assert.Equal(-1, button.IndexId);
 		}
 
 		[Fact]

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Backend.Credentials;
 using Backend.Requests;
 using Backend.Requests.Internal;
+using Backend.Serialization;
 using Fashionista.BeautyFeed;
 using Fashionista.Cache;
 using Fashionista.Feed;
@@ -13,7 +15,9 @@ using Fashionista.Game.Audio;
 using Fashionista.GUI;
 using Fashionista.GUI.News;
 using Fashionista.GUI.Popups;
+using Fashionista.GUI.Widgets;
 using Fashionista.Helpers;
+using Fashionista.SocialPlatform;
 using Fashionista.States;
 using Fashionista.Syncing;
 using Fashionista.Users;
@@ -146,6 +150,22 @@ namespace Fashionista.Tests
 			Device.Tap("MainBar/BottombarScrollView/BackButton");
 			WaitFor(() => ingame.HUDSubStateManager.CurrentState == null);
 			Assert.True(InState<WorldState>(ingame));
+
+			// The feed's bottombar with the default back callback, which the feed leaves out, goes back to the pool from its back button
+			ExtendedBottombarScrollView bottombar = ExtendedBottombarScrollView.GetBottombar(WidgetType.Feed);
+			bottombar.Initialize();
+			bottombar.BackButton.onClick.Invoke();
+			Assert.False(bottombar.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public async System.Threading.Tasks.Task ShuffledFriendListsOfAnySizeKeepTheirFriends()
+		{
+			// as the style friends news shuffles the player's friends
+			List<int> friends = Enumerable.Range(1, 300).ToList();
+			System.Threading.Tasks.Task shuffle = System.Threading.Tasks.Task.Run(() => friends.Shuffle());
+			Assert.Same(shuffle, await System.Threading.Tasks.Task.WhenAny(shuffle, System.Threading.Tasks.Task.Delay(10000)));
+			Assert.Equal(Enumerable.Range(1, 300), friends.OrderBy(id => id));
 		}
 
 		[Fact]
@@ -403,6 +423,47 @@ namespace Fashionista.Tests
 			Device.Tap("GooglePlay/Button");
 			WaitFor(() => CredentialManager.HasCredential(AuthType.GooglePlay));
 			Assert.Equal(UserManager.LocalPlayer.ID, FakeRequestDatabase.Player.ID);
+
+			// Signing in with Facebook once the server refuses the token: the token is refreshed and the player's data still arrives
+			FieldInfo handler = typeof(RequestManager).GetField("handler", BindingFlags.Instance | BindingFlags.NonPublic);
+			handler.SetValue(RequestManager.Instance, new TokenRefusingBackend((IRequestHandler)handler.GetValue(RequestManager.Instance)));
+			LoginResult login = null;
+			CredentialManager.GetLoginHandler(AuthType.Facebook).Login(result => login = result, LoginOptions.None);
+			WaitFor(() => login != null);
+			Assert.Equal(LoginResultType.Success, login.Result);
+			Assert.Equal(UserManager.LocalPlayer.ID, login.PlayerData.id);
+		}
+
+		/// <summary>The fake backend on a server that knows the player's accounts, and that refuses the next authentication's token once.</summary>
+		class TokenRefusingBackend : IRequestHandler
+		{
+			readonly IRequestHandler fake;
+			bool refused;
+
+			public TokenRefusingBackend(IRequestHandler fake)
+			{
+				this.fake = fake;
+			}
+
+			public RequestStatus Request(RequestParams requestParams, out IRequest request)
+			{
+				string answer = null;
+				if (requestParams.Name == Endpoints.User.WHO_AM_I)
+				{
+					answer = "{\"result\":" + JsonSerializer.SerializeAsString(new UserWhoAmIResultData(UserManager.LocalPlayer.ID)) + "}";
+				}
+				else if (requestParams.Name == Endpoints.User.ME && !refused)
+				{
+					refused = true;
+					answer = "{\"error\":" + (int)BackendError.IncorrectAuthToken + "}";
+				}
+				if (answer == null)
+				{
+					return fake.Request(requestParams, out request);
+				}
+				request = new FakeRequest(requestParams.RequestID, answer, requestParams.Callback);
+				return RequestStatus.OK;
+			}
 		}
 
 		[Fact]

@@ -92,6 +92,18 @@ namespace Fashionista.Tests
 			Assert.True(loaded.Wardrobe.HasItemByItemId(StoreItemId));
 			Assert.Equal(looks, loaded.GetLookSlots().Select(a => a.IsLocked ? 0 : a.SlotID).ToArray());
 			Assert.Contains(StoreItemId, loaded.ActiveLookSlot.ClothOutfit.Select(a => a.ItemTemplate.Id));
+
+			// Settings that define fewer collection slots than the saved player holds: the slot past them is left as it is
+			GameSettings.PlayerSettings.CollectionSlotSetting[] slotSettings = GameSettings.PlayerSettings.CollectionSlotSettings;
+			GameSettings.PlayerSettings.CollectionSlotSettings = slotSettings.Take(slotSettings.Length - 1).ToArray();
+			try
+			{
+				Assert.True(loaded.ValidateCollectionSlots(false));
+			}
+			finally
+			{
+				GameSettings.PlayerSettings.CollectionSlotSettings = slotSettings;
+			}
 		}
 
 		[Fact]

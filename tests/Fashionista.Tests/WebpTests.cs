@@ -198,6 +198,11 @@ namespace Fashionista.Tests
 					DollLookPreset.ConvertKey(lookPreset.Key, out type, out subType);
 					Assert.Equal(lookPreset.ColorPreset, lookSlot.PresetData.GetColorPreset((ItemType)type, subType));
 				}
+
+				// The eye mesh's colours: the eye colour and the eyeshadow each on its own channel
+				Color[] eyeColors = MeshAssetUtility.GetEyeColors(lookSlot.PresetData);
+				Assert.Equal(presets.GetPresetItems(new[] { lookSlot.PresetData.GetColorPreset(ItemType.Face, (int)ItemSubTypeFace.Eyes) }).Single().GetColor(1, 0), eyeColors[4]);
+				Assert.Equal(presets.GetPresetItems(new[] { lookSlot.PresetData.GetColorPreset(ItemType.Eyes, (int)ItemSubTypeEyes.Eyeshadow) }).Single().GetColor(1, 0), eyeColors[0]);
 			}
 			Assert.NotNull(presets.GetDollPresetAsLookSlot("Mannequin01"));
 		}

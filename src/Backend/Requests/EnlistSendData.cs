@@ -102,6 +102,7 @@ namespace Backend.Requests
                 serializer.WriteValue(JsonFields.LOOK_SLOT_ID, LookSlotID);
                 serializer.WriteValue(JsonFields.CITY_ID, CityID);
                 serializer.WriteValue(JsonFields.ENLISTMENT_ID, EnlistmentID);
+                serializer.WriteValue(JsonFields.ERROR, (int)Error);
             }
 
             public void Deserialize(SerializedObject jsonObject)
@@ -109,6 +110,7 @@ namespace Backend.Requests
                 jsonObject.TrySetValue(JsonFields.LOOK_SLOT_ID, ref LookSlotID);
                 jsonObject.TrySetValue(JsonFields.CITY_ID, ref CityID);
                 jsonObject.TrySetValue(JsonFields.ENLISTMENT_ID, ref EnlistmentID);
+                jsonObject.TrySetValue(JsonFields.ERROR, ref Error);
             }
         }
     }

@@ -1122,6 +1122,9 @@ namespace Fashionista.Users
 
             for (int i = 0; i < numLocalCollectionSlots; ++i)
             {
+                if (i > collectionSlotSettings.Length - 1)
+                    continue;
+
                 var setting = collectionSlotSettings[i];
                 PlayerCollectionSlot collectionSlot = collectionSlots[i] as PlayerCollectionSlot;
 

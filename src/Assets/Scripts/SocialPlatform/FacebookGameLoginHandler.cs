@@ -16,7 +16,7 @@ namespace Fashionista.SocialPlatform
         {
             if (connectStatus == SocialConnectStatus.UserConnected)
             {
-                ExecuteCallback(LoginResult.Success(null));
+                DoUserAuthentication(RequestHeader.ActiveUserId);
             }
             else
             {

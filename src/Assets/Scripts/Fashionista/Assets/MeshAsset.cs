@@ -137,7 +137,7 @@ namespace Fashionista.Assets
 
             PresetTemplate preset = null;
             ItemType type = ItemType.Face;
-            int subCategory = (int)ItemSubTypeFace.Eyebrows;
+            int subCategory = (int)ItemSubTypeFace.Eyes;
 
             if (presets.TryGetPresetItem(lookPresets.GetColorPreset(type, subCategory), out preset, type, subCategory, true))
             {

@@ -64,10 +64,21 @@ namespace Fashionista.GUI.Widgets {
 		}
 
 		public void Initialize(bool addDefaultCallback = true) {
-			mainBottombar.Initialize(addDefaultCallback);
-			subBottombar.Initialize(addDefaultCallback);
+			mainBottombar.Initialize(false);
+			subBottombar.Initialize(false);
+
+			if (addDefaultCallback) {
+				mainBottombar.BackButton.onClick.AddListener(DefaultBehaviour);
+				subBottombar.BackButton.onClick.AddListener(DefaultBehaviour);
+			}
 
 			subBottombar.DisableBackButton();
+		}
+
+		private void DefaultBehaviour() {
+			AddBackButtonSoundCallback();
+
+			ReturnBottombar(this);
 		}
 
 		public void AddBackButtonSoundCallback() {

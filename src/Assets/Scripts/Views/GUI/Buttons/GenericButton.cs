@@ -39,7 +39,6 @@ namespace Fashionista.GUI.Buttons
         public void Reset()
         {
             Button.onClick.RemoveAllListeners();
-            ButtonText.color = Color.white;
 
             if (SubImage)
             {
@@ -48,6 +47,7 @@ namespace Fashionista.GUI.Buttons
 
             if (ButtonText)
             {
+                ButtonText.color = Color.white;
                 ButtonText.text = string.Empty;
             }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Backend.Credentials;
 using Backend.Requests;
 using Backend.Requests.Internal;
@@ -159,12 +160,12 @@ namespace Fashionista.Tests
 		}
 
 		[Fact]
-		public async System.Threading.Tasks.Task ShuffledFriendListsOfAnySizeKeepTheirFriends()
+		public async Task ShuffledFriendListsOfAnySizeKeepTheirFriends()
 		{
 			// as the style friends news shuffles the player's friends
 			List<int> friends = Enumerable.Range(1, 300).ToList();
-			System.Threading.Tasks.Task shuffle = System.Threading.Tasks.Task.Run(() => friends.Shuffle());
-			Assert.Same(shuffle, await System.Threading.Tasks.Task.WhenAny(shuffle, System.Threading.Tasks.Task.Delay(10000)));
+			Task shuffle = Task.Run(() => friends.Shuffle());
+			Assert.Same(shuffle, await Task.WhenAny(shuffle, Task.Delay(10000)));
 			Assert.Equal(Enumerable.Range(1, 300), friends.OrderBy(id => id));
 		}
 
